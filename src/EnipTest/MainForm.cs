@@ -1,0 +1,4535 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using System.Windows.Forms;
+using DIO;
+using Es.Common;
+using EnipTest.Controls;
+using EnipTest.Properties;
+using ESMTest;
+
+namespace EnipTest
+{
+	public class MainForm : Form
+	{
+		public struct Tconst_device
+		{
+			public ushort U_quant;
+			public ushort I_quant;
+			public ushort PowerType;
+			public ushort DevType;
+			public ushort DiRating;
+		}
+
+		/// <summary>
+		/// Filled field by field by ReadStatistic in wire order. RsRx and RsTx slot 3 holds USB
+		/// traffic.
+		/// </summary>
+		public class Diag
+		{
+			public ulong EthRx;
+
+			public ulong EthTx;
+
+			public uint Uptime;
+
+			public uint LastError;
+
+			public uint DiCount;
+
+			public uint DoCount;
+
+			public ushort ConvTimeAv;
+
+			public ushort ConvTimeMax;
+
+			public ushort MainCycleTimeAv;
+
+			public ushort MainCycleTimeMax;
+
+			public uint AdcErrorCnt;
+
+			public ushort AuthBlockTime;
+
+			public ushort ExtDevCount;
+
+			public ulong[] RsRx = new ulong[4];
+
+			public ulong[] RsTx = new ulong[4];
+
+			public byte[] ExtDevType = new byte[10];
+
+			public byte[] ExtDevStatus = new byte[10];
+
+			public uint ExtPollCycleTime;
+		}
+
+		public static MainForm mainFormRef;
+
+		private static readonly int WM_ES_FREE_CONNECTION = RegisterWindowMessage("WM_ES_FREE_CONNECTION");
+
+		/// <summary>
+		/// Sent in WM_ES_FREE_CONNECTION so this process ignores its own broadcast.
+		/// </summary>
+		private static readonly int PROCESS_ID = Process.GetCurrentProcess().Id;
+
+		private readonly List<Button> buttons = new List<Button>();
+
+		private const int WM_DEVICECHANGE = 537;
+
+		/// <summary>
+		/// Written by the polling thread and read by the Stop handler's wait loop.
+		/// </summary>
+		private volatile bool testEnd = true;
+
+		private int selectedDevice;
+
+		private int deviceHash;
+
+		public int errorCount;
+
+		public int sumErrorCount;
+
+		private long bytesSent;
+
+		private long bytesRead;
+
+		private bool started;
+
+		private bool show_graph;
+
+		private bool show_statistic;
+
+		private bool show_dio;
+
+		private bool show_energy;
+
+		private bool show_service;
+
+		private DateTime text_update = DateTime.Now;
+
+		private DateTime stat_update = DateTime.Now;
+
+		private DateTime startTime;
+
+		private DateTime stamp;
+
+		private int delta_ms;
+
+		/// <summary>
+		/// Device times are seconds since this epoch. The result has Unspecified kind, so it is
+		/// shown as UTC and not converted to local time.
+		/// </summary>
+		private readonly DateTime UtcStart = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+
+		private Modbus.TransformCoeffs coeffs;
+
+		public Modbus.Data modbusData = new Modbus.Data();
+
+		public Diag diagnostic = new Diag();
+
+		private readonly log app_log = new log();
+
+		/// <summary>
+		/// AC TS voltages per hardware input. -1 in lastACTS forces a repaint on the next PrintDIO.
+		/// </summary>
+		public int[] lastACTS = new int[8];
+
+		public int[] newACTS = new int[8];
+
+		public TDIOState[] lastDIOState = new TDIOState[32];
+
+		public TDIOState[] newDIOState = new TDIOState[32];
+
+		public TDIOConfig[] diocfg = new TDIOConfig[32];
+
+		private readonly IntPtr HWND_BROADCAST = new IntPtr(65535);
+
+		private System.ComponentModel.IContainer components;
+
+		private StatusStrip statusStrip1;
+
+		private Button btnStartTest;
+
+		private System.Windows.Forms.Timer timer;
+
+		private Panel panel1;
+
+		private TabControl tabControl1;
+
+		private TabPage tabPageMeasurments;
+
+		private RichTextBox tbStatus;
+
+		private TabPage tabPageCmd;
+
+		private Button btTU;
+
+		private TextBox tbTULog;
+
+		private SplitContainer scCommand;
+
+		private TabPage tabPageLogs;
+
+		private Button btReadTSLog;
+
+		private Button btClearTSLog;
+
+		private Panel panel4;
+
+		private DataGridView dgLog;
+
+		private TabPage tabPageGraph;
+
+		private Button btLogExport;
+
+		private TabPage tabPageStat;
+
+		private Button btSync;
+
+		private Button btUSBCOM;
+
+		private Button btRstEnergy;
+
+		private Button btLog;
+
+		private ComboBox cbDevice;
+
+		private Button btUpdate;
+
+		private Panel panel5;
+
+		private Button btDevReset;
+
+		private Label lbTimeTU;
+
+		private NumericUpDown udTimeTU;
+
+		private RadioButton rbResetTU;
+
+		private RadioButton rbSetTU;
+
+		private TabPage tabPageInfo;
+
+		private DataGridView dgInfo;
+
+		private Button btCfg;
+
+		private TabPage tabPageDIO;
+
+		private DataGridView dgDIO;
+
+		private Button btAbout;
+
+		private TabPage tabPageEnergy;
+
+		private EnergyTab energyTab1;
+
+		private DiagnosticTab diagnosticTab1;
+
+		private NumericUpDown udTUDIOIndex;
+
+		private Label lbDIONr;
+
+		private GraphTab graphTab1;
+
+		private BindingSource LocaleBindingSource;
+
+		private ToolStripStatusLabel lStatus;
+
+		private Button btReadEventLog;
+
+		private DataGridViewTextBoxColumn clIndex;
+
+		private DataGridViewTextBoxColumn clType;
+
+		private DataGridViewTextBoxColumn clState;
+
+		private DataGridViewTextBoxColumn clQuality;
+
+		private DataGridViewTextBoxColumn clDescription;
+
+		private TabPage tabPageService;
+
+		private ServiceTab serviceTab;
+
+		private PictureBox imageServiceTab;
+
+		[DllImport("user32", EntryPoint = "RegisterWindowMessage")]
+		private static extern int RegisterWindowMessage(string message);
+
+		[DllImport("user32", EntryPoint = "PostMessage")]
+		private static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam);
+
+		[DllImport("winmm.dll", EntryPoint = "timeBeginPeriod")]
+		public static extern int TimeBeginPeriod(int uPeriod);
+
+		[DllImport("winmm.dll", EntryPoint = "timeEndPeriod")]
+		public static extern int TimeEndPeriod(int uPeriod);
+
+		/// <summary>
+		/// Maps bytes at index onto T using T's marshalled layout with no byte swapping. index +
+		/// Marshal.SizeOf(T) must stay within the array.
+		/// </summary>
+		public static T CreateStruct<T>(byte[] bytes, int index) where T : struct
+		{
+			return (T)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(bytes, index), typeof(T));
+		}
+
+		public void ReadEnergy()
+		{
+			byte[] array = new byte[256];
+			if (Device.softVer < 33816583u)
+			{
+				return;
+			}
+			array[0] = 1;
+			array[1] = 102;
+			array[2] = 0;
+			array[3] = 4;
+			if (!WriteModbus(array, 4))
+			{
+				OnFailure();
+				return;
+			}
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return;
+			}
+			bytesRead += count;
+			// Expected length is 84 bytes: four 20-byte energy records from offset 2 plus 2 CRC
+			// bytes. On any other length the previous energy values are kept.
+			if (count != 84)
+			{
+				return;
+			}
+			for (int i = 0; i < 4; i++)
+			{
+				energyTab1.energy[i] = CreateStruct<EnergyTab.TEnergy>(array, 2 + i * 5 * 4);
+			}
+		}
+
+		private void ReadStatistic()
+		{
+			bool flag = false;
+			bool flag2 = false;
+			bool flag3 = false;
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 160;
+			array[3] = 40;
+			array[4] = 0;
+			array[5] = 52;
+			// Requested register count grows with the features present: 52 base, +2 for the 32-bit
+			// ADC error counter, +1 for AuthBlockTime and +13 for the external device block
+			// (2+10+10+4 bytes). With all of them that is 68 registers, or 136 bytes, and the
+			// parse below must consume the same fields in the same order.
+			if ((Device.id == Device.PID.KP && Device.softVer >= 16844034) || Device.softVer >= 16908293 || Device.id == Device.PID.Panel)
+			{
+				flag = true;
+				array[5] += 2;
+			}
+			if (Device.softVer >= 33816583 || Device.id == Device.PID.Panel)
+			{
+				flag2 = true;
+				array[5]++;
+			}
+			if (Device.softVer >= 50331658 || Device.id == Device.PID.Panel)
+			{
+				flag3 = true;
+				array[5] += 13;
+			}
+			// array2 is sized from the final register count, so every field parsed below must fit
+			// in array[5] * 2 bytes.
+			byte[] array2 = new byte[array[5] * 2];
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return;
+			}
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return;
+			}
+			bytesRead += count;
+			// Each 16-bit register arrives big-endian and is swapped here so BitConverter can read
+			// it. Multi-register values are then read with the first register as the low word, so
+			// the device must send the least significant register first.
+			for (int i = 0; i < array2.Length / 2; i++)
+			{
+				array2[i * 2] = array[3 + i * 2 + 1];
+				array2[i * 2 + 1] = array[3 + i * 2];
+			}
+			int num = 0;
+			for (int j = 0; j < 4; j++)
+			{
+				diagnostic.RsRx[j] = BitConverter.ToUInt64(array2, num);
+				num += 8;
+			}
+			for (int k = 0; k < 4; k++)
+			{
+				diagnostic.RsTx[k] = BitConverter.ToUInt64(array2, num);
+				num += 8;
+			}
+			diagnostic.EthRx = BitConverter.ToUInt64(array2, num);
+			num += 8;
+			diagnostic.EthTx = BitConverter.ToUInt64(array2, num);
+			num += 8;
+			diagnostic.Uptime = BitConverter.ToUInt32(array2, num);
+			num += 4;
+			diagnostic.LastError = BitConverter.ToUInt32(array2, num);
+			num += 4;
+			diagnostic.DiCount = BitConverter.ToUInt32(array2, num);
+			num += 4;
+			diagnostic.DoCount = BitConverter.ToUInt32(array2, num);
+			num += 4;
+			diagnostic.ConvTimeAv = BitConverter.ToUInt16(array2, num);
+			num += 2;
+			diagnostic.ConvTimeMax = BitConverter.ToUInt16(array2, num);
+			num += 2;
+			diagnostic.MainCycleTimeAv = BitConverter.ToUInt16(array2, num);
+			num += 2;
+			diagnostic.MainCycleTimeMax = BitConverter.ToUInt16(array2, num);
+			num += 2;
+			if (flag)
+			{
+				diagnostic.AdcErrorCnt = BitConverter.ToUInt32(array2, num);
+				num += 4;
+			}
+			if (flag2)
+			{
+				diagnostic.AuthBlockTime = BitConverter.ToUInt16(array2, num);
+				num += 2;
+			}
+			if (flag3)
+			{
+				diagnostic.ExtDevCount = BitConverter.ToUInt16(array2, num);
+				num += 2;
+				for (int l = 0; l < 10; l++)
+				{
+					diagnostic.ExtDevType[l] = array2[num++];
+				}
+				for (int m = 0; m < 10; m++)
+				{
+					diagnostic.ExtDevStatus[m] = array2[num++];
+				}
+				diagnostic.ExtPollCycleTime = BitConverter.ToUInt32(array2, num);
+				num += 4;
+			}
+			else
+			{
+				diagnostic.ExtDevCount = 0;
+			}
+			if (graphTab1.GraphMode.type == GraphTab.GraphModeType.NetUsage && !(DateTime.Now.Subtract(stat_update).TotalMilliseconds < 1000.0))
+			{
+				stat_update = DateTime.Now;
+				graphTab1.UpdateNetData(diagnostic);
+			}
+		}
+
+		private void PrintDiagnostic()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string[] array = new string[13]
+			{
+				Locale.Diag.ErrADC,
+				Locale.Diag.ErrEth,
+				Locale.Diag.ErrRTC,
+				Locale.Diag.ErrBat,
+				Locale.Diag.ErrPass,
+				Locale.Diag.Err2Eth,
+				Locale.Diag.ErrSync,
+				Locale.Diag.ErrExtDev,
+				Locale.Diag.ErrExtTU,
+				Locale.Diag.ErrLink1,
+				Locale.Diag.ErrLink2,
+				Locale.Diag.ErrKSZ,
+				Locale.Diag.ErrMAX
+			};
+			string[] array2 = new string[12]
+			{
+				Locale.Brand.DeviceNameEnmv + "1-0-3",
+				Locale.Brand.DeviceNameEnmv + "1-4-3",
+				Locale.Brand.DeviceNameEnmv + "2",
+				Locale.Brand.DeviceNameEnmv + "1-16-3",
+				Locale.Brand.DeviceNameEnmv + "1-16-6",
+				Locale.Brand.DeviceNameEnmv + "1-24-0",
+				Locale.Brand.DeviceNameEnmv + "1-0-22",
+				Locale.Brand.DeviceNameEnmv + "1-6-3",
+				Locale.Brand.DeviceNameEnmv + "1-8x8",
+				Locale.Brand.DeviceNameEnmv + "1-8P-2T",
+				"ITS",
+				"ZNOI"
+			};
+			string[] array3 = new string[5]
+			{
+				"OK",
+				Locale.Diag.ExtNoAnswer,
+				Locale.Diag.ExtErrCRC,
+				Locale.Diag.ExtWrongAnswer,
+				Locale.Diag.ExtErrIdMismatch
+			};
+			stringBuilder.AppendLine();
+			// Uptime is in seconds. 10,000,000 ticks make one second.
+			TimeSpan timeSpan = new TimeSpan(diagnostic.Uptime * 10000000L);
+			stringBuilder.Append("UpTime:\t");
+			stringBuilder.Append(string.Format("{0}{1} ", timeSpan.Days, Locale.Units.Day));
+			stringBuilder.Append(string.Format("{0:00}{1} ", timeSpan.Hours, Locale.Units.Hour));
+			stringBuilder.Append(string.Format("{0:00}{1} ", timeSpan.Minutes, Locale.Units.Minute));
+			stringBuilder.Append(string.Format("{0:00}{1}\r\n", timeSpan.Seconds, Locale.Units.Second));
+			stringBuilder.AppendLine();
+			stringBuilder.Append(string.Format("{0,30}{1,30}\r\n", Locale.Diag.BytesRx, Locale.Diag.BytesTx));
+			stringBuilder.Append(string.Format("RS-485 1: \t {0,25:n0} \t {1,25:n0}\r\n", diagnostic.RsRx[0], diagnostic.RsTx[0]));
+			stringBuilder.Append(string.Format("RS-485 2: \t {0,25:n0} \t {1,25:n0}\r\n", diagnostic.RsRx[1], diagnostic.RsTx[1]));
+			stringBuilder.Append(string.Format("RS-485 3: \t {0,25:n0} \t {1,25:n0}\r\n", diagnostic.RsRx[2], diagnostic.RsTx[2]));
+			stringBuilder.Append(string.Format("Ethernet: \t {0,25:n0} \t {1,25:n0}\r\n", diagnostic.EthRx, diagnostic.EthTx));
+			// Slot 3 of the RS counters holds USB traffic.
+			stringBuilder.Append(string.Format("USB:      \t {0,25:n0} \t {1,25:n0}\r\n", diagnostic.RsRx[3], diagnostic.RsTx[3]));
+			stringBuilder.AppendLine();
+			stringBuilder.AppendFormat(string.Format("{0}:\t{1}\r\n", Locale.Diag.TSCount, diagnostic.DiCount));
+			stringBuilder.AppendFormat(string.Format("{0}:\t{1}\r\n", Locale.Diag.TUCount, diagnostic.DoCount));
+			stringBuilder.AppendLine();
+			// Conversion times arrive in tenths of a microsecond, so 125 means 12.5 µs.
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvAv + ":", (double)(int)diagnostic.ConvTimeAv / 10.0, Locale.Units.Microsecond));
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvMax + ":", (double)(int)diagnostic.ConvTimeMax / 10.0, Locale.Units.Microsecond));
+			// Main-cycle times are in 5 µs steps, so 40 means 200 µs.
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8}{2}\r\n", Locale.Diag.TimeMainAv + ":", diagnostic.MainCycleTimeAv * 5, Locale.Units.Microsecond));
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8}{2}\r\n", Locale.Diag.TimeMainMax + ":", diagnostic.MainCycleTimeMax * 5, Locale.Units.Microsecond));
+			stringBuilder.AppendLine();
+			if ((Device.id == Device.PID.KP && Device.softVer >= 16844034L) || Device.softVer >= 16908293L || Device.id == Device.PID.Panel)
+			{
+				stringBuilder.Append(string.Format("{0}:\t{1}\r\n", Locale.Diag.ADCErrCnt, diagnostic.AdcErrorCnt));
+				stringBuilder.AppendLine();
+			}
+			if (diagnostic.ExtDevCount != 0)
+			{
+				stringBuilder.AppendLine("Внешние устройства");
+				stringBuilder.AppendLine($"\t #{"Тип",20}{"Состояние",20}");
+				for (int i = 0; i < diagnostic.ExtDevCount; i++)
+				{
+					// Unknown type or status codes show as "?" instead of indexing past the name
+					// tables.
+					string value = ((diagnostic.ExtDevType[i] < array2.Length) ? array2[diagnostic.ExtDevType[i]] : "?");
+					string value2 = ((diagnostic.ExtDevStatus[i] < array3.Length) ? array3[diagnostic.ExtDevStatus[i]] : "?");
+					stringBuilder.AppendLine($"\t{i + 1,2}{value,20}{value2,20}");
+				}
+				// Poll cycle time is divided by 200 to get milliseconds, so 2000 means 10 ms.
+				stringBuilder.AppendLine($"\tЦикл опроса: {diagnostic.ExtPollCycleTime / 200} ms");
+				stringBuilder.AppendLine();
+			}
+			stringBuilder.AppendLine(Locale.Diag.Diagnostic + ":");
+			for (int j = 0; j < array.Length; j++)
+			{
+				// Bit j of the diagnostic word selects name j. Bits above 12 have no name and are
+				// ignored.
+				if ((modbusData.diagnostic & (1 << j)) == 0)
+				{
+					continue;
+				}
+				// For the password error (bit 4) the remaining block time is shown: AuthBlockTime
+				// * 262 / 1000 seconds, so 100 gives 26 s.
+				if (j == 4 && diagnostic.AuthBlockTime != 0)
+				{
+					stringBuilder.Append(string.Format("\t{0}. {1} {2}{3}\r\n", new object[4]
+					{
+						array[j],
+						Locale.Diag.AuthTimeout,
+						diagnostic.AuthBlockTime * 262 / 1000,
+						Locale.Units.Second
+					}));
+				}
+				else
+				{
+					stringBuilder.Append("\t" + array[j] + "\r\n");
+				}
+			}
+			if (modbusData.diagnostic == 0)
+			{
+				stringBuilder.AppendLine("\t" + Locale.Diag.ErrNone);
+			}
+			diagnosticTab1.tbStat.Text = stringBuilder.ToString();
+		}
+
+		private ENIPTestConfig Config => ENIPTestConfig.source;
+
+		public object PID { get; private set; }
+
+		public MainForm()
+		{
+			mainFormRef = this;
+			InitializeComponent();
+			LocaleBindingSource.DataSource = Locale.MainForm;
+			base.Icon = Resources.icon24;
+			graphTab1.modbusData = modbusData;
+			_ = Assembly.GetExecutingAssembly().GetName().Version;
+			Text = $"{Locale.Brand.ProgrammName} Rev.{Revision.revision}{((Revision.revmod == 0) ? "" : "+")}";
+			serviceTab.btWriteCoeff.Visible = false;
+			serviceTab.btWriteConst.Visible = false;
+			serviceTab.btWriteMAC.Visible = false;
+			serviceTab.btWriteSerial.Visible = false;
+			serviceTab.btWriteLoop.Visible = false;
+			DoubleBuffered = true;
+			// Buttons in this list are enabled and disabled together: off while polling or with no
+			// device, back on when idle.
+			buttons.Add(btTU);
+			buttons.Add(btReadTSLog);
+			buttons.Add(btClearTSLog);
+			buttons.Add(btReadEventLog);
+			buttons.Add(btSync);
+			buttons.Add(btUSBCOM);
+			buttons.Add(serviceTab.btWriteConst);
+			buttons.Add(serviceTab.btReadConst);
+			buttons.Add(btRstEnergy);
+			buttons.Add(btDevReset);
+			buttons.Add(serviceTab.btReadCoeff);
+			buttons.Add(serviceTab.btWriteCoeff);
+			buttons.Add(serviceTab.btWriteLoop);
+			buttons.Add(serviceTab.btLReadLoop);
+			buttons.Add(serviceTab.btReadMAC);
+			buttons.Add(serviceTab.btWriteMAC);
+			buttons.Add(serviceTab.btReadSerial);
+			buttons.Add(serviceTab.btWriteSerial);
+			buttons.Add(serviceTab.btLoopManualSet);
+			buttons.Add(serviceTab.btLoopManualReset);
+			dgDIO.Columns[1].HeaderText = Locale.DIOTable.HeadType;
+			dgDIO.Columns[2].HeaderText = Locale.DIOTable.HeadState;
+			dgDIO.Columns[3].HeaderText = Locale.DIOTable.HeadQuality;
+			dgDIO.Columns[4].HeaderText = Locale.DIOTable.HeadDescription;
+			for (int i = 0; i < 32; i++)
+			{
+				dgDIO.Rows.Add();
+				dgDIO.Rows[i].Cells[0].Value = (i + 1).ToString();
+				foreach (DataGridViewCell cell in dgDIO.Rows[i].Cells)
+				{
+					cell.Style.BackColor = (((i & 1) == 0) ? Color.FromArgb(220, 240, 255) : Color.FromArgb(255, 255, 255));
+				}
+			}
+			// DoubleBuffered is protected on DataGridView, so reflection is used to turn it on and
+			// reduce flicker during frequent cell updates.
+			typeof(DataGridView).InvokeMember("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.SetProperty, null, dgDIO, new object[1] { true });
+			typeof(DataGridView).InvokeMember("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.SetProperty, null, dgLog, new object[1] { true });
+			typeof(DataGridView).InvokeMember("DoubleBuffered", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.SetProperty, null, dgInfo, new object[1] { true });
+			// Defaults to the newest ENIP2M layout so the first render, before any device is read,
+			// shows every section.
+			Device.id = Device.PID.ENIP2M;
+			Device.softVer = 50331658u;
+			PrintData();
+			PrintDiagnostic();
+		}
+
+		private void DgTSSortCompare(object sender, DataGridViewSortCompareEventArgs e)
+		{
+			if (e.Column.Name == "clNr")
+			{
+				e.SortResult = int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString());
+			}
+			else if (e.Column.Name == "clEvent")
+			{
+				string text = e.CellValue1.ToString();
+				string text2 = e.CellValue2.ToString();
+				// Event cells read "DIO<n> -> ...". The number between the 3-character prefix and
+				// the first space is compared numerically, so "DIO12 -> ON" gives 12.
+				text = text.Substring(3, text.IndexOf(' ') - 3);
+				text2 = text2.Substring(3, text2.IndexOf(' ') - 3);
+				int num = int.Parse(text);
+				int num2 = int.Parse(text2);
+				e.SortResult = num - num2;
+				if (e.SortResult == 0)
+				{
+					// Ties are broken by row number, swapped for descending order, so equal rows
+					// keep ascending numbering either way.
+					if (dgLog.SortOrder == SortOrder.Ascending)
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString());
+					}
+					else
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString());
+					}
+				}
+			}
+			else if (e.Column.Name == "clTime")
+			{
+				string text3 = dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString();
+				string text4 = dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString();
+				// Time cells end in ":mmm". The last 3 characters are the milliseconds, and the
+				// last 4 are removed before parsing the date.
+				int num3 = int.Parse(text3.Substring(text3.Length - 3));
+				int num4 = int.Parse(text4.Substring(text4.Length - 3));
+				text3 = text3.Substring(0, text3.Length - 4);
+				text4 = text4.Substring(0, text4.Length - 4);
+				DateTime dateTime = DateTime.Parse(text3).AddMilliseconds(num3);
+				DateTime dateTime2 = DateTime.Parse(text4).AddMilliseconds(num4);
+				e.SortResult = DateTime.Compare(dateTime, dateTime2);
+			}
+			else
+			{
+				e.SortResult = string.Compare(e.CellValue1.ToString(), e.CellValue2.ToString());
+				if (e.SortResult == 0)
+				{
+					if (dgLog.SortOrder == SortOrder.Ascending)
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString());
+					}
+					else
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString());
+					}
+				}
+			}
+			e.Handled = true;
+		}
+
+		private void DgEventSortCompare(object sender, DataGridViewSortCompareEventArgs e)
+		{
+			if (e.Column.Name == "clNr")
+			{
+				e.SortResult = int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString());
+			}
+			else if (e.Column.Name == "clTime")
+			{
+				DateTime t = DateTime.Parse(dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString());
+				DateTime t2 = DateTime.Parse(dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString());
+				e.SortResult = DateTime.Compare(t, t2);
+			}
+			else
+			{
+				e.SortResult = string.Compare(e.CellValue1.ToString(), e.CellValue2.ToString());
+				if (e.SortResult == 0)
+				{
+					if (dgLog.SortOrder == SortOrder.Ascending)
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString());
+					}
+					else
+					{
+						e.SortResult = int.Parse(dgLog.Rows[e.RowIndex2].Cells[0].Value.ToString()) - int.Parse(dgLog.Rows[e.RowIndex1].Cells[0].Value.ToString());
+					}
+				}
+			}
+			e.Handled = true;
+		}
+
+		public void UpdateDeviceInfo()
+		{
+			DataTable dataTable = new DataTable();
+			if (Device.Infos == null || Device.Infos.Length == 0)
+			{
+				dataTable.Columns.Clear();
+				dataTable.Columns.Add("error");
+				dataTable.Rows.Add(Locale.Errors.NoInfo);
+				dgInfo.DataSource = dataTable;
+				return;
+			}
+			if (Device.InfoTables == null || Device.InfoTables.Length == 0)
+			{
+				return;
+			}
+			dataTable = Device.InfoTables[selectedDevice];
+			// A table with fewer than 2 rows leaves the grid and the device identity unchanged.
+			if (dataTable.Rows.Count < 2)
+			{
+				return;
+			}
+			Device.id = Device.IDs[selectedDevice];
+			dgInfo.DataSource = dataTable;
+			Device.EnipInfo enipInfo = Device.Infos[selectedDevice];
+			// The software version arrives byte-reversed and is swapped before the numeric
+			// firmware comparisons.
+			byte[] bytes = BitConverter.GetBytes(enipInfo.softVersion);
+			Array.Reverse(bytes);
+			uint num = BitConverter.ToUInt32(bytes, 0);
+			// Older firmware takes no duration or open/close choice, so the controls are locked at
+			// close and 2 s.
+			if (num < 16777219u && Device.id != Device.PID.Panel)
+			{
+				udTimeTU.Enabled = false;
+				lbTimeTU.Enabled = false;
+				rbSetTU.Enabled = false;
+				rbResetTU.Enabled = false;
+				rbSetTU.Checked = true;
+				udTimeTU.Value = 2m;
+			}
+			else
+			{
+				udTimeTU.Enabled = true;
+				lbTimeTU.Enabled = true;
+				rbSetTU.Enabled = true;
+				rbResetTU.Enabled = true;
+			}
+			Device.softVer = num;
+			Device.serial = enipInfo.serial;
+		}
+
+		public void OpenDevice()
+		{
+			try
+			{
+				// Any previous connection is closed first. Errors there are ignored because
+				// nothing may be open yet.
+				Device.Close();
+			}
+			catch
+			{
+			}
+			string path;
+			if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				path = cbDevice.Text;
+			}
+			else
+			{
+				if (Device.Paths == null || Device.Paths.Length == 0)
+				{
+					throw new Exception(Locale.Errors.ConnectFiled);
+				}
+				path = Device.Paths[selectedDevice];
+			}
+			// Only a fresh connect, when errorCount is 0, broadcasts the claim message. It carries
+			// this process ID and a hash of the path so another instance polling the same path
+			// stops (see WndProc). The 100 ms pause lets it release the port. Reconnects after
+			// failures skip this.
+			if (errorCount == 0)
+			{
+				int hashCode = NativeMethods.GetHashCode32(path);
+				PostMessage(HWND_BROADCAST, WM_ES_FREE_CONNECTION, new IntPtr(PROCESS_ID), new IntPtr(hashCode));
+				Thread.Sleep(100);
+			}
+			if (!Device.Open(path))
+			{
+				throw new Exception(Locale.Errors.ConnectFiled);
+			}
+			// Stores the hash of the lower-cased path, which WndProc compares against claims from
+			// other processes.
+			deviceHash = NativeMethods.GetHashCode32(path.ToLower());
+			UpdateDeviceInfo();
+			Program.SetStatus(Locale.MainForm.StatusConnected);
+		}
+
+		public void CloseDevice()
+		{
+			Device.Close();
+			Program.SetStatus(Locale.MainForm.StatusDisconnected);
+		}
+
+		private void CbDevice_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			selectedDevice = cbDevice.SelectedIndex;
+			UpdateDeviceInfo();
+		}
+
+		public bool ReadModbus(byte[] bytes, out int count)
+		{
+			return Device.ReadModbus(bytes, out count);
+		}
+
+		public bool WriteModbus(byte[] bytes, int count)
+		{
+			return Device.WriteModbus(bytes, count);
+		}
+
+		/// <summary>
+		/// Throws on every failure with a localized message. Callers close the device and report
+		/// it. Runs the full status-check, password-write, status-check sequence on each call.
+		/// </summary>
+		public void Authorize()
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 158;
+			array[3] = 40;
+			array[4] = 0;
+			array[5] = 1;
+			if (!WriteModbus(array, 6))
+			{
+				throw new Exception(Locale.Errors.AuthSendFiled);
+			}
+			if (!ReadModbus(array, out var count))
+			{
+				throw new Exception(Locale.Errors.AuthAnsFiled);
+			}
+			// A 5-byte reply is an exception frame. An exception to this status read means the
+			// device has no authorization, so success is assumed.
+			if (count == 5)
+			{
+				if (array[0] == 1 && (array[1] & 0x80) == 128)
+				{
+					return;
+				}
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 5).Replace("-", " "));
+			}
+			bool flag = true;
+			// A 7-byte reply is address, function, byte count 2, a two-byte value and CRC. Value 1
+			// means already authorized; any other value goes on to send the password.
+			if (count == 7 && array[0] == 1 && array[2] == 2 && array[3] == 0)
+			{
+				if (array[4] == 1)
+				{
+					return;
+				}
+				flag = false;
+			}
+			if (flag)
+			{
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+			}
+			array[0] = 1;
+			array[1] = 101;
+			array[2] = 158;
+			array[3] = 40;
+			array[4] = 0;
+			array[5] = 17;
+			array[6] = 34;
+			array[7] = 0;
+			// The payload is 34 bytes (17 registers): a zero byte, the password length, then 32
+			// bytes of password padded with zeros. Only the first 32 characters are sent, each
+			// truncated to its low byte.
+			array[8] = (byte)Config.pass.Length;
+			for (int i = 0; i < 32; i++)
+			{
+				if (i < Config.pass.Length)
+				{
+					array[9 + i] = (byte)Config.pass[i];
+				}
+				else
+				{
+					array[9 + i] = 0;
+				}
+			}
+			if (!WriteModbus(array, 41))
+			{
+				throw new Exception(Locale.Errors.AuthSendFiled);
+			}
+			if (!ReadModbus(array, out count))
+			{
+				throw new Exception(Locale.Errors.AuthAnsFiled);
+			}
+			flag = true;
+			// The write is accepted only when the 8-byte reply echoes the address, function, start
+			// register and register count.
+			if (count == 8 && array[0] == 1 && array[1] == 101 && array[2] == 158 && array[3] == 40 && array[4] == 0 && array[5] == 17)
+			{
+				flag = false;
+			}
+			if (flag)
+			{
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+			}
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 158;
+			array[3] = 40;
+			array[4] = 0;
+			array[5] = 1;
+			if (!WriteModbus(array, 6))
+			{
+				throw new Exception(Locale.Errors.AuthSendFiled);
+			}
+			if (!ReadModbus(array, out count))
+			{
+				throw new Exception(Locale.Errors.AuthAnsFiled);
+			}
+			// The status is read again. 1 is success, 255 means authorization is blocked, and any
+			// other value means the password was rejected.
+			if (count == 7 && array[0] == 1 && array[2] == 2 && array[3] == 0)
+			{
+				if (array[4] == 1)
+				{
+					return;
+				}
+				if (array[4] == byte.MaxValue)
+				{
+					throw new Exception(Locale.Errors.AuthBlocked);
+				}
+				throw new Exception(Locale.Errors.AuthBadPass);
+			}
+			throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+		}
+
+		private void ScanDevices()
+		{
+			Cursor = Cursors.WaitCursor;
+			cbDevice.Items.Clear();
+			cbDevice.Refresh();
+			dgInfo.DataSource = null;
+			string[] array;
+			if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				// Fixed-address TCP probes the one configured address. The command buttons are
+				// enabled only if it answers.
+				array = Device.tcpTransport.UpdateSingleDevice(Config.ip);
+				foreach (Button button in buttons)
+				{
+					button.Enabled = array != null;
+				}
+				cbDevice.Text = Config.ip;
+				selectedDevice = 0;
+			}
+			else
+			{
+				array = Device.UpdateDeviceList();
+				if (array != null)
+				{
+					cbDevice.Items.AddRange(array);
+				}
+				// With nothing found, a placeholder line explains why, so SelectedIndex = 0 below
+				// always has an item to select.
+				if (cbDevice.Items.Count == 0)
+				{
+					if (Config.connect == ConnectType.COM)
+					{
+						if (Device.comTransport.error != "")
+						{
+							cbDevice.Items.Add(Device.comTransport.error);
+						}
+						else
+						{
+							cbDevice.Items.Add($"{Config.com}-{Config.comSpeed}-{Config.modbusAddr} {Locale.Errors.DevicesNotFount}");
+						}
+					}
+					else if (Config.connect == ConnectType.USB && !Device.usbTransport.CheckMutex("ESGLOBALUSBMUTEX"))
+					{
+						cbDevice.Items.Add(Locale.Errors.UsbBlocked);
+					}
+					else
+					{
+						cbDevice.Items.Add(Locale.Errors.DevicesNotFount);
+					}
+					cbDevice.Enabled = false;
+					btnStartTest.Enabled = false;
+					foreach (Button button2 in buttons)
+					{
+						button2.Enabled = false;
+					}
+				}
+				else
+				{
+					if (Config.connect != ConnectType.COM)
+					{
+						cbDevice.Enabled = true;
+					}
+					btnStartTest.Enabled = true;
+					foreach (Button button3 in buttons)
+					{
+						button3.Enabled = true;
+					}
+				}
+				cbDevice.SelectedIndex = 0;
+			}
+			btUpdate.Enabled = true;
+			Cursor = Cursors.Default;
+		}
+
+		private void OnFailure()
+		{
+			// After 3 consecutive failures polling stops. errorCount is reset on each successful
+			// meter read, so only consecutive failures count. Every failure tries to reopen, and
+			// any exception from the reopen is dropped.
+			errorCount++;
+			sumErrorCount++;
+			if (errorCount >= 3)
+			{
+				started = false;
+			}
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		private void GetAngleType()
+		{
+			Device.angle_type = 0;
+			if (Device.softVer < 33554438 && Device.id != Device.PID.Panel)
+			{
+				return;
+			}
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 158;
+			array[3] = 67;
+			array[4] = 0;
+			array[5] = 1;
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return;
+			}
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return;
+			}
+			// Only a 7-byte single-register reply updates angle_type. Otherwise it stays 0, which
+			// PrintData shows as cos. 1 shows as tg and 2 as φ.
+			if (count != 7)
+			{
+				return;
+			}
+			Device.angle_type = array[4];
+		}
+
+		private double GetAngleFromABC(float a, float b, float c)
+		{
+			if (a == 0f || b == 0f)
+			{
+				return 0.0;
+			}
+			// Law of cosines gives the angle opposite side c in radians. Sides 3, 4, 5 give cos 0,
+			// which is π/2. Zero sides, or sides that cannot form a triangle (|cos| > 1), return
+			// 0.
+			double num = (double)(a * a + b * b - c * c) / (2f * a * b);
+			if (num > 1.0 || num < -1.0)
+			{
+				return 0.0;
+			}
+			return Math.Acos(num);
+		}
+
+		private double GetAngleFromPQ(float P, float Q)
+		{
+			// Returns the direction of (P, Q) in degrees, 0..360 counterclockwise from the +P
+			// axis. Vector.AngleBetween gives -180..180, so negative results get 360 added.
+			Vector vector = new Vector(1.0, 0.0);
+			Vector vector2 = new Vector(P, Q);
+			double num = Vector.AngleBetween(vector, vector2);
+			if (num < 0.0)
+			{
+				num += 360.0;
+			}
+			return num;
+		}
+
+		private string GetDioName(int index)
+		{
+			if (diocfg[index].control.enabled == 0)
+			{
+				return "Disabled";
+			}
+			string text;
+			switch (diocfg[index].control.id)
+			{
+			case DIO.TDIOID.idTU:
+			{
+				text = "TU ";
+				TTUConfig tu = diocfg[index].tu;
+				// Odd indexTU is the OFF half of a pair.
+				text += (((tu.indexTU & 1) != 0) ? "OFF" : "ON");
+				// Mode -1 is the synthesized legacy layout. The TU number comes from how many
+				// enabled TU entries come before this one, halved, since they form on/off pairs.
+				// Index 5 with 5 earlier TU entries shows as TU 3.
+				if (tu.mode == -1)
+				{
+					int num = 0;
+					for (int i = 0; i < 32; i++)
+					{
+						if (diocfg[i].control.enabled != 0 && diocfg[i].control.id == DIO.TDIOID.idTU)
+						{
+							if (i == index)
+							{
+								break;
+							}
+							num++;
+						}
+					}
+					return text + (num / 2 + 1);
+				}
+				switch (tu.mode)
+				{
+				case 0:
+					text = $"Ext{tu.extDevIndex + 1} TU{tu.indexTU + 1}";
+					break;
+				case 1:
+					text = $"Int TU{tu.indexTU + 1}";
+					break;
+				case 2:
+					text = $"Virtual TU{tu.indexTU + 1}";
+					break;
+				}
+				if (diocfg[index].tu.autoTU != 0)
+				{
+					text += " +Logic";
+				}
+				return text;
+			}
+			case DIO.TDIOID.idTS:
+				if (diocfg[index].ts.hw != 0)
+				{
+					text = "HW TS" + (diocfg[index].ts.hw_ts + 1);
+					// Power type 0 is DC, -1 has no suffix, and any other value is AC.
+					switch (diocfg[index].ts.power_type)
+					{
+					case 0:
+						text += " DC";
+						break;
+					default:
+						text += " AC";
+						break;
+					case -1:
+						break;
+					}
+					if (diocfg[index].ts.invert != 0)
+					{
+						text += " (Invert)";
+					}
+				}
+				else if (diocfg[index].ts.extDevIndex == -1)
+				{
+					text = "ExtTS" + (diocfg[index].ts.extTSIndex + 1) + "/GOOSE";
+				}
+				else
+				{
+					text = "Ext" + (diocfg[index].ts.extDevIndex + 1) + " TS" + (diocfg[index].ts.extTSIndex + 1);
+				}
+				return text;
+			case DIO.TDIOID.idSetpoint:
+			{
+				int sourse = diocfg[index].sp.sourse;
+				string text2;
+				string text3;
+				if (sourse == -1)
+				{
+					text2 = "";
+					text3 = "";
+				}
+				else
+				{
+					// Panel sources are offset by 32. Otherwise 144..153 are external values
+					// Ext1..Ext10, values above 153 are invalid, and 72..143 reuse the names of
+					// 0..71.
+					if (Device.id == Device.PID.Panel)
+					{
+						sourse -= 32;
+						text2 = ((sourse >= 0 && sourse < DIO.DIOMethods.spSource.Length) ? (" " + DIO.DIOMethods.spSource[sourse]) : " ERROR");
+					}
+					else if (sourse > 153)
+					{
+						text2 = " ERROR";
+					}
+					else if (sourse > 143)
+					{
+						text2 = $" Ext{sourse - 143}";
+					}
+					else
+					{
+						if (sourse > 71)
+						{
+							sourse -= 72;
+						}
+						text2 = " " + DIO.DIOMethods.spSource[sourse];
+					}
+					string[] array = new string[4] { "min", "max", "out", "in" };
+					if (diocfg[index].sp.mode > 3)
+					{
+						text3 = " ERROR";
+					}
+					else
+					{
+						text3 = " " + array[diocfg[index].sp.mode];
+					}
+				}
+				return "Setpoint" + text2 + text3;
+			}
+			case DIO.TDIOID.idGOOSE:
+				return "GOOSE";
+			case DIO.TDIOID.idLogic:
+				return "Logic";
+			case DIO.TDIOID.idDiagnostic:
+				return "Diagnostic";
+			default:
+				return "ERROR";
+			}
+		}
+
+		private bool ReadMeters()
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 62;
+			array[3] = 128;
+			array[4] = 0;
+			array[5] = 92;
+			// Non-KP devices with older firmware are read with standard function 3 from register
+			// 0, keeping the same register count.
+			if (Device.id != Device.PID.KP && Device.softVer < 16777219)
+			{
+				array[1] = 3;
+				array[2] = 0;
+				array[3] = 0;
+			}
+			if (Device.softVer >= 50331658)
+			{
+				array[5] = 112;
+			}
+			app_log.add_record("Request data, begin...");
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return false;
+			}
+			app_log.add_record("Request sent. Wait answer...");
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return false;
+			}
+			app_log.add_record("Answer received, " + count + " b");
+			bytesRead += count;
+			errorCount = 0;
+			// Clears the top bit of the register at bytes 163..164 before it is read as a scale
+			// factor.
+			array[164] &= 127;
+			double num = Modbus.ToUshort(array, 159);
+			double num2 = Modbus.ToUshort(array, 161);
+			double num3 = Modbus.ToUshort(array, 163);
+			double num4 = Modbus.ToUshort(array, 165);
+			double num5;
+			if (coeffs.U == 0f || coeffs.I == 0f || coeffs.P == 0f)
+			{
+				num5 = num2 * num / 1000.0 * (num3 * num4 / 100.0);
+				num = num * num3 / 1000.0;
+				num2 = num2 * num4 / 1000000.0;
+			}
+			else
+			{
+				num = coeffs.U;
+				num2 = coeffs.I;
+				num5 = coeffs.P;
+			}
+			Device.K_W = num3 * num4 / 100.0 / 1000.0;
+			modbusData.Ua = Modbus.ToFloat(array, 3, num, signed: false);
+			modbusData.Ub = Modbus.ToFloat(array, 5, num, signed: false);
+			modbusData.Uc = Modbus.ToFloat(array, 7, num, signed: false);
+			modbusData.U = Modbus.ToFloat(array, 9, num, signed: false);
+			modbusData.Uab = Modbus.ToFloat(array, 11, num, signed: false);
+			modbusData.Ubc = Modbus.ToFloat(array, 13, num, signed: false);
+			modbusData.Uca = Modbus.ToFloat(array, 15, num, signed: false);
+			modbusData.Ul = Modbus.ToFloat(array, 17, num, signed: false);
+			modbusData.Ia = Modbus.ToFloat(array, 19, num2, signed: false);
+			modbusData.Ib = Modbus.ToFloat(array, 21, num2, signed: false);
+			modbusData.Ic = Modbus.ToFloat(array, 23, num2, signed: false);
+			modbusData.I = Modbus.ToFloat(array, 25, num2, signed: false);
+			modbusData.Pa = Modbus.ToFloat(array, 27, num5, signed: true);
+			modbusData.Pb = Modbus.ToFloat(array, 29, num5, signed: true);
+			modbusData.Pc = Modbus.ToFloat(array, 31, num5, signed: true);
+			modbusData.P = Modbus.ToFloat(array, 33, num5, signed: true);
+			modbusData.Qa = Modbus.ToFloat(array, 35, num5, signed: true);
+			modbusData.Qb = Modbus.ToFloat(array, 37, num5, signed: true);
+			modbusData.Qc = Modbus.ToFloat(array, 39, num5, signed: true);
+			modbusData.Q = Modbus.ToFloat(array, 41, num5, signed: true);
+			modbusData.Sa = Modbus.ToFloat(array, 43, num5, signed: false);
+			modbusData.Sb = Modbus.ToFloat(array, 45, num5, signed: false);
+			modbusData.Sc = Modbus.ToFloat(array, 47, num5, signed: false);
+			modbusData.S = Modbus.ToFloat(array, 49, num5, signed: false);
+			modbusData.Ua1 = Modbus.ToFloat(array, 51, num, signed: false);
+			modbusData.Ub1 = Modbus.ToFloat(array, 53, num, signed: false);
+			modbusData.Uc1 = Modbus.ToFloat(array, 55, num, signed: false);
+			modbusData.U1 = Modbus.ToFloat(array, 57, num, signed: false);
+			modbusData.Uab1 = Modbus.ToFloat(array, 59, num, signed: false);
+			modbusData.Ubc1 = Modbus.ToFloat(array, 61, num, signed: false);
+			modbusData.Uca1 = Modbus.ToFloat(array, 63, num, signed: false);
+			modbusData.Ul1 = Modbus.ToFloat(array, 65, num, signed: false);
+			modbusData.Ia1 = Modbus.ToFloat(array, 67, num2, signed: false);
+			modbusData.Ib1 = Modbus.ToFloat(array, 69, num2, signed: false);
+			modbusData.Ic1 = Modbus.ToFloat(array, 71, num2, signed: false);
+			modbusData.I1 = Modbus.ToFloat(array, 73, num2, signed: false);
+			modbusData.Pa1 = Modbus.ToFloat(array, 75, num5, signed: true);
+			modbusData.Pb1 = Modbus.ToFloat(array, 77, num5, signed: true);
+			modbusData.Pc1 = Modbus.ToFloat(array, 79, num5, signed: true);
+			modbusData.P1 = Modbus.ToFloat(array, 81, num5, signed: true);
+			modbusData.Qa1 = Modbus.ToFloat(array, 83, num5, signed: true);
+			modbusData.Qb1 = Modbus.ToFloat(array, 85, num5, signed: true);
+			modbusData.Qc1 = Modbus.ToFloat(array, 87, num5, signed: true);
+			modbusData.Q1 = Modbus.ToFloat(array, 89, num5, signed: true);
+			modbusData.Sa1 = Modbus.ToFloat(array, 91, num5, signed: false);
+			modbusData.Sb1 = Modbus.ToFloat(array, 93, num5, signed: false);
+			modbusData.Sc1 = Modbus.ToFloat(array, 95, num5, signed: false);
+			modbusData.S1 = Modbus.ToFloat(array, 97, num5, signed: false);
+			double num6 = 0.001;
+			bool signed = true;
+			// Angle type 2 sends an unsigned angle in hundredths. Types 0 and 1 send a signed
+			// value in thousandths.
+			if (Device.angle_type == 2)
+			{
+				num6 = 0.01;
+				signed = false;
+			}
+			modbusData.cosa = Modbus.ToFloat(array, 99, num6, signed);
+			modbusData.cosb = Modbus.ToFloat(array, 101, num6, signed);
+			modbusData.cosc = Modbus.ToFloat(array, 103, num6, signed);
+			modbusData.cos = Modbus.ToFloat(array, 105, num6, signed);
+			float num7 = Modbus.ToFloat(array, 107, 0.001, signed: false);
+			// A frequency between 4 and 6 is taken as being 10 times too small and is multiplied
+			// by 10, so 5.0 becomes 50.0.
+			if (num7 >= 4f && num7 < 6f)
+			{
+				num7 *= 10f;
+			}
+			modbusData.F = num7;
+			modbusData.Uz = Modbus.ToFloat(array, 109, num, signed: false);
+			modbusData.Up = Modbus.ToFloat(array, 111, num, signed: false);
+			modbusData.Un = Modbus.ToFloat(array, 113, num, signed: false);
+			modbusData.KuU = Modbus.ToFloat(array, 115, 0.001, signed: false);
+			modbusData.KdU = Modbus.ToFloat(array, 117, 0.001, signed: false);
+			modbusData.Iz = Modbus.ToFloat(array, 119, num2, signed: false);
+			modbusData.Ip = Modbus.ToFloat(array, 121, num2, signed: false);
+			modbusData.In = Modbus.ToFloat(array, 123, num2, signed: false);
+			modbusData.KuI = Modbus.ToFloat(array, 125, 0.001, signed: false);
+			modbusData.KdI = Modbus.ToFloat(array, 127, 0.001, signed: false);
+			modbusData.THD = Modbus.ToFloat(array, 129, 0.001, signed: true);
+			if (Device.softVer >= 33816583)
+			{
+				modbusData.P0 = Modbus.ToFloat(array, 179, num5, signed: true);
+				modbusData.Q0 = Modbus.ToFloat(array, 183, num5, signed: true);
+			}
+			else
+			{
+				modbusData.P0 = 0f;
+				modbusData.Q0 = 0f;
+			}
+			modbusData.WPp = Modbus.ToDouble(array, 131, Device.K_W, signed: false);
+			modbusData.WPm = Modbus.ToDouble(array, 135, Device.K_W, signed: false);
+			modbusData.WQp = Modbus.ToDouble(array, 139, Device.K_W, signed: false);
+			modbusData.WQm = Modbus.ToDouble(array, 143, Device.K_W, signed: false);
+			modbusData.DIO = Modbus.ToUint(array, 147);
+			modbusData.time = Modbus.ToUint(array, 151);
+			modbusData.ms = Modbus.ToUshort(array, 155);
+			modbusData.T = Modbus.ToFloat(array, 157, 0.1, signed: true);
+			modbusData.E_Ua = Modbus.ToFloat(array, 171, 0.01, signed: false);
+			modbusData.E_Ub = Modbus.ToFloat(array, 173, 0.01, signed: false);
+			modbusData.E_Uc = Modbus.ToFloat(array, 175, 0.01, signed: false);
+			modbusData.E_I0 = Modbus.ToFloat(array, 177, 0.0002, signed: false);
+			modbusData.diagnostic = Modbus.ToUshort(array, 181);
+			modbusData.reserv = 0f;
+			// Newer firmware appends ten floats from byte 187. That is 40 bytes, or 20 registers,
+			// which is why the request grows from 92 to 112 registers. Older devices get NaN, and
+			// PrintData shows NaN as "-".
+			if (Device.softVer >= 50331658)
+			{
+				int index = 187;
+				modbusData.Ext1 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext2 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext3 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext4 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext5 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext6 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext7 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext8 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext9 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext10 = Modbus.RawFloat(array, ref index);
+			}
+			else
+			{
+				modbusData.Ext1 = float.NaN;
+				modbusData.Ext2 = float.NaN;
+				modbusData.Ext3 = float.NaN;
+				modbusData.Ext4 = float.NaN;
+				modbusData.Ext5 = float.NaN;
+				modbusData.Ext6 = float.NaN;
+				modbusData.Ext7 = float.NaN;
+				modbusData.Ext8 = float.NaN;
+				modbusData.Ext9 = float.NaN;
+				modbusData.Ext10 = float.NaN;
+			}
+			return true;
+		}
+
+		private bool ReadMetersPanel()
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 66;
+			array[3] = 104;
+			array[4] = 0;
+			array[5] = 124;
+			app_log.add_record("Request data, begin...");
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return false;
+			}
+			app_log.add_record("Request sent. Wait answer...");
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return false;
+			}
+			app_log.add_record("Answer received, " + count + " b");
+			bytesRead += count;
+			errorCount = 0;
+			// errorCount has already been reset, so a wrong-length reply is treated as "no new
+			// data" rather than as a link failure. The expected length is 3 header bytes, 248 data
+			// bytes (124 registers) and 2 CRC bytes.
+			if (count != 253)
+			{
+				return false;
+			}
+			int num = 3;
+			Modbus.Data data = modbusData;
+			Modbus.RawFloat(array, ref num);
+			Modbus.RawFloat(array, ref num);
+			ushort num2 = Modbus.ToUshort(array, num);
+			num += 2;
+			// Panel values arrive already scaled, so unity coefficients keep ReadMeters-style
+			// scaling out and leave only the unit codes in use.
+			coeffs.U = 1f;
+			coeffs.I = 1f;
+			coeffs.P = 1f;
+			coeffs.UUnit = (ushort)(num2 & 0xF);
+			coeffs.IUnit = (ushort)((num2 >> 4) & 0xF);
+			coeffs.PUnit = (ushort)((num2 >> 8) & 0xF);
+			Device.K_W = 0.1;
+			// Skips the reserved word after the unit word.
+			num += 2;
+			data.DIO = Modbus.ToUint(array, num);
+			num += 4;
+			ulong num3 = Modbus.ToUint(array, num);
+			num += 4;
+			for (int i = 0; i < 32; i++)
+			{
+				newDIOState[i].quality = (((num3 & (1uL << i)) != 0) ? 1 : 0);
+			}
+			data.time = Modbus.ToUint(array, num);
+			num += 4;
+			data.ms = Modbus.ToUshort(array, num);
+			num += 2;
+			data.T = Modbus.ToFloat(array, num, 0.1, signed: true);
+			num += 2;
+			data.Ua = Modbus.RawFloat(array, ref num);
+			data.Ub = Modbus.RawFloat(array, ref num);
+			data.Uc = Modbus.RawFloat(array, ref num);
+			// The Panel sends only per-phase values, so averages, sums, apparent power and the cos
+			// values are derived here from the first-harmonic values.
+			data.U = (data.Ua + data.Ub + data.Uc) / 3f;
+			data.Uab = Modbus.RawFloat(array, ref num);
+			data.Ubc = Modbus.RawFloat(array, ref num);
+			data.Uca = Modbus.RawFloat(array, ref num);
+			data.Ul = (data.Uab + data.Ubc + data.Uca) / 3f;
+			data.Ia = Modbus.RawFloat(array, ref num);
+			data.Ib = Modbus.RawFloat(array, ref num);
+			data.Ic = Modbus.RawFloat(array, ref num);
+			data.I = (data.Ia + data.Ib + data.Ic) / 3f;
+			data.Pa = Modbus.RawFloat(array, ref num);
+			data.Pb = Modbus.RawFloat(array, ref num);
+			data.Pc = Modbus.RawFloat(array, ref num);
+			data.P = data.Pa + data.Pb + data.Pc;
+			data.Qa = Modbus.RawFloat(array, ref num);
+			data.Qb = Modbus.RawFloat(array, ref num);
+			data.Qc = Modbus.RawFloat(array, ref num);
+			data.Q = data.Qa + data.Qb + data.Qc;
+			data.Sa = (float)Math.Sqrt(data.Pa * data.Pa + data.Qa * data.Qa);
+			data.Sb = (float)Math.Sqrt(data.Pb * data.Pb + data.Qb * data.Qb);
+			data.Sc = (float)Math.Sqrt(data.Pc * data.Pc + data.Qc * data.Qc);
+			data.S = data.Sa + data.Sb + data.Sc;
+			data.Ua1 = Modbus.RawFloat(array, ref num);
+			data.Ub1 = Modbus.RawFloat(array, ref num);
+			data.Uc1 = Modbus.RawFloat(array, ref num);
+			data.U1 = (data.Ua1 + data.Ub1 + data.Uc1) / 3f;
+			data.Uab1 = Modbus.RawFloat(array, ref num);
+			data.Ubc1 = Modbus.RawFloat(array, ref num);
+			data.Uca1 = Modbus.RawFloat(array, ref num);
+			data.Ul1 = (data.Uab1 + data.Ubc1 + data.Uca1) / 3f;
+			data.Ia1 = Modbus.RawFloat(array, ref num);
+			data.Ib1 = Modbus.RawFloat(array, ref num);
+			data.Ic1 = Modbus.RawFloat(array, ref num);
+			data.I1 = (data.Ia1 + data.Ib1 + data.Ic1) / 3f;
+			data.Pa1 = Modbus.RawFloat(array, ref num);
+			data.Pb1 = Modbus.RawFloat(array, ref num);
+			data.Pc1 = Modbus.RawFloat(array, ref num);
+			data.P1 = data.Pa1 + data.Pb1 + data.Pc1;
+			data.Qa1 = Modbus.RawFloat(array, ref num);
+			data.Qb1 = Modbus.RawFloat(array, ref num);
+			data.Qc1 = Modbus.RawFloat(array, ref num);
+			data.Q1 = data.Qa1 + data.Qb1 + data.Qc1;
+			data.Sa1 = (float)Math.Sqrt(data.Pa1 * data.Pa1 + data.Qa1 * data.Qa1);
+			data.Sb1 = (float)Math.Sqrt(data.Pb1 * data.Pb1 + data.Qb1 * data.Qb1);
+			data.Sc1 = (float)Math.Sqrt(data.Pc1 * data.Pc1 + data.Qc1 * data.Qc1);
+			data.S1 = data.Sa1 + data.Sb1 + data.Sc1;
+			// When apparent power is below 0.001, cos is reported as 1 to avoid dividing by near
+			// zero.
+			data.cosa = ((data.Sa1 < 0.001f) ? 1f : (data.Pa1 / data.Sa1));
+			data.cosb = ((data.Sb1 < 0.001f) ? 1f : (data.Pb1 / data.Sb1));
+			data.cosc = ((data.Sc1 < 0.001f) ? 1f : (data.Pc1 / data.Sc1));
+			data.cos = ((data.S1 < 0.001f) ? 1f : (data.P1 / data.S1));
+			data.F = Modbus.RawFloat(array, ref num);
+			data.Uz = Modbus.RawFloat(array, ref num);
+			data.Up = Modbus.RawFloat(array, ref num);
+			data.Un = Modbus.RawFloat(array, ref num);
+			data.Iz = Modbus.RawFloat(array, ref num);
+			data.Ip = Modbus.RawFloat(array, ref num);
+			data.In = Modbus.RawFloat(array, ref num);
+			data.P0 = Modbus.RawFloat(array, ref num);
+			data.Q0 = Modbus.RawFloat(array, ref num);
+			data.KuU = ((data.Up > 0.01f && data.Un <= data.Up) ? (data.Un / data.Up) : 1f);
+			// Distortion factor is sqrt(U² / U1² - 1). Example: U 101 and U1 100 give about 0.142.
+			// It is 0 when U is tiny or U1 exceeds U, where the root would be invalid.
+			data.KdU = ((data.U > 0.001f && data.U1 <= data.U) ? ((float)Math.Sqrt(data.U * data.U / data.U1 / data.U1 - 1f)) : 0f);
+			data.KuI = ((data.Ip > 0.01f && data.In <= data.Ip) ? (data.In / data.Ip) : 1f);
+			data.KdI = ((data.I > 0.001f && data.I1 <= data.I) ? ((float)Math.Sqrt(data.I * data.I / data.I1 / data.I1 - 1f)) : 0f);
+			// THD here is P / P1 - 1, clamped to 0 below. It is 0 when |P| is under 0.001.
+			data.THD = ((Math.Abs(data.P) > 0.001f) ? (data.P / data.P1 - 1f) : 0f);
+			if (data.THD < 0f)
+			{
+				data.THD = 0f;
+			}
+			data.WPp = Modbus.ToDouble(array, num, Device.K_W, signed: false);
+			num += 4;
+			data.WPm = Modbus.ToDouble(array, num, Device.K_W, signed: false);
+			num += 4;
+			data.WQp = Modbus.ToDouble(array, num, Device.K_W, signed: false);
+			num += 4;
+			data.WQm = Modbus.ToDouble(array, num, Device.K_W, signed: false);
+			num += 4;
+			data.Ext1 = Modbus.RawFloat(array, ref num);
+			data.Ext2 = Modbus.RawFloat(array, ref num);
+			data.Ext3 = Modbus.RawFloat(array, ref num);
+			data.Ext4 = Modbus.RawFloat(array, ref num);
+			data.Ext5 = Modbus.RawFloat(array, ref num);
+			data.Ext6 = Modbus.RawFloat(array, ref num);
+			data.Ext7 = Modbus.RawFloat(array, ref num);
+			data.Ext8 = Modbus.RawFloat(array, ref num);
+			data.Ext9 = Modbus.RawFloat(array, ref num);
+			data.Ext10 = Modbus.RawFloat(array, ref num);
+			return true;
+		}
+
+		private void ReadSamples()
+		{
+			byte[] array = new byte[256];
+			byte[] array2 = new byte[6] { 157, 157, 157, 156, 156, 156 };
+			byte[] array3 = new byte[6] { 48, 128, 208, 64, 144, 224 };
+			graphTab1.pointsLen = 80;
+			for (int i = 0; i < 6; i++)
+			{
+				if (!Config.graph.showCurve[i])
+				{
+					continue;
+				}
+				array[0] = 1;
+				array[1] = 100;
+				array[2] = array2[i];
+				array[3] = array3[i];
+				array[4] = 0;
+				array[5] = 80;
+				if (!WriteModbus(array, 6))
+				{
+					OnFailure();
+					break;
+				}
+				bytesSent += 8L;
+				if (!ReadModbus(array, out var count))
+				{
+					OnFailure();
+					break;
+				}
+				bytesRead += count;
+				for (int j = 0; j < 80; j++)
+				{
+					graphTab1.points[i][j] = Modbus.ToShort(array, j * 2 + 3);
+				}
+			}
+		}
+
+		private void ReadSamplesPanel()
+		{
+			byte[] array = new byte[256];
+			float num = 0.7833333f;
+			float num2 = 1.15f;
+			float num3 = 47.5f;
+			float num4 = 1.4142135f;
+			float num5 = num * (4000f + num2) / (num2 * num4);
+			float num6 = num * 2000f / (num3 * num4);
+			float num9 = 32767f;
+			graphTab1.pointsLen = 161;
+			for (int i = 0; i < 6; i++)
+			{
+				if (!Config.graph.showCurve[i])
+				{
+					continue;
+				}
+				// Curve index and device block are swapped in halves: curves 0..2 read blocks
+				// 3..5, and curves 3..5 read blocks 0..2. The start register is 30000 + 107 *
+				// block, so curve 0 reads from 30321.
+				int num7 = ((i < 3) ? (i + 3) : (i - 3));
+				int num10 = 30000 + 107 * num7;
+				array[0] = 1;
+				array[1] = 100;
+				array[2] = (byte)(num10 >> 8);
+				array[3] = (byte)num10;
+				array[4] = 0;
+				array[5] = 107;
+				if (!WriteModbus(array, 6))
+				{
+					OnFailure();
+					break;
+				}
+				bytesSent += 8L;
+				if (!ReadModbus(array, out var count))
+				{
+					OnFailure();
+					break;
+				}
+				bytesRead += count;
+				// A panel frame is 3 header bytes, 214 data bytes (107 registers) and 2 CRC bytes,
+				// which makes 219. Any other length drops this curve and all later ones for this
+				// pass.
+				if (count != 219)
+				{
+					break;
+				}
+				// The per-frame scale is the float at bytes 3..6, times 32767, divided by the
+				// divisor for the block group. Dividing by 511 maps the 10-bit range of about ±511
+				// onto that scale.
+				float num8 = BitConverter.ToSingle(array, 3) * num9 / ((num7 < 3) ? num6 : num5) / 511f;
+				for (int j = 0; j < 161; j++)
+				{
+					byte b = array[7 + j];
+					byte b2 = (byte)((array[175 + j / 4] >> j % 4 * 2) & 3);
+					// Each sample is rebuilt as a 10-bit signed value. The low 8 bits come from
+					// bytes 7..167, and the top 2 bits are packed four per byte from offset 175.
+					// Shifting into bits 6..15 and then arithmetic-shifting right by 6
+					// sign-extends the value. Example: high bits 3 and low byte 0xFF give 0xFFC0,
+					// which becomes -1.
+					graphTab1.points[i][j] = ((short)((b2 << 14) | (b << 6)) >> 6) * num8;
+				}
+			}
+		}
+
+		private void ReadVectors()
+		{
+			// Older firmware has no vector registers, so the vectors are built from magnitudes.
+			// Phase A lies on the +Y axis, B and C are placed using law-of-cosines angles, and
+			// each current is the matching voltage rotated by its P/Q angle.
+			if (Device.softVer < 33619974)
+			{
+				for (int i = 0; i < 6; i++)
+				{
+					graphTab1.UIvectors[i] = new Vector(0.0, 0.0);
+				}
+				if (modbusData.Ua1 + modbusData.Ub1 + modbusData.Uc1 == 0f)
+				{
+					// With only line voltages, the third vector is the negated sum of the other
+					// two, which closes the triangle.
+					if (modbusData.Uab1 + modbusData.Ubc1 + modbusData.Uca1 != 0f)
+					{
+						graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Uab1);
+						double angleFromABC = GetAngleFromABC(modbusData.Uab1, modbusData.Ubc1, modbusData.Uca1);
+						graphTab1.UIvectors[2] = new Vector((double)modbusData.Ubc1 * Math.Sin(angleFromABC), (double)(0f - modbusData.Ubc1) * Math.Cos(angleFromABC));
+						graphTab1.UIvectors[4] = Vector.Add(graphTab1.UIvectors[0], graphTab1.UIvectors[2]);
+						graphTab1.UIvectors[4] = Vector.Multiply(-1.0, graphTab1.UIvectors[4]);
+					}
+				}
+				else
+				{
+					graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Ua1);
+					double angleFromABC2 = GetAngleFromABC(modbusData.Ua1, modbusData.Ub1, modbusData.Uab1);
+					graphTab1.UIvectors[2] = new Vector((double)modbusData.Ub1 * Math.Sin(angleFromABC2), (double)modbusData.Ub1 * Math.Cos(angleFromABC2));
+					angleFromABC2 = GetAngleFromABC(modbusData.Ua1, modbusData.Uc1, modbusData.Uca1);
+					graphTab1.UIvectors[4] = new Vector((double)(0f - modbusData.Uc1) * Math.Sin(angleFromABC2), (double)modbusData.Uc1 * Math.Cos(angleFromABC2));
+					angleFromABC2 = GetAngleFromPQ(modbusData.Pa1, modbusData.Qa1);
+					graphTab1.UIvectors[1] = graphTab1.VectorRotate(graphTab1.UIvectors[0], 0.0 - angleFromABC2);
+					angleFromABC2 = GetAngleFromPQ(modbusData.Pb1, modbusData.Qb1);
+					graphTab1.UIvectors[3] = graphTab1.VectorRotate(graphTab1.UIvectors[2], 0.0 - angleFromABC2);
+					angleFromABC2 = GetAngleFromPQ(modbusData.Pc1, modbusData.Qc1);
+					graphTab1.UIvectors[5] = graphTab1.VectorRotate(graphTab1.UIvectors[4], 0.0 - angleFromABC2);
+				}
+				// Voltage vectors are drawn at 100x and currents at 1000 * I / U times the unit
+				// voltage direction, giving both the same drawing scale.
+				graphTab1.UIvectors[0] = Vector.Multiply(100.0, graphTab1.UIvectors[0]);
+				graphTab1.UIvectors[2] = Vector.Multiply(100.0, graphTab1.UIvectors[2]);
+				graphTab1.UIvectors[4] = Vector.Multiply(100.0, graphTab1.UIvectors[4]);
+				graphTab1.UIvectors[1] = Vector.Multiply(1000.0 * modbusData.Ia1 / modbusData.Ua1, graphTab1.UIvectors[1]);
+				graphTab1.UIvectors[3] = Vector.Multiply(1000.0 * modbusData.Ib1 / modbusData.Ub1, graphTab1.UIvectors[3]);
+				graphTab1.UIvectors[5] = Vector.Multiply(1000.0 * modbusData.Ic1 / modbusData.Uc1, graphTab1.UIvectors[5]);
+			}
+			else
+			{
+				byte[] array = new byte[256];
+				array[0] = 1;
+				array[1] = 100;
+				array[2] = 158;
+				array[3] = 68;
+				array[4] = 0;
+				array[5] = 12;
+				if (!WriteModbus(array, 6))
+				{
+					OnFailure();
+					return;
+				}
+				bytesSent += 8L;
+				if (!ReadModbus(array, out var count))
+				{
+					OnFailure();
+					return;
+				}
+				bytesRead += count;
+				// The expected reply is 3 + 24 + 2 bytes: six signed X/Y register pairs. On any
+				// other length all vectors are zeroed, so stale vectors are never drawn.
+				if (count != 29)
+				{
+					for (int j = 0; j < 6; j++)
+					{
+						graphTab1.UIvectors[j] = new Vector(0.0, 0.0);
+					}
+					return;
+				}
+				int index = 3;
+				for (int k = 0; k < 6; k++)
+				{
+					short x = Modbus.ToShort(array, index);
+					index += 2;
+					short y = Modbus.ToShort(array, index);
+					index += 2;
+					graphTab1.UIvectors[k] = new Vector(x, y);
+				}
+			}
+			modbusData.angleAB = (float)Vector.AngleBetween(graphTab1.UIvectors[2], graphTab1.UIvectors[0]);
+			modbusData.angleBC = (float)Vector.AngleBetween(graphTab1.UIvectors[4], graphTab1.UIvectors[2]);
+			modbusData.angleCA = (float)Vector.AngleBetween(graphTab1.UIvectors[0], graphTab1.UIvectors[4]);
+			// An angle is NaN when either of its two phase magnitudes is zero. Line voltages are
+			// checked when all phase voltages are zero. PrintData shows NaN as 0.
+			if (modbusData.Ua1 + modbusData.Ub1 + modbusData.Uc1 == 0f)
+			{
+				if (modbusData.Uab1 == 0f || modbusData.Ubc1 == 0f)
+				{
+					modbusData.angleAB = float.NaN;
+				}
+				if (modbusData.Ubc1 == 0f || modbusData.Uca1 == 0f)
+				{
+					modbusData.angleBC = float.NaN;
+				}
+				if (modbusData.Uca1 == 0f || modbusData.Uab1 == 0f)
+				{
+					modbusData.angleCA = float.NaN;
+				}
+			}
+			else
+			{
+				if (modbusData.Ua1 == 0f || modbusData.Ub1 == 0f)
+				{
+					modbusData.angleAB = float.NaN;
+				}
+				if (modbusData.Ub1 == 0f || modbusData.Uc1 == 0f)
+				{
+					modbusData.angleBC = float.NaN;
+				}
+				if (modbusData.Ua1 == 0f || modbusData.Uc1 == 0f)
+				{
+					modbusData.angleCA = float.NaN;
+				}
+			}
+		}
+
+		private void ReadCoeffInfo()
+		{
+			byte[] array = new byte[256];
+			if (Device.id == Device.PID.Panel)
+			{
+				return;
+			}
+			// Coefficients are zeroed first, so a failed read makes ReadMeters fall back to
+			// register-derived scaling.
+			coeffs = default(Modbus.TransformCoeffs);
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 234;
+			array[3] = 107;
+			array[4] = 0;
+			array[5] = 9;
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+			}
+			else if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+			}
+			else if (count != 23)
+			{
+				coeffs.U = 0.01f;
+				coeffs.I = 0.001f;
+				coeffs.P = 0.1f;
+				coeffs.UUnit = 0;
+				coeffs.IUnit = 0;
+				coeffs.PUnit = 0;
+			}
+			else
+			{
+				// Correct reply: 3 header bytes, 18 data bytes (9 registers) and 2 CRC bytes,
+				// parsed big-endian into the struct.
+				Modbus.CreateStructBE(array, 3, ref coeffs);
+			}
+		}
+
+		private string ReadDioName(int index)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 20;
+			array[2] = 7;
+			array[3] = 6;
+			array[4] = 0;
+			array[5] = 3;
+			array[6] = 0;
+			array[7] = (byte)index;
+			array[8] = 0;
+			array[9] = 0;
+			if (!WriteModbus(array, 10))
+			{
+				OnFailure();
+				return "ERROR";
+			}
+			bytesSent += 12L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return "ERROR";
+			}
+			bytesRead += count;
+			if (array[1] != 20)
+			{
+				return "ERROR";
+			}
+			// The sub-response length byte counts the reference-type byte plus the text. The full
+			// reply is 3 header bytes, that length, plus the reference byte and 2 CRC bytes.
+			if (array[3] + 6 != count)
+			{
+				return "ERROR";
+			}
+			count = array[3] - 1;
+			// The text is decoded with the system ANSI code page.
+			return Encoding.Default.GetString(array, 5, count);
+		}
+
+		private void ReadDioConfig()
+		{
+			byte[] array = new byte[256];
+			byte[] array2 = new byte[36];
+			for (int i = 0; i < lastACTS.Length; i++)
+			{
+				lastACTS[i] = -1;
+			}
+			// Older firmware has no readable configuration, so a fixed layout is synthesized: 0..7
+			// TU on/off pairs, 8..15 hardware TS, 16..21 setpoints and 22..31 external TS.
+			if (Device.softVer < 16973829 && Device.id != Device.PID.Panel)
+			{
+				for (int j = 0; j < 8; j++)
+				{
+					diocfg[j].control.enabled = 1;
+					diocfg[j].control.id = DIO.TDIOID.idTU;
+					diocfg[j].control.description = "";
+					diocfg[j].tu.mode = -1;
+					diocfg[j].tu.index_unused = 0;
+					diocfg[j].tu.extDevIndex = (byte)(j / 2);
+					diocfg[j].tu.indexTU = (byte)(j & 1);
+				}
+				for (int k = 8; k < 16; k++)
+				{
+					diocfg[k].control.enabled = 1;
+					diocfg[k].control.id = DIO.TDIOID.idTS;
+					diocfg[k].control.description = "";
+					diocfg[k].ts.hw = 1;
+					diocfg[k].ts.hw_ts = (byte)(k - 8);
+					diocfg[k].ts.power_type = -1;
+				}
+				for (int l = 16; l < 22; l++)
+				{
+					diocfg[l].control.enabled = 1;
+					diocfg[l].control.id = DIO.TDIOID.idSetpoint;
+					diocfg[l].control.description = "";
+					diocfg[l].sp.sourse = -1;
+				}
+				for (int m = 22; m < 32; m++)
+				{
+					diocfg[m].control.enabled = 1;
+					diocfg[m].control.id = DIO.TDIOID.idTS;
+					diocfg[m].control.description = "";
+					diocfg[m].ts.hw = 0;
+					diocfg[m].ts.extDevIndex = -1;
+					diocfg[m].ts.extTSIndex = (byte)(m - 22);
+				}
+			}
+			else
+			{
+				int num = 0;
+				int num2 = 0;
+				// Each frame asks for four 36-byte configurations (18 registers each) with four
+				// 7-byte file-record sub-requests. The loop checks started, so a stop interrupts
+				// it between frames.
+				while (num < 32 && started)
+				{
+					int num3 = 0;
+					array[num3++] = 1;
+					array[num3++] = 20;
+					array[num3++] = 28;
+					for (int n = 0; n < 4; n++)
+					{
+						array[num3++] = 6;
+						array[num3++] = 0;
+						array[num3++] = 2;
+						array[num3++] = 0;
+						array[num3++] = (byte)num;
+						array[num3++] = 0;
+						array[num3++] = 18;
+						num++;
+					}
+					if (!WriteModbus(array, num3))
+					{
+						OnFailure();
+						return;
+					}
+					// Adds two bytes on top of the request length, matching the 8 counted for each
+					// 6-byte request elsewhere.
+					bytesSent += num3 + 2;
+					if (!ReadModbus(array, out num3))
+					{
+						OnFailure();
+						return;
+					}
+					bytesRead += num3;
+					// Expected length is 3 header bytes, 4 * (2 + 36) data bytes and 2 CRC bytes,
+					// which makes 157. Each configuration starts 38 bytes after the previous one,
+					// from offset 5.
+					if (num3 != 157)
+					{
+						return;
+					}
+					for (int num4 = 0; num4 < 4; num4++)
+					{
+						Array.Copy(array, 5 + (array2.Length + 2) * num4, array2, 0, array2.Length);
+						diocfg[num2].control.id = DIO.TDIOID.idNone;
+						DIO.DIOMethods.SetDIOCfg(array2, ref diocfg[num2]);
+						diocfg[num2].control.description = "";
+						// A description is fetched only for enabled, typed entries with a nonzero
+						// description index. Each fetch is one more request.
+						if (diocfg[num2].control.enabled != 0 && diocfg[num2].control.id != DIO.TDIOID.idNone && diocfg[num2].control.descrIndex != 0)
+						{
+							diocfg[num2].control.description = ReadDioName(num2);
+						}
+						num2++;
+					}
+				}
+			}
+			dgDIO.SuspendLayout();
+			for (int num5 = 0; num5 < 32; num5++)
+			{
+				string dioName = GetDioName(num5);
+				dgDIO.Rows[num5].Cells[0].Value = (num5 + 1).ToString();
+				dgDIO.Rows[num5].Cells[1].Value = dioName;
+				dgDIO.Rows[num5].Cells[2].Value = "";
+				dgDIO.Rows[num5].Cells[3].Value = "";
+				dgDIO.Rows[num5].Cells[4].Value = diocfg[num5].control.description;
+				foreach (DataGridViewCell cell in dgDIO.Rows[num5].Cells)
+				{
+					if (dioName == "Disabled" || dioName == "ERROR")
+					{
+						cell.Style.BackColor = Color.FromArgb(208, 208, 208);
+					}
+					else
+					{
+						cell.Style.BackColor = (((num5 & 1) == 0) ? Color.FromArgb(220, 240, 255) : Color.FromArgb(255, 255, 255));
+					}
+				}
+				// Setting the last states to -1 makes PrintDIO repaint every row on its next pass.
+				lastDIOState[num5].state = -1;
+				lastDIOState[num5].quality = -1;
+				lastDIOState[num5].type = -1;
+				lastDIOState[num5].description = "";
+				newDIOState[num5].state = -1;
+				newDIOState[num5].quality = -1;
+				newDIOState[num5].type = -1;
+				newDIOState[num5].description = "";
+			}
+			dgDIO.ResumeLayout();
+		}
+
+		private void ReadAcTs()
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 158;
+			array[3] = 32;
+			array[4] = 0;
+			array[5] = 8;
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return;
+			}
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return;
+			}
+			bytesRead += count;
+			if (count != 21)
+			{
+				for (int i = 0; i < 8; i++)
+				{
+					newACTS[i] = 0;
+				}
+				return;
+			}
+			for (int j = 0; j < 8; j++)
+			{
+				// Each AC TS value is one big-endian register. On a wrong length all eight are
+				// zeroed.
+				ushort num = array[3 + j * 2];
+				num = (ushort)(num * 256);
+				num = (ushort)(num + array[4 + j * 2]);
+				newACTS[j] = num;
+			}
+		}
+
+		private void ReadDioData()
+		{
+			byte[] array = new byte[256];
+			// Panel quality comes from the meter frame instead, and older firmware has no quality
+			// registers.
+			if (Device.softVer < 16973829 || Device.id == Device.PID.Panel)
+			{
+				return;
+			}
+			array[0] = 1;
+			array[1] = 100;
+			array[2] = 158;
+			array[3] = 65;
+			array[4] = 0;
+			array[5] = 2;
+			if (!WriteModbus(array, 6))
+			{
+				OnFailure();
+				return;
+			}
+			bytesSent += 8L;
+			if (!ReadModbus(array, out var count))
+			{
+				OnFailure();
+				return;
+			}
+			bytesRead += count;
+			if (count != 9)
+			{
+				return;
+			}
+			// Quality mask bits: bytes 3..4 hold the low word and bytes 5..6 the high word, each
+			// big-endian.
+			ulong num = array[4];
+			num |= (ulong)((long)array[3] << 8);
+			num |= (ulong)((long)array[6] << 16);
+			num |= (ulong)((long)array[5] << 24);
+			for (int i = 0; i < 32; i++)
+			{
+				newDIOState[i].quality = (((num & (1uL << i)) != 0L) ? 1 : 0);
+			}
+			ReadAcTs();
+		}
+
+		private void RunTest()
+		{
+			// Raises timer resolution to 1 ms for Thread.Sleep during polling. It is paired with
+			// TimeEndPeriod(1) on exit.
+			TimeBeginPeriod(1);
+			graphTab1.SetStartPoint();
+			testEnd = false;
+			while (started)
+			{
+				if (Device.id == Device.PID.Panel)
+				{
+					// A failed meter read skips straight to the next pass without sleeping.
+					// OnFailure ends the loop after 3 consecutive failures.
+					if (!ReadMetersPanel())
+					{
+						continue;
+					}
+				}
+				else if (!ReadMeters())
+				{
+					continue;
+				}
+				graphTab1.UpdateMetersData(modbusData);
+				// USB readings have 5 ms added to their stamp. The next check carries any overflow
+				// past 1000 ms into the seconds.
+				if (Config.connect == ConnectType.USB)
+				{
+					modbusData.ms += 5;
+				}
+				if (modbusData.ms >= 1000)
+				{
+					modbusData.time++;
+					modbusData.ms -= 1000;
+				}
+				DateTime d = UtcStart;
+				DateTime utcNow = DateTime.UtcNow;
+				d = d.AddSeconds((double)modbusData.time + (double)modbusData.ms / 1000.0);
+				stamp = d;
+				// Positive delta_ms means the device clock is ahead of PC UTC.
+				delta_ms = (int)stamp.Subtract(utcNow).TotalMilliseconds;
+				// Optional reads run only while their tab is visible, which keeps the poll cycle
+				// short.
+				if (show_graph)
+				{
+					if (Device.id == Device.PID.Panel)
+					{
+						ReadSamplesPanel();
+					}
+					else
+					{
+						ReadSamples();
+					}
+				}
+				ReadVectors();
+				if (show_service)
+				{
+					ReadAcTs();
+				}
+				if (show_dio)
+				{
+					ReadDioData();
+				}
+				if (show_energy)
+				{
+					ReadEnergy();
+				}
+				ReadStatistic();
+				Thread.Sleep(10);
+			}
+			// The worker closes the device and only then sets testEnd. The Stop button spins on
+			// testEnd.
+			CloseDevice();
+			testEnd = true;
+			TimeEndPeriod(1);
+		}
+
+		private void BtnStartTest_Click(object sender, EventArgs e)
+		{
+			if (!started)
+			{
+				text_update = DateTime.Now;
+				stat_update = DateTime.Now;
+				bytesSent = 0L;
+				bytesRead = 0L;
+				errorCount = 0;
+				sumErrorCount = 0;
+				try
+				{
+					OpenDevice();
+				}
+				catch (Exception ex)
+				{
+					Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				btnStartTest.Text = Locale.MainForm.BtStopText;
+				started = true;
+				foreach (Button button in buttons)
+				{
+					button.Enabled = false;
+				}
+				btCfg.Enabled = false;
+				cbDevice.Enabled = false;
+				btUpdate.Enabled = false;
+				// These reads run on the UI thread before the worker starts, because ReadDioConfig
+				// writes to dgDIO and its loop runs only while started is true.
+				ReadCoeffInfo();
+				ReadDioConfig();
+				GetAngleType();
+				startTime = DateTime.Now;
+				Thread thread = new Thread(RunTest);
+				thread.Start();
+				timer.Enabled = true;
+				app_log.add_record("Data polling started");
+			}
+			else
+			{
+				started = false;
+				// Blocks the UI until the worker finishes its current pass and exits.
+				while (!testEnd)
+				{
+					Thread.Sleep(10);
+				}
+				CloseDevice();
+				app_log.add_record("Data polling stopped");
+			}
+		}
+
+		private void PrintDIO()
+		{
+			for (int i = 0; i < 32; i++)
+			{
+				if (diocfg[i].control.id == DIO.TDIOID.idNone || diocfg[i].control.enabled == 0)
+				{
+					continue;
+				}
+				int num;
+				// The partner of a double-point pair is the neighbor index: 0 with 1, 2 with 3,
+				// and so on.
+				if ((i & 1) == 0)
+				{
+					num = i + 1;
+				}
+				else
+				{
+					num = i - 1;
+				}
+				int num2 = (((modbusData.DIO & (1uL << i)) != 0L) ? 1 : 0);
+				int num3 = (((modbusData.DIO & (1uL << num)) != 0L) ? 1 : 0);
+				// The state cell is rewritten only on change, so repaints stay cheap at the 10 ms
+				// timer rate.
+				if (lastDIOState[i].state != num2)
+				{
+					lastDIOState[i].state = num2;
+					DataGridViewCell dataGridViewCell = dgDIO.Rows[i].Cells[2];
+					string text = ((num2 != 0) ? "ON" : "OFF");
+					if (diocfg[i].control.id == DIO.TDIOID.idTS && diocfg[i].ts.hw != 0 && diocfg[i].ts.power_type != 0)
+					{
+						int hw_ts = diocfg[i].ts.hw_ts;
+						// AC voltage is appended for hardware TS with a non-DC power type. Type -1
+						// shows it only when nonzero.
+						if (hw_ts < lastACTS.Length && (diocfg[i].ts.power_type != -1 || newACTS[hw_ts] != 0))
+						{
+							text = text + " " + newACTS[hw_ts] + "V";
+						}
+					}
+					dataGridViewCell.Value = text;
+					if (num2 == 1)
+					{
+						dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+					}
+					else
+					{
+						dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+					}
+					if (diocfg[i].ts.dpProcess != 0)
+					{
+						// In a double-point pair, equal states on both halves are marked yellow on
+						// both rows.
+						if (num2 == num3)
+						{
+							dataGridViewCell.Style.BackColor = Color.FromArgb(255, 255, 16);
+							dataGridViewCell = dgDIO.Rows[num].Cells[2];
+							dataGridViewCell.Style.BackColor = Color.FromArgb(255, 255, 16);
+						}
+						else
+						{
+							if (num2 == 1)
+							{
+								dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+							}
+							else
+							{
+								dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+							}
+							dataGridViewCell = dgDIO.Rows[num].Cells[2];
+							if (num3 == 1)
+							{
+								dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+							}
+							else
+							{
+								dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+							}
+						}
+					}
+				}
+				if (diocfg[i].control.id == DIO.TDIOID.idTS && diocfg[i].ts.hw != 0 && diocfg[i].ts.power_type != 0)
+				{
+					int hw_ts2 = diocfg[i].ts.hw_ts;
+					// Voltage changes repaint the state cell even when the state bit has not
+					// changed.
+					if (hw_ts2 < lastACTS.Length && lastACTS[hw_ts2] != newACTS[hw_ts2])
+					{
+						string text2 = (((modbusData.DIO & (1uL << i)) != 0L) ? "ON" : "OFF");
+						if (diocfg[i].ts.power_type != -1 || newACTS[hw_ts2] != 0)
+						{
+							text2 = text2 + " " + newACTS[hw_ts2] + "V";
+						}
+						dgDIO.Rows[i].Cells[2].Value = text2;
+						lastACTS[hw_ts2] = newACTS[hw_ts2];
+					}
+				}
+				int num4 = newDIOState[i].quality;
+				if (lastDIOState[i].quality != num4)
+				{
+					lastDIOState[i].quality = num4;
+					DataGridViewCell dataGridViewCell2 = dgDIO.Rows[i].Cells[3];
+					dataGridViewCell2.Value = ((num4 == 0) ? "Invalid" : "OK");
+					if (num4 == 1)
+					{
+						if ((i & 1) == 0)
+						{
+							dataGridViewCell2.Style.BackColor = Color.FromArgb(220, 240, 255);
+						}
+						else
+						{
+							dataGridViewCell2.Style.BackColor = Color.FromArgb(255, 255, 255);
+						}
+					}
+					else
+					{
+						dataGridViewCell2.Style.BackColor = Color.FromArgb(255, 64, 64);
+					}
+				}
+			}
+		}
+
+		private void PrintData()
+		{
+			string printExt(float val)
+			{
+				// NaN marks an absent external value and prints as "-".
+				return (!float.IsNaN(val)) ? $"{val,-20:0.000}" : "-";
+			}
+			DateTime now = DateTime.Now;
+			TimeSpan timeSpan = now.Subtract(text_update);
+			if (timeSpan.TotalMilliseconds < 0.0)
+			{
+				text_update = DateTime.Now;
+			}
+			now = DateTime.Now;
+			timeSpan = now.Subtract(text_update);
+			// The text refresh is throttled to once per 100 ms. If the clock moves backwards, the
+			// check above resets the reference so output does not freeze.
+			if (timeSpan.TotalMilliseconds < 100.0)
+			{
+				return;
+			}
+			text_update = DateTime.Now;
+			timeSpan = startTime.Subtract(DateTime.Now);
+			long totalMilliseconds = -(int)timeSpan.TotalMilliseconds;
+			int num;
+			if (totalMilliseconds != 0)
+			{
+				// Average throughput in bytes per second since Start. 5000 bytes over 2000 ms
+				// gives 2500.
+				num = (int)((bytesSent + bytesRead) * 1000 / totalMilliseconds);
+			}
+			else
+			{
+				num = 0;
+			}
+			string uu = coeffs.UUnit switch
+			{
+				0 => Locale.Units.V,
+				1 => Locale.Units.PrefixKilo + Locale.Units.V,
+				2 => Locale.Units.PrefixMega + Locale.Units.V,
+				_ => "",
+			};
+			string ii = coeffs.IUnit switch
+			{
+				0 => Locale.Units.A,
+				1 => Locale.Units.PrefixKilo + Locale.Units.A,
+				2 => Locale.Units.PrefixMega + Locale.Units.A,
+				_ => "",
+			};
+			string p = coeffs.PUnit switch
+			{
+				0 => "",
+				1 => Locale.Units.PrefixKilo,
+				2 => Locale.Units.PrefixMega,
+				3 => Locale.Units.PrefixGiga,
+				4 => Locale.Units.PrefixTera,
+				_ => null,
+			};
+			string q;
+			string s;
+			string s2;
+			// An unknown power unit code leaves P, Q and S without units.
+			if (p != null)
+			{
+				q = p + Locale.Units.Watt;
+				s = p + Locale.Units.Var;
+				s2 = p + Locale.Units.VA;
+			}
+			else
+			{
+				q = "";
+				s = "";
+				s2 = "";
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			Modbus.Data data = modbusData;
+			stringBuilder.Append($"{Locale.MetersTable.HeadTx + ":",-17}\t{bytesSent}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.HeadRx + ":",-17}\t{bytesRead}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.HeadErrors + ":",-17}\t{sumErrorCount}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.HeadSpeed + ":",-17}\t{num} {Locale.Units.Bps}\r\n");
+			stringBuilder.AppendLine();
+			stringBuilder.Append("      \t");
+			stringBuilder.Append(Locale.MetersTable.Phase + " A/AB\t");
+			stringBuilder.Append(Locale.MetersTable.Phase + " B/BC\t");
+			stringBuilder.Append(Locale.MetersTable.Phase + " C/CA\t");
+			stringBuilder.Append(Locale.MetersTable.Average + "\t");
+			stringBuilder.Append(Locale.MetersTable.Units + "\r\n");
+			stringBuilder.AppendLine();
+			stringBuilder.Append(string.Format("I \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia, data.Ib, data.Ic, data.I, ii));
+			stringBuilder.Append(string.Format("U \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua, data.Ub, data.Uc, data.U, uu));
+			stringBuilder.Append(string.Format("UL\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab, data.Ubc, data.Uca, data.Ul, uu));
+			stringBuilder.Append(string.Format("P \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa, data.Pb, data.Pc, data.P, q));
+			stringBuilder.Append(string.Format("Q \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa, data.Qb, data.Qc, data.Q, s));
+			stringBuilder.Append(string.Format("S \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa, data.Sb, data.Sc, data.S, s2));
+			stringBuilder.AppendLine();
+			stringBuilder.Append(string.Format("I1 \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia1, data.Ib1, data.Ic1, data.I1, ii));
+			stringBuilder.Append(string.Format("U1 \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua1, data.Ub1, data.Uc1, data.U1, uu));
+			stringBuilder.Append(string.Format("UL1\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab1, data.Ubc1, data.Uca1, data.Ul1, uu));
+			stringBuilder.Append(string.Format("P1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa1, data.Pb1, data.Pc1, data.P1, q));
+			stringBuilder.Append(string.Format("Q1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa1, data.Qb1, data.Qc1, data.Q1, s));
+			stringBuilder.Append(string.Format("S1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa1, data.Sb1, data.Sc1, data.S1, s2));
+			string text = "cos";
+			string format = "0.000";
+			if (Device.angle_type == 1)
+			{
+				text = "tg";
+			}
+			if (Device.angle_type == 2)
+			{
+				text = "φ";
+				format = "0.00";
+			}
+			float num2 = modbusData.angleAB;
+			if (float.IsNaN(num2))
+			{
+				num2 = 0f;
+			}
+			float num3 = modbusData.angleBC;
+			if (float.IsNaN(num3))
+			{
+				num3 = 0f;
+			}
+			float num4 = modbusData.angleCA;
+			if (float.IsNaN(num4))
+			{
+				num4 = 0f;
+			}
+			string value = modbusData.cosa.ToString(format);
+			string value2 = modbusData.cosb.ToString(format);
+			string value3 = modbusData.cosc.ToString(format);
+			string value4 = modbusData.cos.ToString(format);
+			stringBuilder.AppendLine();
+			stringBuilder.Append($"{text}(A) \t{value}\t\tφ(Uab)  \t{num2:0.00}\t\tWP+  \t{modbusData.WPp:0.0}\r\n");
+			stringBuilder.Append($"{text}(B) \t{value2}\t\tφ(Ubc)  \t{num3:0.00}\t\tWP-  \t{modbusData.WPm:0.0}\r\n");
+			stringBuilder.Append($"{text}(C) \t{value3}\t\tφ(Uca)  \t{num4:0.00}\t\tWQ+  \t{modbusData.WQp:0.0}\r\n");
+			stringBuilder.Append($"{text} {Locale.MetersTable.Avg}\t{value4}\t\t        \t        \t\tWQ-  \t{modbusData.WQm:0.0}\r\n");
+			stringBuilder.AppendLine();
+			stringBuilder.Append($"F, {Locale.Units.Hz}\t{modbusData.F:0.000}\t\tT, °C\t{modbusData.T:0.0}\r\n");
+			stringBuilder.AppendLine();
+			stringBuilder.Append($"{Locale.MetersTable.Ku}U\t{modbusData.KuU:0.000}\t\tU0\t{modbusData.Uz:0.00}\t\tI0\t{modbusData.Iz:0.000}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.Ku}I\t{modbusData.KuI:0.000}\t\tU1\t{modbusData.Up:0.00}\t\tI1\t{modbusData.Ip:0.000}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.Kd}U\t{modbusData.KdU:0.000}\t\tU2\t{modbusData.Un:0.00}\t\tI2\t{modbusData.In:0.000}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.Kd}I\t{modbusData.KdI:0.000}\r\n");
+			stringBuilder.Append($"THD\t{modbusData.THD:0.000}\t\tP0\t{modbusData.P0:0.0}\t\tQ0\t{modbusData.Q0:0.0}\r\n");
+			stringBuilder.AppendLine();
+			switch (Device.id)
+			{
+			case Device.PID.ENIP2M:
+			// These two IDs share the ENIP2M layout.
+			case (Device.PID)58081:
+			case (Device.PID)58082:
+				if (Device.softVer < 50331658)
+				{
+					stringBuilder.Append(Locale.Brand.DeviceNameEnmv + "-2\r\n");
+					stringBuilder.Append($"Ua\t{modbusData.E_Ua:0.00}\t\tUb\t{modbusData.E_Ub:0.00}\t\tUc\t{modbusData.E_Uc:0.00}\r\n");
+					stringBuilder.Append($"I0\t{modbusData.E_I0:0.0000}\r\n\r\n");
+				}
+				break;
+			case Device.PID.KP:
+				stringBuilder.Append($"La\t{modbusData.E_Ua:0.00}\t\tLb\t{modbusData.E_Ub:0.00}\t\tLc\t{modbusData.E_Uc:0.00}\r\n\r\n");
+				break;
+			case Device.PID.Panel:
+				break;
+			default:
+				stringBuilder.AppendLine("Unknown device type! (print_data)");
+				break;
+			}
+			if (Device.id == Device.PID.Panel || Device.softVer >= 50331658)
+			{
+				stringBuilder.Append(Locale.MetersTable.ExtDevices + "\r\n");
+				stringBuilder.Append("Ext1\t" + printExt(modbusData.Ext1) + " \tExt5\t" + printExt(modbusData.Ext5) + " \tExt9\t" + printExt(modbusData.Ext9) + "\r\n");
+				stringBuilder.Append("Ext2\t" + printExt(modbusData.Ext2) + " \tExt6\t" + printExt(modbusData.Ext6) + " \tExt10\t" + printExt(modbusData.Ext10) + "\r\n");
+				stringBuilder.Append("Ext3\t" + printExt(modbusData.Ext3) + " \tExt7\t" + printExt(modbusData.Ext7) + " \r\n");
+				stringBuilder.Append("Ext4\t" + printExt(modbusData.Ext4) + " \tExt8\t" + printExt(modbusData.Ext8) + " \r\n");
+			}
+			stringBuilder.AppendLine();
+			stringBuilder.Append($"{Locale.MetersTable.TimeStamp}:\t{stamp}:{modbusData.ms:000}\t{Locale.MetersTable.TimeShift}: {delta_ms:0}\r\n");
+			tbStatus.Text = stringBuilder.ToString();
+			if (show_dio)
+			{
+				PrintDIO();
+			}
+			if (show_statistic)
+			{
+				PrintDiagnostic();
+			}
+		}
+
+		private void TimerTick(object sender, EventArgs e)
+		{
+			if (Program.statusTextUpdate)
+			{
+				Program.statusTextUpdate = false;
+				lStatus.Text = Program.statusText;
+			}
+			// Polling can stop from OnFailure or WndProc without going through the button. The
+			// Start text mismatch detects that, and the idle controls are restored once.
+			if (!started)
+			{
+				if (btnStartTest.Text != Locale.MainForm.BtStartText)
+				{
+					btnStartTest.Text = Locale.MainForm.BtStartText;
+					foreach (Button button in buttons)
+					{
+						button.Enabled = true;
+					}
+					btCfg.Enabled = true;
+					if (Config.connect != ConnectType.COM)
+					{
+						btCfg.Enabled = true;
+						cbDevice.Enabled = true;
+					}
+					btUpdate.Enabled = true;
+				}
+				return;
+			}
+			PrintData();
+			if (show_energy)
+			{
+				energyTab1.UpdateTable();
+			}
+			graphTab1.GraphDraw();
+		}
+
+		protected override void WndProc(ref Message msg)
+		{
+			if (msg.Msg == WM_DEVICECHANGE)
+			{
+				Trace.WriteLine(msg);
+				// Device-change rescans happen only while idle, over USB, and once MainForm_Load
+				// has enabled them.
+				if (!started && Config.connect == ConnectType.USB && Device.scanWndProcEnabled)
+				{
+					ScanDevices();
+				}
+			}
+			// A claim from another process (different WParam) whose path hash matches the open
+			// device stops polling. TimerTick then restores the idle UI.
+			if (msg.Msg == WM_ES_FREE_CONNECTION && msg.WParam != (IntPtr)PROCESS_ID && started && msg.LParam == (IntPtr)deviceHash)
+			{
+				started = false;
+			}
+			base.WndProc(ref msg);
+		}
+
+		private void BtTU_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			int c = (int)udTUDIOIndex.Value - 1;
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			try
+			{
+				Authorize();
+			}
+			catch (Exception ex2)
+			{
+				CloseDevice();
+				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			byte b2 = (byte)c;
+			int count;
+			// Old ENIP2M/Monster firmware uses standard function 5 (write single coil) with the
+			// DIO index as the coil address and 0xFF00 as ON.
+			if ((Device.id == Device.PID.ENIP2M || Device.id == Device.PID.Monster) && Device.softVer < 16777219)
+			{
+				array[0] = 1;
+				array[1] = 5;
+				array[2] = 0;
+				array[3] = b2;
+				array[4] = byte.MaxValue;
+				array[5] = 0;
+				count = 6;
+			}
+			else
+			{
+				array[0] = 1;
+				array[1] = 101;
+				array[2] = 156;
+				array[3] = 65;
+				array[4] = 0;
+				array[5] = 1;
+				array[6] = 2;
+				array[7] = (byte)c;
+				// The newer command packs the DIO index and the close flag into one byte. Below
+				// that version there are 4 index bits and the flag is bit 4; otherwise there are 7
+				// index bits and the flag is bit 7. Closing DIO 3 gives 0x82.
+				if (Device.softVer < 2050007)
+				{
+					array[7] &= 0xF;
+					if (rbSetTU.Checked)
+					{
+						array[7] |= 0x10;
+					}
+				}
+				else
+				{
+					array[7] &= 0x7F;
+					if (rbSetTU.Checked)
+					{
+						array[7] |= 0x80;
+					}
+				}
+				// The duration byte comes from udTimeTU, which is limited to 0..255.
+				array[8] = (byte)udTimeTU.Value;
+				count = 9;
+			}
+			// Even zero-based indexes are labelled ON and odd ones OFF, matching TU pairs.
+			string text = $"{Locale.MainForm.DO} {((c % 2 == 0) ? "ON" : "OFF")} (DIO {c + 1}):\t";
+			if (!WriteModbus(array, count))
+			{
+				CloseDevice();
+				tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuReqFiled + "\r\n";
+				return;
+			}
+			// Allows up to 5000 ms for this reply.
+			Device.SetReadTimeout(5000);
+			int count2;
+			if (!ReadModbus(array, out count2))
+			{
+				CloseDevice();
+				tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuAnsFiled + "\r\n";
+				return;
+			}
+			CloseDevice();
+			// A reply with the high bit of the function byte set is an exception, and byte 2 holds
+			// its code.
+			if ((array[1] & 0x80) != 0)
+			{
+				switch (array[2])
+				{
+				case 1:
+					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuCmdBad + "\r\n";
+					break;
+				case 2:
+					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuAdrNotFound + "\r\n";
+					break;
+				case 4:
+					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuCmdFiled + "\r\n";
+					break;
+				default:
+					tbTULog.Text += $"{text}{Locale.Errors.TuErr} ({array[2]})\r\n";
+					break;
+				}
+			}
+			else
+			{
+				tbTULog.Text = tbTULog.Text + text + Locale.MainForm.TuDone + "\r\n";
+			}
+		}
+
+		private void TbTULog_TextChanged(object sender, EventArgs e)
+		{
+			tbTULog.SelectionStart = tbTULog.Text.Length;
+			tbTULog.ScrollToCaret();
+		}
+
+		private bool ReadTsRecords(TTSrec[] rec, ref int read_count, int quanity)
+		{
+			byte[] array = new byte[256];
+			int num;
+			// Records are 16 bytes on newer firmware, which adds a 4-byte quality mask, and 12
+			// bytes otherwise. The register count per sub-request is half of that.
+			if (Device.softVer >= 33554438)
+			{
+				num = 16;
+			}
+			else
+			{
+				num = 12;
+			}
+			array[0] = 1;
+			array[1] = 20;
+			// Each file-record sub-request is 7 bytes: reference type 6, a 2-byte file number, a
+			// 2-byte record number and a 2-byte length in registers. The 250-byte check below
+			// limits one call to 35 records; callers use 10.
+			array[2] = (byte)(7 * quanity);
+			int num3 = 3;
+			int num4 = 0;
+			while (num4 < quanity)
+			{
+				array[num3++] = 6;
+				array[num3++] = 0;
+				array[num3++] = 0;
+				array[num3++] = (byte)((read_count + num4) >> 8);
+				array[num3++] = (byte)(read_count + num4);
+				array[num3++] = 0;
+				array[num3++] = (byte)((uint)num / 2u);
+				if (num3 >= 250)
+				{
+					Program.Message(Locale.Errors.BadRequest, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return false;
+				}
+				num4++;
+			}
+			if (!WriteModbus(array, (byte)num3))
+			{
+				return false;
+			}
+			if (!ReadModbus(array, out var count))
+			{
+				return false;
+			}
+			// Expected length is 3 header bytes, plus per record one length byte, one reference
+			// byte and the record, plus 2 CRC bytes. Example: 10 records of 16 bytes give 10 * 18
+			// + 5 = 185.
+			if (count != quanity * (num + 2) + 5)
+			{
+				Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return false;
+			}
+			num3 = 3;
+			int num5 = read_count;
+			while (num5 < read_count + quanity)
+			{
+				// Each sub-response length byte counts the reference-type byte plus the record, so
+				// it must be record size + 1.
+				if (array[num3++] != num + 1)
+				{
+					Program.Message(Locale.Errors.IncorrectAns, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return false;
+				}
+				if (array[num3++] != 6)
+				{
+					Program.Message(Locale.Errors.IncorrectAns, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return false;
+				}
+				rec[num5].DIO = array[num3++];
+				rec[num5].DIO |= (uint)(array[num3++] << 8);
+				rec[num5].DIO |= (uint)(array[num3++] << 16);
+				rec[num5].DIO |= (uint)(array[num3++] << 24);
+				if (Device.softVer >= 33554438)
+				{
+					rec[num5].quality = array[num3++];
+					rec[num5].quality |= (uint)(array[num3++] << 8);
+					rec[num5].quality |= (uint)(array[num3++] << 16);
+					rec[num5].quality |= (uint)(array[num3++] << 24);
+				}
+				// The oldest firmware packs flags into bits 15..13 of one word and the DIO number
+				// into the low 5 bits. The number is mapped onto the ID/reserv scheme with the
+				// same ranges ReadDioConfig synthesizes for those devices.
+				if (Device.softVer < 16973829)
+				{
+					int num2 = array[num3++];
+					num2 |= array[num3++] << 8;
+					if ((num2 & 0x8000) != 0)
+					{
+						rec[num5].flagOFF = 1;
+					}
+					if ((num2 & 0x4000) != 0)
+					{
+						rec[num5].flagExtUnsync = 1;
+					}
+					if ((num2 & 0x2000) != 0)
+					{
+						rec[num5].flagExtNoTime = 1;
+					}
+					rec[num5].index = num2 & 0x1F;
+					if (rec[num5].index < 8)
+					{
+						rec[num5].ID = 1;
+						rec[num5].reserv = rec[num5].index;
+					}
+					else if (rec[num5].index < 16)
+					{
+						rec[num5].ID = 2;
+						rec[num5].reserv = rec[num5].index - 8;
+					}
+					else if (rec[num5].index < 22)
+					{
+						rec[num5].ID = 3;
+					}
+					else
+					{
+						rec[num5].ID = 2;
+						rec[num5].reserv = 128;
+					}
+				}
+				else
+				{
+					rec[num5].ID = array[num3] & 7;
+					rec[num5].index = array[num3] >> 3;
+					num3++;
+					rec[num5].flagOFF = (((array[num3] & 1) != 0) ? 1 : 0);
+					rec[num5].flagExtUnsync = (((array[num3] & 2) != 0) ? 1 : 0);
+					rec[num5].flagExtNoTime = (((array[num3] & 4) != 0) ? 1 : 0);
+					rec[num5].reserv = array[num3] >> 3;
+					num3++;
+				}
+				rec[num5].ms = array[num3++];
+				rec[num5].ms |= (ushort)(array[num3++] << 8);
+				// Bit 15 of the millisecond word flags a bad time. Only the low 10 bits (0..1023)
+				// hold milliseconds.
+				if ((rec[num5].ms & 0x8000) != 0)
+				{
+					rec[num5].flagTimeBad = 1;
+				}
+				rec[num5].ms = (ushort)(rec[num5].ms & 0x3FF);
+				rec[num5].sec = array[num3++];
+				rec[num5].sec |= (uint)(array[num3++] << 8);
+				rec[num5].sec |= (uint)(array[num3++] << 16);
+				rec[num5].sec |= (uint)(array[num3++] << 24);
+				num5++;
+			}
+			// read_count advances only on full success, so a failed chunk leaves it pointing at
+			// the first unread record.
+			read_count += quanity;
+			return true;
+		}
+
+		private void BtReadTSLog_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 3;
+			array[2] = 234;
+			array[3] = 99;
+			array[4] = 0;
+			array[5] = 1;
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (!WriteModbus(array, 6))
+			{
+				CloseDevice();
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				return;
+			}
+			int num = array[3];
+			int num2 = (num << 8 | array[4]);
+			// The count is capped at 200 or 300 records, depending on firmware, well below the
+			// 512-slot rec buffer.
+			if (Device.softVer >= 33554438)
+			{
+				if (num2 > 200)
+				{
+					num2 = 200;
+				}
+			}
+			else if (num2 > 300)
+			{
+				num2 = 300;
+			}
+			if (num2 == 0)
+			{
+				dgLog.Rows.Clear();
+				dgLog.Columns.Clear();
+				dgLog.Columns.Add("cl1", "");
+				dgLog.Rows.Add();
+				dgLog.Rows[0].Cells[0].Value = Locale.Logs.LogDioEmpty;
+				dgLog.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+				CloseDevice();
+				return;
+			}
+			dgLog.SortCompare += DgTSSortCompare;
+			dgLog.SortCompare -= DgEventSortCompare;
+			dgLog.Columns.Clear();
+			dgLog.Columns.Add("clNr", "№");
+			dgLog.Columns.Add("clEvent", Locale.Logs.HeadEvent);
+			dgLog.Columns.Add("clDescr", Locale.Logs.HeadDescription);
+			dgLog.Columns.Add("clTime", Locale.Logs.HeadTime);
+			dgLog.Columns.Add("clDIO", Locale.Logs.HeadState);
+			dgLog.Columns.Add("clFlags", Locale.Logs.HeadFlags);
+			dgLog.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			dgLog.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			dgLog.Columns[2].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			dgLog.Columns[3].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			dgLog.Columns[4].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+			dgLog.Columns[5].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			dgLog.Columns[0].Width = 50;
+			dgLog.Columns[1].Width = 80;
+			dgLog.Columns[2].Width = 100;
+			dgLog.Columns[3].Width = 150;
+			dgLog.Columns[4].Width = 90;
+			dgLog.Columns[5].Width = 80;
+			dgLog.Columns[0].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[1].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[2].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[3].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[4].SortMode = DataGridViewColumnSortMode.NotSortable;
+			dgLog.Columns[5].SortMode = DataGridViewColumnSortMode.NotSortable;
+			TTSrec[] rec = new TTSrec[512];
+			dgLog.Rows.Clear();
+			dgLog.Update();
+			int read_count = 0;
+			// Reads in chunks of 10 and then the remainder. 23 records are read as 10, 10 and 3.
+			// Exactly 20 are read as 10 in the loop and then 10 in the remainder call.
+			while (num2 - read_count > 10)
+			{
+				if (!ReadTsRecords(rec, ref read_count, 10))
+				{
+					CloseDevice();
+					return;
+				}
+			}
+			if (read_count < num2 && !ReadTsRecords(rec, ref read_count, num2 - read_count))
+			{
+				CloseDevice();
+				return;
+			}
+			ReadDioConfig();
+			CloseDevice();
+			DataGridViewRow[] array2 = new DataGridViewRow[num2];
+			object[] array3 = new object[6];
+			for (int i = 0; i < num2; i++)
+			{
+				array2[i] = new DataGridViewRow();
+				DateTime d = UtcStart;
+				d = d.AddSeconds(rec[i].sec);
+				string text = "";
+				if (rec[i].flagOFF != 0)
+				{
+					text += "Device OFF! ";
+				}
+				if (rec[i].flagExtNoTime != 0)
+				{
+					text += "No time! ";
+				}
+				if (rec[i].flagExtUnsync != 0)
+				{
+					text += "ExtDev Unsync! ";
+				}
+				if (((long)rec[i].quality & (1 << rec[i].index)) == 0L)
+				{
+					text += "DIO Invalid! ";
+				}
+				string value = "0x" + Convert.ToString(rec[i].DIO, 16).PadLeft(8, '0');
+				string text2 = (((long)rec[i].DIO & (1 << rec[i].index)) != 0L) ? "ON" : "OFF";
+				string text3 = "DIO" + (rec[i].index + 1) + " -> " + text2;
+				string[] diagNames = new string[11]
+				{
+					"ErrADC", "ErrEth", "ErrRTC", "ErrBat", "ErrPass", "ErrBus", "ErrSync", "ErrExtDev", "ErrExtTU", "ErrLinkP1",
+					"ErrLinkP2"
+				};
+				string text4 = "";
+				// Diagnostic events (ID 6) carry a diagnostic bit index in reserv bits 0..3 and
+				// the new state in bit 4.
+				if (rec[i].ID == 6)
+				{
+					int num3 = rec[i].reserv & 0xF;
+					text4 = ((num3 >= diagNames.Length) ? " Error" : (" " + diagNames[num3] + " -> " + (((rec[i].reserv & 0x10) == 0) ? "OFF" : "ON")));
+				}
+				array3[0] = i + 1;
+				array3[1] = text3;
+				array3[2] = ((text4 == "") ? GetDioName(rec[i].index) : text4);
+				array3[3] = $"{d}:{rec[i].ms:000}";
+				array3[4] = value;
+				array3[5] = text;
+				// ID 0 rows are report-control-block events. flagOFF selects between GI and
+				// integrity, and text is cleared so the row is colored as idNone rather than
+				// grayed as flagged.
+				if (rec[i].ID == 0)
+				{
+					array3[1] = "RcbEvent";
+					string obj = ((rec[i].flagOFF == 0) ? "Integrity. " : "GI. ");
+					obj = obj + "RCB: " + (rec[i].index + 1);
+					array3[2] = obj;
+					array3[5] = "";
+					// Any flag text turns the whole row gray, overriding the type color.
+					text = "";
+				}
+				array2[i].CreateCells(dgLog, array3);
+				foreach (DataGridViewCell cell in array2[i].Cells)
+				{
+					if (text != "")
+					{
+						cell.Style.BackColor = Color.FromArgb(210, 210, 210);
+						continue;
+					}
+					switch ((DIO.TDIOID)rec[i].ID)
+					{
+					case DIO.TDIOID.idNone:
+						cell.Style.BackColor = Color.FromArgb(127, 207, 255);
+						break;
+					case DIO.TDIOID.idTU:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(223, 64, 64) : Color.FromArgb(64, 223, 64));
+						break;
+					case DIO.TDIOID.idTS:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 127, 144) : Color.FromArgb(127, 255, 144));
+						break;
+					case DIO.TDIOID.idSetpoint:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 127, 0) : Color.FromArgb(127, 255, 0));
+						break;
+					case DIO.TDIOID.idLogic:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 95, 96) : Color.FromArgb(95, 255, 96));
+						break;
+					case DIO.TDIOID.idGOOSE:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(165, 0, 96) : Color.FromArgb(0, 165, 96));
+						break;
+					case DIO.TDIOID.idDiagnostic:
+						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(224, 95, 48) : Color.FromArgb(95, 224, 48));
+						break;
+					default:
+						cell.Style.BackColor = Color.FromArgb(210, 210, 210);
+						break;
+					}
+				}
+			}
+			dgLog.Rows.AddRange(array2);
+		}
+
+		private void TabControl1_SelectedIndexChanged(object sender, EventArgs e)
+		{
+			// Only the visible tab's data is polled or refreshed. These flags are read by RunTest
+			// and PrintData.
+			show_energy = tabControl1.SelectedTab.Name == "tabPageEnergy";
+			show_dio = tabControl1.SelectedTab.Name == "tabPageDIO";
+			show_graph = tabControl1.SelectedTab.Name == "tabPageGraph";
+			show_statistic = tabControl1.SelectedTab.Name == "tabPageStat";
+			show_service = tabControl1.SelectedTab.Name == "tabPageService";
+		}
+
+		private void BtClearTSLog_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 6;
+			array[2] = 234;
+			array[3] = 99;
+			array[4] = 69;
+			array[5] = 83;
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			try
+			{
+				Authorize();
+			}
+			catch (Exception ex2)
+			{
+				CloseDevice();
+				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (!WriteModbus(array, 6))
+			{
+				CloseDevice();
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				return;
+			}
+			CloseDevice();
+			dgLog.Rows.Clear();
+			dgLog.Columns.Clear();
+			dgLog.Columns.Add("cl1", "");
+			dgLog.Rows.Add();
+			dgLog.Rows[0].Cells[0].Value = Locale.Logs.LogDioEmpty;
+			dgLog.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+		}
+
+		private void BtReadEventLog_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			int count = 0;
+			Dictionary<EventID, string> dictionary = new Dictionary<EventID, string>
+			{
+				{
+					EventID.Reset,
+					Locale.Logs.EventReset
+				},
+				{
+					EventID.On,
+					Locale.Logs.EventOn
+				},
+				{
+					EventID.Off,
+					Locale.Logs.EventOff
+				},
+				{
+					EventID.FwUpdate,
+					Locale.Logs.EventFwUpdate
+				},
+				{
+					EventID.SettingsChange,
+					Locale.Logs.EventSettingsChange
+				},
+				{
+					EventID.AuthErr,
+					Locale.Logs.EventAuthErr
+				},
+				{
+					EventID.AuthBlock,
+					Locale.Logs.EventAuthBlock
+				},
+				{
+					EventID.Unknown,
+					Locale.Logs.EventUnknown
+				}
+			};
+			dgLog.Rows.Clear();
+			dgLog.Update();
+			List<TEventRec> list = new List<TEventRec>();
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (Device.softVer >= 33948680)
+			{
+				try
+				{
+					Authorize();
+				}
+				catch (Exception ex2)
+				{
+					CloseDevice();
+					Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				array[0] = 1;
+				array[1] = 20;
+				array[2] = 7;
+				array[3] = 6;
+				array[4] = 0;
+				array[5] = 4;
+				array[6] = 0;
+				array[7] = 0;
+				array[8] = 0;
+				array[9] = 160;
+				if (!WriteModbus(array, 10))
+				{
+					CloseDevice();
+					return;
+				}
+				if (!ReadModbus(array, out var count2))
+				{
+					CloseDevice();
+					return;
+				}
+				// Expected length is 5 header bytes, 160 data bytes and 2 CRC bytes.
+				if (count2 != 167)
+				{
+					CloseDevice();
+					Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				// The block holds 40 four-byte timestamps, little-endian, in groups of ten per
+				// event kind: firmware update, settings change, authorization error and
+				// authorization block. A zero timestamp is an empty slot.
+				for (int i = 0; i < 40; i++)
+				{
+					uint num = BitConverter.ToUInt32(array, 5 + i * 4);
+					if (num != 0)
+					{
+						TEventRec item = default(TEventRec);
+						switch (i / 10)
+						{
+						case 0:
+							item.id = EventID.FwUpdate;
+							break;
+						case 1:
+							item.id = EventID.SettingsChange;
+							break;
+						case 2:
+							item.id = EventID.AuthErr;
+							break;
+						case 3:
+							item.id = EventID.AuthBlock;
+							break;
+						default:
+							item.id = EventID.Unknown;
+							break;
+						}
+						item.time = num;
+						list.Add(item);
+					}
+				}
+			}
+			array[0] = 1;
+			array[1] = 3;
+			array[2] = 234;
+			array[3] = 100;
+			array[4] = 0;
+			array[5] = 1;
+			if (!WriteModbus(array, 6))
+			{
+				CloseDevice();
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				return;
+			}
+			count = array[3] << 8 | array[4];
+			// The empty message appears only when both the counted journal and the timestamp block
+			// are empty.
+			if (count == 0 && list.Count == 0)
+			{
+				dgLog.Rows.Clear();
+				dgLog.Columns.Clear();
+				dgLog.Columns.Add("cl1", "");
+				dgLog.Rows.Add();
+				dgLog.Rows[0].Cells[0].Value = Locale.Logs.LogEventsEmpty;
+				dgLog.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+				CloseDevice();
+				return;
+			}
+			for (int j = 0; j < count; j++)
+			{
+				array[0] = 1;
+				array[1] = 20;
+				array[2] = 7;
+				array[3] = 6;
+				array[4] = 0;
+				array[5] = 1;
+				array[6] = (byte)(j >> 8);
+				array[7] = (byte)j;
+				array[8] = 0;
+				array[9] = 4;
+				if (!WriteModbus(array, 10))
+				{
+					CloseDevice();
+					return;
+				}
+				if (!ReadModbus(array, out var count3))
+				{
+					CloseDevice();
+					return;
+				}
+				// Each record reply is 5 header bytes, 8 data bytes and 2 CRC bytes. The event
+				// code is at bytes 5..6 and the time at bytes 9..12, both little-endian.
+				if (count3 != 15)
+				{
+					CloseDevice();
+					Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
+				TEventRec item2 = default(TEventRec);
+				switch ((ushort)(array[5] | (array[6] << 8)))
+				{
+				case 0:
+					item2.id = EventID.Reset;
+					break;
+				case 1:
+					item2.id = EventID.On;
+					break;
+				case 2:
+					item2.id = EventID.Off;
+					break;
+				case 3:
+					item2.id = EventID.FwUpdate;
+					break;
+				case 4:
+					item2.id = EventID.SettingsChange;
+					break;
+				case 5:
+					item2.id = EventID.AuthBlock;
+					break;
+				default:
+					item2.id = EventID.Unknown;
+					break;
+				}
+				item2.time = (uint)(array[9] | (array[10] << 8) | (array[11] << 16) | (array[12] << 24));
+				list.Add(item2);
+			}
+			dgLog.SortCompare -= DgTSSortCompare;
+			dgLog.SortCompare += DgEventSortCompare;
+			dgLog.Columns.Clear();
+			dgLog.Columns.Add("clNr", "№");
+			dgLog.Columns.Add("clEvent", Locale.Logs.HeadEvent);
+			dgLog.Columns.Add("clTime", Locale.Logs.HeadTime);
+			dgLog.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+			dgLog.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
+			dgLog.Columns[2].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			dgLog.Columns[0].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[1].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[2].SortMode = DataGridViewColumnSortMode.Automatic;
+			dgLog.Columns[0].MinimumWidth = 40;
+			dgLog.Columns[1].MinimumWidth = 100;
+			dgLog.Columns[2].MinimumWidth = 150;
+			dgLog.Rows.Clear();
+			// Both sources are merged and sorted newest first by timestamp.
+			list.Sort((TEventRec x, TEventRec y) => y.time.CompareTo(x.time));
+			for (int k = 0; k < list.Count; k++)
+			{
+				dgLog.Rows.Add();
+				dgLog.Rows[k].Cells[0].Value = k + 1;
+				dgLog.Rows[k].Cells[1].Value = dictionary[list[k].id];
+				DataGridViewCell dataGridViewCell = dgLog.Rows[k].Cells[2];
+				string text = "{0:0}";
+				DateTime d = UtcStart;
+				d = d.AddSeconds(list[k].time);
+				dataGridViewCell.Value = string.Format(text, d.ToString());
+				foreach (DataGridViewCell cell in dgLog.Rows[k].Cells)
+				{
+					switch (list[k].id)
+					{
+					case EventID.FwUpdate:
+						cell.Style.BackColor = Color.FromArgb(210, 210, 255);
+						break;
+					case EventID.SettingsChange:
+						cell.Style.BackColor = Color.FromArgb(210, 255, 255);
+						break;
+					case EventID.Reset:
+						cell.Style.BackColor = Color.FromArgb(255, 255, 170);
+						break;
+					case EventID.On:
+						cell.Style.BackColor = Color.FromArgb(210, 255, 200);
+						break;
+					case EventID.Off:
+						cell.Style.BackColor = Color.FromArgb(255, 200, 210);
+						break;
+					case EventID.AuthBlock:
+						cell.Style.BackColor = Color.FromArgb(255, 100, 100);
+						break;
+					case EventID.AuthErr:
+						cell.Style.BackColor = Color.FromArgb(255, 200, 150);
+						break;
+					default:
+						cell.Style.BackColor = Color.FromArgb(255, 100, 100);
+						break;
+					}
+				}
+			}
+			CloseDevice();
+		}
+
+		private void BtLogExport_Click(object sender, EventArgs e)
+		{
+			SaveFileDialog saveFileDialog = new SaveFileDialog();
+			saveFileDialog.Filter = "CSV|*.csv";
+			if (saveFileDialog.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
+			string fileName = saveFileDialog.FileName;
+			fileName = Path.ChangeExtension(fileName, ".csv");
+			List<string> list = new List<string>();
+			string text = "";
+			for (int i = 0; i < dgLog.ColumnCount; i++)
+			{
+				text = text + "\"" + dgLog.Columns[i].HeaderText + "\",";
+			}
+			// The "sep=," first line tells spreadsheet programs which delimiter is used. Every
+			// field is quoted and followed by a comma.
+			list.Add("sep=,");
+			list.Add(text);
+			for (int j = 0; j < dgLog.RowCount; j++)
+			{
+				string text2 = "";
+				for (int k = 0; k < dgLog.ColumnCount; k++)
+				{
+					text2 = text2 + "\"" + dgLog.Rows[j].Cells[k].Value?.ToString() + "\",";
+				}
+				list.Add(text2);
+			}
+			try
+			{
+				// Written in the system ANSI code page.
+				File.WriteAllLines(fileName, list.ToArray(), Encoding.Default);
+				Program.Message(Locale.Logs.ExportOK, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			}
+			catch (Exception ex)
+			{
+				Program.ErrorMessage(ex.Message);
+			}
+		}
+
+		private void SetTransport()
+		{
+			if (Config.connect == ConnectType.COM)
+			{
+				cbDevice.DropDownStyle = ComboBoxStyle.Simple;
+				cbDevice.Enabled = false;
+				btCfg.Enabled = true;
+				Device.transport = Device.comTransport;
+				ScanDevices();
+			}
+			else if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				cbDevice.DropDownStyle = ComboBoxStyle.Simple;
+				cbDevice.Text = Config.ip;
+				cbDevice.Enabled = true;
+				btnStartTest.Enabled = true;
+				Device.transport = Device.tcpTransport;
+				Device.tcpTransport.currentIf = Config.ethInterface;
+				ScanDevices();
+				UpdateDeviceInfo();
+			}
+			else
+			{
+				cbDevice.DropDownStyle = ComboBoxStyle.DropDownList;
+				if (Config.connect == ConnectType.USB)
+				{
+					Device.transport = Device.usbTransport;
+				}
+				else
+				{
+					Device.transport = Device.tcpTransport;
+					Device.tcpTransport.currentIf = Config.ethInterface;
+				}
+				ScanDevices();
+			}
+		}
+
+		private void MainForm_Load(object sender, EventArgs e)
+		{
+			// Selecting each tab once makes every page create its child controls. The final
+			// selection restores the saved page and sets the show_* flags through
+			// SelectedIndexChanged.
+			for (int i = 0; i < tabControl1.TabCount; i++)
+			{
+				tabControl1.SelectedIndex = i;
+			}
+			tabControl1.SelectedIndex = Config.currentPage;
+			if (Config.logOn)
+			{
+				app_log.Show();
+				app_log.Visible = true;
+				app_log.Left = Left + Width;
+				app_log.Top = Top;
+			}
+			if (Config.connect == ConnectType.USB || Config.connect == ConnectType.COM)
+			{
+				SetTransport();
+			}
+			else
+			{
+				Device.transport = Device.tcpTransport;
+				Device.tcpTransport.currentIf = Config.ethInterface;
+				if (Config.autoscan)
+				{
+					cbDevice.DropDownStyle = ComboBoxStyle.DropDownList;
+					cbDevice.Items.Clear();
+					cbDevice.Items.Add(Locale.Errors.DevicesNotFount);
+					cbDevice.Enabled = false;
+					btnStartTest.Enabled = false;
+					foreach (Button button in buttons)
+					{
+						button.Enabled = false;
+					}
+				}
+				else
+				{
+					cbDevice.DropDownStyle = ComboBoxStyle.Simple;
+					cbDevice.Text = Config.ip;
+				}
+			}
+			if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				selectedDevice = 0;
+			}
+			else
+			{
+				int num = cbDevice.Items.IndexOf(Config.lastDevice);
+				if (num < 0)
+				{
+					cbDevice.SelectedIndex = 0;
+				}
+				else
+				{
+					cbDevice.SelectedIndex = num;
+				}
+				selectedDevice = cbDevice.SelectedIndex;
+			}
+			SetStyle(ControlStyles.ContainerControl, value: false);
+			SetStyle(ControlStyles.UserPaint, value: true);
+			SetStyle(ControlStyles.AllPaintingInWmPaint, value: true);
+			SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
+			SetStyle(ControlStyles.ResizeRedraw, value: true);
+			// Enabled last so device-change messages cannot trigger a scan before the transport is
+			// set up.
+			Device.scanWndProcEnabled = true;
+		}
+
+		private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			started = false;
+			Config.currentPage = tabControl1.SelectedIndex;
+			ENIPTestConfig.Save();
+			app_log.Visible = false;
+			app_log.Hide();
+		}
+
+		protected override void OnResizeBegin(EventArgs e)
+		{
+			// During a resize the live service tab is replaced by a bitmap snapshot, so it is not
+			// re-laid out on every step. OnResizeEnd swaps it back.
+			if (tabControl1.SelectedTab == tabPageService)
+			{
+				int width = serviceTab.Width;
+				serviceTab.Dock = DockStyle.None;
+				serviceTab.Left = 0;
+				serviceTab.Top = 0;
+				serviceTab.Width = width;
+				if (serviceTab.Width > width)
+				{
+					width = serviceTab.Width;
+				}
+				Bitmap image = new Bitmap(width, serviceTab.Height);
+				serviceTab.DrawToBitmap(image, serviceTab.Bounds);
+				imageServiceTab.Dock = DockStyle.None;
+				imageServiceTab.Image = image;
+				imageServiceTab.Left = 0;
+				imageServiceTab.Top = 0;
+				imageServiceTab.Width = serviceTab.Width;
+				imageServiceTab.Height = serviceTab.Height;
+				imageServiceTab.Visible = true;
+				serviceTab.Visible = false;
+			}
+			base.OnResizeBegin(e);
+		}
+
+		protected override void OnResizeEnd(EventArgs e)
+		{
+			if (tabControl1.SelectedTab == tabPageService)
+			{
+				serviceTab.Dock = DockStyle.Fill;
+				serviceTab.Visible = true;
+				imageServiceTab.Visible = false;
+			}
+			base.OnResizeEnd(e);
+		}
+
+		private void BtSync_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			try
+			{
+				Authorize();
+			}
+			catch (Exception ex2)
+			{
+				CloseDevice();
+				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			DateTime utcNow = DateTime.UtcNow;
+			// The clock is sent as Unix seconds in 4 big-endian bytes plus milliseconds in 2 bytes
+			// (3 registers). 0.5 s past the second gives ms 500.
+			TimeSpan timeSpan = utcNow.Subtract(UtcStart);
+			double totalSeconds = timeSpan.TotalSeconds;
+			uint num = (uint)totalSeconds;
+			ushort num2 = (ushort)((totalSeconds - (double)num) * 1000.0);
+			array[0] = 1;
+			array[1] = 101;
+			array[2] = 156;
+			array[3] = 64;
+			array[4] = 0;
+			array[5] = 3;
+			array[6] = 6;
+			array[7] = (byte)(num >> 24);
+			array[8] = (byte)(num >> 16);
+			array[9] = (byte)(num >> 8);
+			array[10] = (byte)num;
+			array[11] = (byte)(num2 >> 8);
+			array[12] = (byte)num2;
+			if (!WriteModbus(array, 13))
+			{
+				CloseDevice();
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				return;
+			}
+			CloseDevice();
+			if ((array[1] & 0x80) != 0)
+			{
+				tbTULog.Text = tbTULog.Text + Locale.MainForm.TimeSyncError + "\r\n";
+			}
+			else
+			{
+				tbTULog.Text += $"{Locale.MainForm.TimeSyncOK} (UTC: {utcNow}:{num2.ToString().PadLeft(3, '0')})\r\n";
+			}
+		}
+
+		private void BtUSBCOM_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 101;
+			array[2] = 250;
+			array[3] = 24;
+			array[4] = 0;
+			array[5] = 1;
+			array[6] = 2;
+			array[7] = 69;
+			array[8] = 83;
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (!WriteModbus(array, 9))
+			{
+				CloseDevice();
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				return;
+			}
+			CloseDevice();
+			if ((array[1] & 0x80) != 0)
+			{
+				tbTULog.Text = tbTULog.Text + Locale.MainForm.UsbComError + "\r\n";
+			}
+			else
+			{
+				tbTULog.Text = tbTULog.Text + Locale.MainForm.UsbComOK + "\r\n";
+			}
+		}
+
+		private void BtRstEnergy_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 101;
+			array[2] = 250;
+			array[3] = 25;
+			array[4] = 0;
+			array[5] = 1;
+			array[6] = 2;
+			array[7] = 69;
+			array[8] = 83;
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.ErrorMessage(ex.Message);
+				return;
+			}
+			try
+			{
+				Authorize();
+			}
+			catch (Exception ex2)
+			{
+				CloseDevice();
+				Program.ErrorMessage(ex2.Message);
+				return;
+			}
+			if (!WriteModbus(array, 9))
+			{
+				CloseDevice();
+				Program.ErrorMessage(Locale.Errors.ReqSendFiled);
+				return;
+			}
+			if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				Program.ErrorMessage(Locale.Errors.AnsReadFiled);
+				return;
+			}
+			CloseDevice();
+			// Success requires the reply to echo function 101. An exception reply sets the high
+			// bit.
+			if (array[1] == 101)
+			{
+				tbTULog.Text = tbTULog.Text + Locale.MainForm.EnergyResetOK + "\r\n";
+			}
+			else
+			{
+				tbTULog.Text = tbTULog.Text + Locale.Errors.EnergyResetFiled + "\r\n";
+			}
+		}
+
+		private void BtLog_Click(object sender, EventArgs e)
+		{
+			if (app_log.Visible)
+			{
+				app_log.Visible = false;
+				app_log.Hide();
+				return;
+			}
+			app_log.Show();
+			app_log.Visible = true;
+			app_log.Left = Left + Width;
+			app_log.Top = Top;
+		}
+
+		private void BtUpdate_Click(object sender, EventArgs e)
+		{
+			if (!started)
+			{
+				ScanDevices();
+				UpdateDeviceInfo();
+				Cursor = Cursors.Default;
+			}
+		}
+
+		private void BtDevReset_Click(object sender, EventArgs e)
+		{
+			byte[] array = new byte[256];
+			array[0] = 1;
+			array[1] = 6;
+			array[2] = 250;
+			array[3] = 18;
+			array[4] = 69;
+			array[5] = 83;
+			int count = 6;
+			// The Panel takes the reboot as a one-register function 101 write; other devices take
+			// function 6.
+			if (Device.id == Device.PID.Panel)
+			{
+				array[0] = 1;
+				array[1] = 101;
+				array[2] = 250;
+				array[3] = 18;
+				array[4] = 0;
+				array[5] = 1;
+				array[6] = 2;
+				array[7] = 69;
+				array[8] = 83;
+				count = 9;
+			}
+			try
+			{
+				OpenDevice();
+			}
+			catch (Exception ex)
+			{
+				Program.ErrorMessage(ex.Message);
+				return;
+			}
+			try
+			{
+				Authorize();
+			}
+			catch (Exception ex2)
+			{
+				CloseDevice();
+				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return;
+			}
+			if (!WriteModbus(array, count))
+			{
+				CloseDevice();
+				Program.ErrorMessage(Locale.Errors.ResetReqFiled);
+			}
+			else if (!ReadModbus(array, out var _))
+			{
+				CloseDevice();
+				Program.ErrorMessage(Locale.Errors.ResetAnsFiled);
+			}
+			else
+			{
+				CloseDevice();
+				tbTULog.Text = tbTULog.Text + Locale.MainForm.ResetOK + "\r\n";
+			}
+		}
+
+		private void DgInfo_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+		{
+			if ((e.RowIndex & 1) == 0)
+			{
+				dgInfo.Rows[e.RowIndex].Cells[e.ColumnIndex].Style.BackColor = Color.FromArgb(230, 245, 255);
+			}
+		}
+
+		private void BtCfg_Click(object sender, EventArgs e)
+		{
+			ENIPTestConfig newConfig = ENIPTestConfig.Clone();
+			string text = Config.language;
+			FormConfig formConfig = new FormConfig(newConfig);
+			if (formConfig.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
+			ENIPTestConfig.source = newConfig;
+			// A language change saves the settings and restarts the process, because locale
+			// strings are bound when the form is built.
+			if (text != Config.language)
+			{
+				Config.currentPage = tabControl1.SelectedIndex;
+				ENIPTestConfig.Save();
+				Process.Start(Application.ExecutablePath);
+				Close();
+				return;
+			}
+			// The chosen device is kept by its text across the rescan, falling back to the first
+			// entry.
+			string text2 = cbDevice.Text;
+			SetTransport();
+			if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				selectedDevice = 0;
+				return;
+			}
+			int num = cbDevice.Items.IndexOf(text2);
+			if (num < 0)
+			{
+				cbDevice.SelectedIndex = 0;
+			}
+			else
+			{
+				cbDevice.SelectedIndex = num;
+			}
+			selectedDevice = cbDevice.SelectedIndex;
+		}
+
+		private void CbDevice_TextChanged(object sender, EventArgs e)
+		{
+			// In fixed-address TCP mode the typed text is the device address and is saved to the
+			// config directly.
+			if (Config.connect == ConnectType.TCP && !Config.autoscan)
+			{
+				Config.ip = cbDevice.Text;
+			}
+		}
+
+		private void BtAbout_Click(object sender, EventArgs e)
+		{
+			EsApplication.ShowAboutBox();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
+			this.statusStrip1 = new System.Windows.Forms.StatusStrip();
+			this.lStatus = new System.Windows.Forms.ToolStripStatusLabel();
+			this.btnStartTest = new System.Windows.Forms.Button();
+			this.LocaleBindingSource = new System.Windows.Forms.BindingSource(this.components);
+			this.timer = new System.Windows.Forms.Timer(this.components);
+			this.panel1 = new System.Windows.Forms.Panel();
+			this.btAbout = new System.Windows.Forms.Button();
+			this.btCfg = new System.Windows.Forms.Button();
+			this.btUpdate = new System.Windows.Forms.Button();
+			this.panel5 = new System.Windows.Forms.Panel();
+			this.cbDevice = new System.Windows.Forms.ComboBox();
+			this.btLog = new System.Windows.Forms.Button();
+			this.tabControl1 = new System.Windows.Forms.TabControl();
+			this.tabPageMeasurments = new System.Windows.Forms.TabPage();
+			this.tbStatus = new System.Windows.Forms.RichTextBox();
+			this.tabPageEnergy = new System.Windows.Forms.TabPage();
+			this.energyTab1 = new EnipTest.Controls.EnergyTab();
+			this.tabPageDIO = new System.Windows.Forms.TabPage();
+			this.dgDIO = new System.Windows.Forms.DataGridView();
+			this.clIndex = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.clType = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.clState = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.clQuality = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.clDescription = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.tabPageGraph = new System.Windows.Forms.TabPage();
+			this.graphTab1 = new EnipTest.Controls.GraphTab();
+			this.tabPageCmd = new System.Windows.Forms.TabPage();
+			this.scCommand = new System.Windows.Forms.SplitContainer();
+			this.udTUDIOIndex = new System.Windows.Forms.NumericUpDown();
+			this.lbDIONr = new System.Windows.Forms.Label();
+			this.btTU = new System.Windows.Forms.Button();
+			this.rbResetTU = new System.Windows.Forms.RadioButton();
+			this.rbSetTU = new System.Windows.Forms.RadioButton();
+			this.lbTimeTU = new System.Windows.Forms.Label();
+			this.udTimeTU = new System.Windows.Forms.NumericUpDown();
+			this.btDevReset = new System.Windows.Forms.Button();
+			this.btRstEnergy = new System.Windows.Forms.Button();
+			this.btUSBCOM = new System.Windows.Forms.Button();
+			this.btSync = new System.Windows.Forms.Button();
+			this.tbTULog = new System.Windows.Forms.TextBox();
+			this.tabPageLogs = new System.Windows.Forms.TabPage();
+			this.dgLog = new System.Windows.Forms.DataGridView();
+			this.panel4 = new System.Windows.Forms.Panel();
+			this.btReadEventLog = new System.Windows.Forms.Button();
+			this.btLogExport = new System.Windows.Forms.Button();
+			this.btReadTSLog = new System.Windows.Forms.Button();
+			this.btClearTSLog = new System.Windows.Forms.Button();
+			this.tabPageStat = new System.Windows.Forms.TabPage();
+			this.diagnosticTab1 = new EnipTest.Controls.DiagnosticTab();
+			this.tabPageInfo = new System.Windows.Forms.TabPage();
+			this.dgInfo = new System.Windows.Forms.DataGridView();
+			this.tabPageService = new System.Windows.Forms.TabPage();
+			this.serviceTab = new ServiceTab();
+			this.imageServiceTab = new System.Windows.Forms.PictureBox();
+			this.statusStrip1.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.LocaleBindingSource).BeginInit();
+			this.panel1.SuspendLayout();
+			this.panel5.SuspendLayout();
+			this.tabControl1.SuspendLayout();
+			this.tabPageMeasurments.SuspendLayout();
+			this.tabPageEnergy.SuspendLayout();
+			this.tabPageDIO.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.dgDIO).BeginInit();
+			this.tabPageGraph.SuspendLayout();
+			this.tabPageCmd.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.scCommand).BeginInit();
+			this.scCommand.Panel1.SuspendLayout();
+			this.scCommand.Panel2.SuspendLayout();
+			this.scCommand.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.udTUDIOIndex).BeginInit();
+			((System.ComponentModel.ISupportInitialize)this.udTimeTU).BeginInit();
+			this.tabPageLogs.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.dgLog).BeginInit();
+			this.panel4.SuspendLayout();
+			this.tabPageStat.SuspendLayout();
+			this.tabPageInfo.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.dgInfo).BeginInit();
+			this.tabPageService.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)this.imageServiceTab).BeginInit();
+			base.SuspendLayout();
+			this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[1] { this.lStatus });
+			this.statusStrip1.Location = new System.Drawing.Point(0, 689);
+			this.statusStrip1.Name = "statusStrip1";
+			this.statusStrip1.Size = new System.Drawing.Size(634, 22);
+			this.statusStrip1.TabIndex = 2;
+			this.statusStrip1.Text = "statusStrip1";
+			this.lStatus.Name = "lStatus";
+			this.lStatus.Size = new System.Drawing.Size(116, 17);
+			this.lStatus.Text = "Status: disconnected";
+			this.btnStartTest.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtStartText", true));
+			this.btnStartTest.Dock = System.Windows.Forms.DockStyle.Left;
+			this.btnStartTest.Location = new System.Drawing.Point(0, 0);
+			this.btnStartTest.Name = "btnStartTest";
+			this.btnStartTest.Size = new System.Drawing.Size(66, 29);
+			this.btnStartTest.TabIndex = 0;
+			this.btnStartTest.Text = "Start";
+			this.btnStartTest.UseVisualStyleBackColor = true;
+			this.btnStartTest.Click += new System.EventHandler(BtnStartTest_Click);
+			this.LocaleBindingSource.DataSource = typeof(LocaleMainForm);
+			this.timer.Enabled = true;
+			this.timer.Interval = 10;
+			this.timer.Tick += new System.EventHandler(TimerTick);
+			this.panel1.Controls.Add(this.btAbout);
+			this.panel1.Controls.Add(this.btCfg);
+			this.panel1.Controls.Add(this.btUpdate);
+			this.panel1.Controls.Add(this.panel5);
+			this.panel1.Controls.Add(this.btLog);
+			this.panel1.Controls.Add(this.btnStartTest);
+			this.panel1.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.panel1.Location = new System.Drawing.Point(0, 660);
+			this.panel1.Name = "panel1";
+			this.panel1.Size = new System.Drawing.Size(634, 29);
+			this.panel1.TabIndex = 1;
+			this.btAbout.Dock = System.Windows.Forms.DockStyle.Left;
+			this.btAbout.Image = (System.Drawing.Image)resources.GetObject("btAbout.Image");
+			this.btAbout.Location = new System.Drawing.Point(403, 0);
+			this.btAbout.Name = "btAbout";
+			this.btAbout.Size = new System.Drawing.Size(29, 29);
+			this.btAbout.TabIndex = 4;
+			this.btAbout.UseVisualStyleBackColor = true;
+			this.btAbout.Click += new System.EventHandler(BtAbout_Click);
+			this.btCfg.Dock = System.Windows.Forms.DockStyle.Left;
+			this.btCfg.Image = (System.Drawing.Image)resources.GetObject("btCfg.Image");
+			this.btCfg.Location = new System.Drawing.Point(374, 0);
+			this.btCfg.Name = "btCfg";
+			this.btCfg.Size = new System.Drawing.Size(29, 29);
+			this.btCfg.TabIndex = 3;
+			this.btCfg.UseVisualStyleBackColor = true;
+			this.btCfg.Click += new System.EventHandler(BtCfg_Click);
+			this.btUpdate.Dock = System.Windows.Forms.DockStyle.Left;
+			this.btUpdate.Image = (System.Drawing.Image)resources.GetObject("btUpdate.Image");
+			this.btUpdate.Location = new System.Drawing.Point(345, 0);
+			this.btUpdate.Name = "btUpdate";
+			this.btUpdate.Size = new System.Drawing.Size(29, 29);
+			this.btUpdate.TabIndex = 2;
+			this.btUpdate.UseVisualStyleBackColor = true;
+			this.btUpdate.Click += new System.EventHandler(BtUpdate_Click);
+			this.panel5.Controls.Add(this.cbDevice);
+			this.panel5.Dock = System.Windows.Forms.DockStyle.Left;
+			this.panel5.Location = new System.Drawing.Point(66, 0);
+			this.panel5.Name = "panel5";
+			this.panel5.Size = new System.Drawing.Size(279, 29);
+			this.panel5.TabIndex = 1;
+			this.cbDevice.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cbDevice.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 204);
+			this.cbDevice.FormattingEnabled = true;
+			this.cbDevice.Location = new System.Drawing.Point(6, 4);
+			this.cbDevice.Name = "cbDevice";
+			this.cbDevice.RightToLeft = System.Windows.Forms.RightToLeft.No;
+			this.cbDevice.Size = new System.Drawing.Size(270, 21);
+			this.cbDevice.TabIndex = 0;
+			this.cbDevice.SelectedIndexChanged += new System.EventHandler(CbDevice_SelectedIndexChanged);
+			this.cbDevice.TextChanged += new System.EventHandler(CbDevice_TextChanged);
+			this.btLog.Dock = System.Windows.Forms.DockStyle.Right;
+			this.btLog.Location = new System.Drawing.Point(600, 0);
+			this.btLog.Name = "btLog";
+			this.btLog.Size = new System.Drawing.Size(34, 29);
+			this.btLog.TabIndex = 5;
+			this.btLog.Text = "Log";
+			this.btLog.UseVisualStyleBackColor = true;
+			this.btLog.Visible = false;
+			this.btLog.Click += new System.EventHandler(BtLog_Click);
+			this.tabControl1.Controls.Add(this.tabPageMeasurments);
+			this.tabControl1.Controls.Add(this.tabPageEnergy);
+			this.tabControl1.Controls.Add(this.tabPageDIO);
+			this.tabControl1.Controls.Add(this.tabPageGraph);
+			this.tabControl1.Controls.Add(this.tabPageCmd);
+			this.tabControl1.Controls.Add(this.tabPageLogs);
+			this.tabControl1.Controls.Add(this.tabPageStat);
+			this.tabControl1.Controls.Add(this.tabPageInfo);
+			this.tabControl1.Controls.Add(this.tabPageService);
+			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tabControl1.HotTrack = true;
+			this.tabControl1.Location = new System.Drawing.Point(0, 0);
+			this.tabControl1.Name = "tabControl1";
+			this.tabControl1.SelectedIndex = 0;
+			this.tabControl1.Size = new System.Drawing.Size(634, 660);
+			this.tabControl1.TabIndex = 0;
+			this.tabControl1.SelectedIndexChanged += new System.EventHandler(TabControl1_SelectedIndexChanged);
+			this.tabPageMeasurments.BackColor = System.Drawing.SystemColors.Window;
+			this.tabPageMeasurments.Controls.Add(this.tbStatus);
+			this.tabPageMeasurments.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabMeasurements", true));
+			this.tabPageMeasurments.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.tabPageMeasurments.Location = new System.Drawing.Point(4, 22);
+			this.tabPageMeasurments.Name = "tabPageMeasurments";
+			this.tabPageMeasurments.Padding = new System.Windows.Forms.Padding(3);
+			this.tabPageMeasurments.Size = new System.Drawing.Size(626, 634);
+			this.tabPageMeasurments.TabIndex = 0;
+			this.tabPageMeasurments.Text = "Measurements";
+			this.tbStatus.BorderStyle = System.Windows.Forms.BorderStyle.None;
+			this.tbStatus.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tbStatus.Location = new System.Drawing.Point(3, 3);
+			this.tbStatus.Name = "tbStatus";
+			this.tbStatus.Size = new System.Drawing.Size(620, 628);
+			this.tbStatus.TabIndex = 1;
+			this.tbStatus.Text = "";
+			this.tabPageEnergy.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageEnergy.Controls.Add(this.energyTab1);
+			this.tabPageEnergy.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabEnergy", true));
+			this.tabPageEnergy.Location = new System.Drawing.Point(4, 22);
+			this.tabPageEnergy.Name = "tabPageEnergy";
+			this.tabPageEnergy.Size = new System.Drawing.Size(626, 634);
+			this.tabPageEnergy.TabIndex = 9;
+			this.tabPageEnergy.Text = "Energy";
+			this.energyTab1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.energyTab1.Location = new System.Drawing.Point(0, 0);
+			this.energyTab1.Name = "energyTab1";
+			this.energyTab1.Size = new System.Drawing.Size(626, 634);
+			this.energyTab1.TabIndex = 0;
+			this.energyTab1.TabStop = false;
+			this.tabPageDIO.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageDIO.Controls.Add(this.dgDIO);
+			this.tabPageDIO.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabDIO", true));
+			this.tabPageDIO.Location = new System.Drawing.Point(4, 22);
+			this.tabPageDIO.Name = "tabPageDIO";
+			this.tabPageDIO.Size = new System.Drawing.Size(626, 634);
+			this.tabPageDIO.TabIndex = 8;
+			this.tabPageDIO.Text = "Discretes";
+			this.dgDIO.AllowDrop = true;
+			this.dgDIO.AllowUserToAddRows = false;
+			this.dgDIO.AllowUserToDeleteRows = false;
+			this.dgDIO.AllowUserToResizeColumns = false;
+			this.dgDIO.AllowUserToResizeRows = false;
+			this.dgDIO.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
+			this.dgDIO.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.dgDIO.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[5] { this.clIndex, this.clType, this.clState, this.clQuality, this.clDescription });
+			this.dgDIO.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgDIO.Location = new System.Drawing.Point(0, 0);
+			this.dgDIO.Name = "dgDIO";
+			this.dgDIO.RowHeadersVisible = false;
+			this.dgDIO.RowTemplate.Height = 19;
+			this.dgDIO.Size = new System.Drawing.Size(626, 634);
+			this.dgDIO.TabIndex = 0;
+			this.clIndex.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.None;
+			this.clIndex.HeaderText = "№";
+			this.clIndex.Name = "clIndex";
+			this.clIndex.ReadOnly = true;
+			this.clIndex.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+			this.clIndex.Width = 40;
+			this.clType.FillWeight = 30f;
+			this.clType.HeaderText = "Type";
+			this.clType.Name = "clType";
+			this.clType.ReadOnly = true;
+			this.clType.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+			this.clState.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.None;
+			this.clState.HeaderText = "State";
+			this.clState.Name = "clState";
+			this.clState.ReadOnly = true;
+			this.clState.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+			this.clState.Width = 70;
+			this.clQuality.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.None;
+			this.clQuality.HeaderText = "Quality";
+			this.clQuality.Name = "clQuality";
+			this.clQuality.ReadOnly = true;
+			this.clQuality.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+			this.clQuality.Width = 60;
+			this.clDescription.HeaderText = "Description";
+			this.clDescription.Name = "clDescription";
+			this.clDescription.ReadOnly = true;
+			this.clDescription.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
+			this.tabPageGraph.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageGraph.Controls.Add(this.graphTab1);
+			this.tabPageGraph.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabGraph", true));
+			this.tabPageGraph.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.tabPageGraph.Location = new System.Drawing.Point(4, 22);
+			this.tabPageGraph.Name = "tabPageGraph";
+			this.tabPageGraph.Size = new System.Drawing.Size(626, 634);
+			this.tabPageGraph.TabIndex = 4;
+			this.tabPageGraph.Text = "Graphs";
+			this.graphTab1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.graphTab1.Location = new System.Drawing.Point(0, 0);
+			this.graphTab1.Name = "graphTab1";
+			this.graphTab1.Size = new System.Drawing.Size(626, 634);
+			this.graphTab1.TabIndex = 0;
+			this.tabPageCmd.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageCmd.Controls.Add(this.scCommand);
+			this.tabPageCmd.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabCommands", true));
+			this.tabPageCmd.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.tabPageCmd.Location = new System.Drawing.Point(4, 22);
+			this.tabPageCmd.Name = "tabPageCmd";
+			this.tabPageCmd.Padding = new System.Windows.Forms.Padding(3);
+			this.tabPageCmd.Size = new System.Drawing.Size(626, 634);
+			this.tabPageCmd.TabIndex = 1;
+			this.tabPageCmd.Text = "Commands";
+			this.scCommand.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.scCommand.FixedPanel = System.Windows.Forms.FixedPanel.Panel1;
+			this.scCommand.IsSplitterFixed = true;
+			this.scCommand.Location = new System.Drawing.Point(3, 3);
+			this.scCommand.Name = "scCommand";
+			this.scCommand.Orientation = System.Windows.Forms.Orientation.Horizontal;
+			this.scCommand.Panel1.Controls.Add(this.udTUDIOIndex);
+			this.scCommand.Panel1.Controls.Add(this.lbDIONr);
+			this.scCommand.Panel1.Controls.Add(this.btTU);
+			this.scCommand.Panel1.Controls.Add(this.rbResetTU);
+			this.scCommand.Panel1.Controls.Add(this.rbSetTU);
+			this.scCommand.Panel1.Controls.Add(this.lbTimeTU);
+			this.scCommand.Panel1.Controls.Add(this.udTimeTU);
+			this.scCommand.Panel1.Controls.Add(this.btDevReset);
+			this.scCommand.Panel1.Controls.Add(this.btRstEnergy);
+			this.scCommand.Panel1.Controls.Add(this.btUSBCOM);
+			this.scCommand.Panel1.Controls.Add(this.btSync);
+			this.scCommand.Panel1MinSize = 60;
+			this.scCommand.Panel2.Controls.Add(this.tbTULog);
+			this.scCommand.Size = new System.Drawing.Size(620, 628);
+			this.scCommand.SplitterDistance = 60;
+			this.scCommand.TabIndex = 0;
+			this.udTUDIOIndex.Location = new System.Drawing.Point(121, 8);
+			this.udTUDIOIndex.Maximum = new decimal(new int[4] { 32, 0, 0, 0 });
+			this.udTUDIOIndex.Minimum = new decimal(new int[4] { 1, 0, 0, 0 });
+			this.udTUDIOIndex.Name = "udTUDIOIndex";
+			this.udTUDIOIndex.Size = new System.Drawing.Size(59, 20);
+			this.udTUDIOIndex.TabIndex = 2;
+			this.udTUDIOIndex.Value = new decimal(new int[4] { 1, 0, 0, 0 });
+			this.lbDIONr.AutoSize = true;
+			this.lbDIONr.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "LbDIONr", true));
+			this.lbDIONr.Location = new System.Drawing.Point(5, 10);
+			this.lbDIONr.Name = "lbDIONr";
+			this.lbDIONr.Size = new System.Drawing.Size(64, 13);
+			this.lbDIONr.TabIndex = 0;
+			this.lbDIONr.Text = "DIO number";
+			this.btTU.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtTU", true));
+			this.btTU.Location = new System.Drawing.Point(291, 5);
+			this.btTU.Name = "btTU";
+			this.btTU.Size = new System.Drawing.Size(102, 23);
+			this.btTU.TabIndex = 6;
+			this.btTU.Text = "Set DO state";
+			this.btTU.UseVisualStyleBackColor = true;
+			this.btTU.Click += new System.EventHandler(BtTU_Click);
+			this.rbResetTU.AutoSize = true;
+			this.rbResetTU.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "RbResetTU", true));
+			this.rbResetTU.Location = new System.Drawing.Point(198, 35);
+			this.rbResetTU.Name = "rbResetTU";
+			this.rbResetTU.Size = new System.Drawing.Size(51, 17);
+			this.rbResetTU.TabIndex = 5;
+			this.rbResetTU.Text = "Open";
+			this.rbResetTU.UseVisualStyleBackColor = true;
+			this.rbSetTU.AutoSize = true;
+			this.rbSetTU.Checked = true;
+			this.rbSetTU.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "RbSetTU", true));
+			this.rbSetTU.Location = new System.Drawing.Point(198, 8);
+			this.rbSetTU.Name = "rbSetTU";
+			this.rbSetTU.Size = new System.Drawing.Size(51, 17);
+			this.rbSetTU.TabIndex = 4;
+			this.rbSetTU.TabStop = true;
+			this.rbSetTU.Text = "Close";
+			this.rbSetTU.UseVisualStyleBackColor = true;
+			this.lbTimeTU.AutoSize = true;
+			this.lbTimeTU.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "LbTimeTU", true));
+			this.lbTimeTU.Location = new System.Drawing.Point(5, 37);
+			this.lbTimeTU.Name = "lbTimeTU";
+			this.lbTimeTU.Size = new System.Drawing.Size(58, 13);
+			this.lbTimeTU.TabIndex = 1;
+			this.lbTimeTU.Text = "Duration, s";
+			this.udTimeTU.Location = new System.Drawing.Point(121, 34);
+			this.udTimeTU.Maximum = new decimal(new int[4] { 255, 0, 0, 0 });
+			this.udTimeTU.Name = "udTimeTU";
+			this.udTimeTU.Size = new System.Drawing.Size(59, 20);
+			this.udTimeTU.TabIndex = 3;
+			this.udTimeTU.Value = new decimal(new int[4] { 2, 0, 0, 0 });
+			this.btDevReset.AccessibleDescription = "";
+			this.btDevReset.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtDevReset", true));
+			this.btDevReset.Location = new System.Drawing.Point(507, 32);
+			this.btDevReset.Name = "btDevReset";
+			this.btDevReset.Size = new System.Drawing.Size(102, 23);
+			this.btDevReset.TabIndex = 10;
+			this.btDevReset.Text = "Reboot";
+			this.btDevReset.UseVisualStyleBackColor = true;
+			this.btDevReset.Click += new System.EventHandler(BtDevReset_Click);
+			this.btRstEnergy.AccessibleDescription = "";
+			this.btRstEnergy.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtRstEnergy", true));
+			this.btRstEnergy.Location = new System.Drawing.Point(507, 5);
+			this.btRstEnergy.Name = "btRstEnergy";
+			this.btRstEnergy.Size = new System.Drawing.Size(102, 23);
+			this.btRstEnergy.TabIndex = 8;
+			this.btRstEnergy.Text = "Reset energy";
+			this.btRstEnergy.UseVisualStyleBackColor = true;
+			this.btRstEnergy.Click += new System.EventHandler(BtRstEnergy_Click);
+			this.btUSBCOM.Location = new System.Drawing.Point(399, 32);
+			this.btUSBCOM.Name = "btUSBCOM";
+			this.btUSBCOM.Size = new System.Drawing.Size(102, 23);
+			this.btUSBCOM.TabIndex = 9;
+			this.btUSBCOM.Text = "USB-COM";
+			this.btUSBCOM.UseVisualStyleBackColor = true;
+			this.btUSBCOM.Click += new System.EventHandler(BtUSBCOM_Click);
+			this.btSync.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtSyncTime", true));
+			this.btSync.Location = new System.Drawing.Point(399, 5);
+			this.btSync.Name = "btSync";
+			this.btSync.Size = new System.Drawing.Size(102, 23);
+			this.btSync.TabIndex = 7;
+			this.btSync.Text = "Sync time";
+			this.btSync.UseVisualStyleBackColor = true;
+			this.btSync.Click += new System.EventHandler(BtSync_Click);
+			this.tbTULog.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tbTULog.Location = new System.Drawing.Point(0, 0);
+			this.tbTULog.Multiline = true;
+			this.tbTULog.Name = "tbTULog";
+			this.tbTULog.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+			this.tbTULog.Size = new System.Drawing.Size(620, 564);
+			this.tbTULog.TabIndex = 0;
+			this.tbTULog.TextChanged += new System.EventHandler(TbTULog_TextChanged);
+			this.tabPageLogs.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageLogs.Controls.Add(this.dgLog);
+			this.tabPageLogs.Controls.Add(this.panel4);
+			this.tabPageLogs.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabLogs", true));
+			this.tabPageLogs.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.tabPageLogs.Location = new System.Drawing.Point(4, 22);
+			this.tabPageLogs.Name = "tabPageLogs";
+			this.tabPageLogs.Size = new System.Drawing.Size(626, 634);
+			this.tabPageLogs.TabIndex = 2;
+			this.tabPageLogs.Text = "Journals";
+			this.dgLog.AllowUserToAddRows = false;
+			this.dgLog.AllowUserToResizeRows = false;
+			this.dgLog.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.dgLog.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgLog.Location = new System.Drawing.Point(0, 30);
+			this.dgLog.Name = "dgLog";
+			this.dgLog.RowHeadersVisible = false;
+			this.dgLog.RowTemplate.Resizable = System.Windows.Forms.DataGridViewTriState.False;
+			this.dgLog.Size = new System.Drawing.Size(626, 604);
+			this.dgLog.TabIndex = 1;
+			this.panel4.Controls.Add(this.btReadEventLog);
+			this.panel4.Controls.Add(this.btLogExport);
+			this.panel4.Controls.Add(this.btReadTSLog);
+			this.panel4.Controls.Add(this.btClearTSLog);
+			this.panel4.Dock = System.Windows.Forms.DockStyle.Top;
+			this.panel4.Location = new System.Drawing.Point(0, 0);
+			this.panel4.Name = "panel4";
+			this.panel4.Size = new System.Drawing.Size(626, 30);
+			this.panel4.TabIndex = 0;
+			this.btReadEventLog.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtReadEventLog", true));
+			this.btReadEventLog.Location = new System.Drawing.Point(315, 3);
+			this.btReadEventLog.Name = "btReadEventLog";
+			this.btReadEventLog.Size = new System.Drawing.Size(150, 23);
+			this.btReadEventLog.TabIndex = 2;
+			this.btReadEventLog.Text = "Read events journal";
+			this.btReadEventLog.UseVisualStyleBackColor = true;
+			this.btReadEventLog.Click += new System.EventHandler(BtReadEventLog_Click);
+			this.btLogExport.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtExportCSV", true));
+			this.btLogExport.Location = new System.Drawing.Point(471, 3);
+			this.btLogExport.Name = "btLogExport";
+			this.btLogExport.Size = new System.Drawing.Size(150, 23);
+			this.btLogExport.TabIndex = 3;
+			this.btLogExport.Text = "Export CSV";
+			this.btLogExport.UseVisualStyleBackColor = true;
+			this.btLogExport.Click += new System.EventHandler(BtLogExport_Click);
+			this.btReadTSLog.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtReadDIOLog", true));
+			this.btReadTSLog.Location = new System.Drawing.Point(3, 3);
+			this.btReadTSLog.Name = "btReadTSLog";
+			this.btReadTSLog.Size = new System.Drawing.Size(150, 23);
+			this.btReadTSLog.TabIndex = 0;
+			this.btReadTSLog.Text = "Read DIO journal";
+			this.btReadTSLog.UseVisualStyleBackColor = true;
+			this.btReadTSLog.Click += new System.EventHandler(BtReadTSLog_Click);
+			this.btClearTSLog.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "BtClearDIOLog", true));
+			this.btClearTSLog.Location = new System.Drawing.Point(159, 3);
+			this.btClearTSLog.Name = "btClearTSLog";
+			this.btClearTSLog.Size = new System.Drawing.Size(150, 23);
+			this.btClearTSLog.TabIndex = 1;
+			this.btClearTSLog.Text = "Clear DIO journal";
+			this.btClearTSLog.UseVisualStyleBackColor = true;
+			this.btClearTSLog.Click += new System.EventHandler(BtClearTSLog_Click);
+			this.tabPageStat.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageStat.Controls.Add(this.diagnosticTab1);
+			this.tabPageStat.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabDiagnostic", true));
+			this.tabPageStat.ForeColor = System.Drawing.SystemColors.ControlText;
+			this.tabPageStat.Location = new System.Drawing.Point(4, 22);
+			this.tabPageStat.Name = "tabPageStat";
+			this.tabPageStat.Size = new System.Drawing.Size(626, 634);
+			this.tabPageStat.TabIndex = 5;
+			this.tabPageStat.Text = "Diagnostic";
+			this.diagnosticTab1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.diagnosticTab1.Location = new System.Drawing.Point(0, 0);
+			this.diagnosticTab1.Name = "diagnosticTab1";
+			this.diagnosticTab1.Size = new System.Drawing.Size(626, 634);
+			this.diagnosticTab1.TabIndex = 0;
+			this.tabPageInfo.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageInfo.Controls.Add(this.dgInfo);
+			this.tabPageInfo.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabInfo", true));
+			this.tabPageInfo.Location = new System.Drawing.Point(4, 22);
+			this.tabPageInfo.Name = "tabPageInfo";
+			this.tabPageInfo.Size = new System.Drawing.Size(626, 634);
+			this.tabPageInfo.TabIndex = 7;
+			this.tabPageInfo.Text = "Info";
+			this.dgInfo.AllowUserToAddRows = false;
+			this.dgInfo.AllowUserToDeleteRows = false;
+			this.dgInfo.AllowUserToResizeRows = false;
+			this.dgInfo.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
+			this.dgInfo.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.dgInfo.ColumnHeadersVisible = false;
+			this.dgInfo.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.dgInfo.Location = new System.Drawing.Point(0, 0);
+			this.dgInfo.Name = "dgInfo";
+			this.dgInfo.ReadOnly = true;
+			this.dgInfo.RowHeadersVisible = false;
+			this.dgInfo.RowTemplate.Resizable = System.Windows.Forms.DataGridViewTriState.False;
+			this.dgInfo.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+			this.dgInfo.Size = new System.Drawing.Size(626, 634);
+			this.dgInfo.TabIndex = 0;
+			this.dgInfo.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(DgInfo_CellPainting);
+			this.tabPageService.BackColor = System.Drawing.SystemColors.Control;
+			this.tabPageService.Controls.Add(this.serviceTab);
+			this.tabPageService.Controls.Add(this.imageServiceTab);
+			this.tabPageService.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.LocaleBindingSource, "TabService", true));
+			this.tabPageService.Location = new System.Drawing.Point(4, 22);
+			this.tabPageService.Name = "tabPageService";
+			this.tabPageService.Size = new System.Drawing.Size(626, 634);
+			this.tabPageService.TabIndex = 10;
+			this.tabPageService.Text = "Service";
+			this.serviceTab.BackColor = System.Drawing.SystemColors.Control;
+			this.serviceTab.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.serviceTab.Location = new System.Drawing.Point(0, 39);
+			this.serviceTab.Name = "serviceTab";
+			this.serviceTab.Size = new System.Drawing.Size(626, 595);
+			this.serviceTab.TabIndex = 0;
+			this.imageServiceTab.BackColor = System.Drawing.SystemColors.Control;
+			this.imageServiceTab.Dock = System.Windows.Forms.DockStyle.Top;
+			this.imageServiceTab.Location = new System.Drawing.Point(0, 0);
+			this.imageServiceTab.Name = "imageServiceTab";
+			this.imageServiceTab.Size = new System.Drawing.Size(626, 39);
+			this.imageServiceTab.TabIndex = 1;
+			this.imageServiceTab.TabStop = false;
+			this.imageServiceTab.Visible = false;
+			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			base.ClientSize = new System.Drawing.Size(634, 711);
+			base.Controls.Add(this.tabControl1);
+			base.Controls.Add(this.panel1);
+			base.Controls.Add(this.statusStrip1);
+			this.DoubleBuffered = true;
+			base.MinimumSize = new System.Drawing.Size(600, 200);
+			base.Name = "MainForm";
+			this.Text = "XXXX Test v.3.0 (00.00.0000)";
+			base.FormClosing += new System.Windows.Forms.FormClosingEventHandler(MainForm_FormClosing);
+			base.Load += new System.EventHandler(MainForm_Load);
+			this.statusStrip1.ResumeLayout(false);
+			this.statusStrip1.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)this.LocaleBindingSource).EndInit();
+			this.panel1.ResumeLayout(false);
+			this.panel5.ResumeLayout(false);
+			this.tabControl1.ResumeLayout(false);
+			this.tabPageMeasurments.ResumeLayout(false);
+			this.tabPageEnergy.ResumeLayout(false);
+			this.tabPageDIO.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)this.dgDIO).EndInit();
+			this.tabPageGraph.ResumeLayout(false);
+			this.tabPageCmd.ResumeLayout(false);
+			this.scCommand.Panel1.ResumeLayout(false);
+			this.scCommand.Panel1.PerformLayout();
+			this.scCommand.Panel2.ResumeLayout(false);
+			this.scCommand.Panel2.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)this.scCommand).EndInit();
+			this.scCommand.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)this.udTUDIOIndex).EndInit();
+			((System.ComponentModel.ISupportInitialize)this.udTimeTU).EndInit();
+			this.tabPageLogs.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)this.dgLog).EndInit();
+			this.panel4.ResumeLayout(false);
+			this.tabPageStat.ResumeLayout(false);
+			this.tabPageInfo.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)this.dgInfo).EndInit();
+			this.tabPageService.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)this.imageServiceTab).EndInit();
+			base.ResumeLayout(false);
+			base.PerformLayout();
+		}
+	}
+}

@@ -1,0 +1,3 @@
+using GLChart;
+
+using DIO;
