@@ -3,7 +3,6 @@ using Microsoft.Win32;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using EnipTest.Controls.GraphTab;
 
 namespace EnipTest
 {

@@ -67,7 +67,7 @@ namespace EnipTest
                 adr = 0;
                 // In auto mode the device must echo exactly "POST modbus OK" within 500 ms,
                 // otherwise the connection is rejected.
-                if (Config.autoscan || Config.ethConnectType == EthConnectType.Auto)
+                if (Config.autoscan || Config.ethConnectType == EthConnectType.HTTP)
                 {
                     // Отсылается команда 
                     string cmd = "POST modbus\r\n";

@@ -1,5 +1,5 @@
 using GLChart;
-using Modbus;
+using static EnipTest.Modbus;
 using System;
 using System.Diagnostics;
 using System.Drawing;
