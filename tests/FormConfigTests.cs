@@ -50,5 +50,22 @@ namespace EnipTest.Tests
             Assert.Equal("secret", config.pass);
             Assert.Equal("127.0.0.1:5020", config.ip);
         }
+
+        /// <summary>
+        /// MainForm replaces the source with the edited copy on OK; the Graph tab's later choices
+        /// must land in that new source, which is the one saved.
+        /// </summary>
+        [Fact]
+        public void GraphChoiceAfterSettingsGoesToTheNewSource()
+        {
+            ENIPTestConfig.source = new ENIPTestConfig();
+            using (var tab = new EnipTest.Controls.GraphTab())
+            {
+                ENIPTestConfig.source = ENIPTestConfig.Clone();
+                var mode = Reflect.Get<ComboBox>(tab, "cbGraph");
+                mode.SelectedIndex = 1;
+                Assert.Equal(mode.Text, ENIPTestConfig.source.graph.type);
+            }
+        }
     }
 }

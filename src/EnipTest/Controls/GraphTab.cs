@@ -23,7 +23,7 @@ namespace EnipTest.Controls
         public GraphModeDescriptor GraphMode { get; set; }
         private double MaxValue;
         private double MinValue;
-        private readonly ENIPTestConfig config;
+        private ENIPTestConfig config => ENIPTestConfig.source;
         private readonly Stopwatch sw = new Stopwatch();
         public int pointsLen = 80;
         public double[][] points = new double[6][];
@@ -66,7 +66,6 @@ namespace EnipTest.Controls
             LocaleBindingSource.DataSource = Locale.Graph;
             groupBox4.Visible = false;
 
-            config = ENIPTestConfig.source;
             if (config.graph == null)
                 config.graph = new Config();
             lineBase = new SeriesLine
