@@ -65,7 +65,7 @@ namespace EnipTest
                 var stream = client.GetStream();
 
                 adr = 0;
-                // In auto mode the device must echo exactly "POST modbus OK" within 500 ms,
+                // In HTTP mode, and for discovered devices, the device must echo exactly "POST modbus OK" within 500 ms,
                 // otherwise the connection is rejected.
                 if (Config.autoscan || Config.ethConnectType == EthConnectType.HTTP)
                 {
