@@ -6,10 +6,12 @@ namespace EnipTest.Tests
     public class FormConfigTests
     {
         /// <summary>
-        /// Shows the dialog, chooses the serial link and fixed-address fields, then presses a button.
+        /// Shows the dialog, chooses the serial link, the network fields, timeouts and language, then
+        /// presses a button; networkInterface is the interface the dialog showed.
         /// </summary>
-        private static DialogResult Edit(ENIPTestConfig config, string button)
+        private static DialogResult Edit(ENIPTestConfig config, string button, out string networkInterface)
         {
+            string shown = null;
             using (var dialog = new FormConfig(config))
             {
                 var timer = new Timer { Interval = 50 };
@@ -24,24 +26,37 @@ namespace EnipTest.Tests
                     Reflect.Get<ComboBox>(dialog, "cbComParity").SelectedIndex = (int)ComParity.None;
                     Reflect.Get<NumericUpDown>(dialog, "udAddress").Value = 7;
                     Reflect.Get<TextBox>(dialog, "tbPass").Text = "secret";
+                    Reflect.Get<ComboBox>(dialog, "cbNetworkConnectionType").SelectedIndex = (int)EthConnectType.RS485;
+                    var nic = Reflect.Get<ComboBox>(dialog, "cbNetworkInterface");
+                    nic.SelectedIndex = nic.Items.Count - 1;
+                    shown = nic.Text;
+                    Reflect.Get<NumericUpDown>(dialog, "udRxTimeout").Value = 30;
+                    Reflect.Get<NumericUpDown>(dialog, "udModbusTimeout").Value = 40;
+                    Reflect.Get<ComboBox>(dialog, "cbLanguage").SelectedItem = Locale.Config.LanguageRU;
                     Reflect.Get<Button>(dialog, button).PerformClick();
                 };
                 timer.Start();
-                return dialog.ShowDialog();
+                DialogResult result = dialog.ShowDialog();
+                networkInterface = shown;
+                return result;
             }
         }
 
         [Fact]
         public void OkWritesTheControlsBackAndCancelLeavesTheConfig()
         {
-            var config = new ENIPTestConfig { connect = ConnectType.TCP, ip = "127.0.0.1:5020", comSpeed = 19200, comParity = ComParity.Even, modbusAddr = 1 };
+            var config = new ENIPTestConfig { connect = ConnectType.TCP, ip = "127.0.0.1:5020", comSpeed = 19200, comParity = ComParity.Even, modbusAddr = 1, language = "English", ethInterface = "none" };
 
-            Assert.Equal(DialogResult.Cancel, Edit(config, "btCancel"));
+            Assert.Equal(DialogResult.Cancel, Edit(config, "btCancel", out _));
             Assert.Equal(ConnectType.TCP, config.connect);
             Assert.Equal("admin", config.pass);
             Assert.Equal(19200, config.comSpeed);
+            Assert.Equal(EthConnectType.HTTP, config.ethConnectType);
+            Assert.Equal("none", config.ethInterface);
+            Assert.Equal(0u, config.addTimeout);
+            Assert.Equal("English", config.language);
 
-            Assert.Equal(DialogResult.OK, Edit(config, "btOK"));
+            Assert.Equal(DialogResult.OK, Edit(config, "btOK", out string networkInterface));
             Assert.Equal(ConnectType.COM, config.connect);
             Assert.Equal("/tmp/enip-pty", config.com);
             Assert.Equal(9600, config.comSpeed);
@@ -49,6 +64,11 @@ namespace EnipTest.Tests
             Assert.Equal(7, config.modbusAddr);
             Assert.Equal("secret", config.pass);
             Assert.Equal("127.0.0.1:5020", config.ip);
+            Assert.Equal(EthConnectType.RS485, config.ethConnectType);
+            Assert.Equal(networkInterface, config.ethInterface);
+            Assert.Equal(30u, config.addTimeout);
+            Assert.Equal(40u, config.modbusTimeout);
+            Assert.Equal(Locale.Config.LanguageRU, config.language);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using GLChart;
 using Xunit;
@@ -26,11 +27,12 @@ namespace EnipTest.Tests
             return chart;
         }
 
-        private static void Paint(GLChart.GLChart chart)
+        private static Bitmap Paint(GLChart.GLChart chart)
         {
-            using (var bitmap = new Bitmap(chart.Width, chart.Height))
+            var bitmap = new Bitmap(chart.Width, chart.Height);
             using (var g = Graphics.FromImage(bitmap))
                 Reflect.Call(chart, "OnPaint", new PaintEventArgs(g, chart.ClientRectangle));
+            return bitmap;
         }
 
         [Fact]
@@ -40,7 +42,13 @@ namespace EnipTest.Tests
             {
                 chart.hScroll.Shift = 0.25;
                 chart.hScroll.Interval = 0.5;
-                Paint(chart);
+                using (var bitmap = Paint(chart))
+                {
+                    // Both series run through (50, 2.5) in red, over the grey grid line there.
+                    int x = (int)chart.Axes.Bottom.ValueToScreen(50);
+                    int y = (int)chart.Axes.Left.ValueToScreen(2.5);
+                    Assert.Contains(new[] { -1, 0, 1 }.Select(d => bitmap.GetPixel(x, y + d)), c => c.R > 200 && c.G < 60 && c.B < 60);
+                }
                 var left = chart.Axes.Left;
                 var bottom = chart.Axes.Bottom;
                 Assert.Equal(bottom.Position, left.ValueToScreen(-10), 3);

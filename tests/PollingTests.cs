@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DIO;
 using EnipTest.Controls;
@@ -64,6 +66,50 @@ namespace EnipTest.Tests
                 Assert.Equal(0x00050003u, d.DIO);
                 Assert.Equal(0x11, d.diagnostic);
                 Assert.Equal(1.5f, d.Ext1);
+            }
+        }
+
+        /// <summary>
+        /// The polling pass hands each meter read to the Graph tab's history; the tab's CSV export,
+        /// and Save, Clear and Load, give the polled values back.
+        /// </summary>
+        [Fact]
+        public void PollingFillsTheGraphHistoryThatExportAndLoadGiveBack()
+        {
+            int[] regs = MeterRegisters(112);
+            regs[1] = 2215;         // Ub
+            regs[2] = 2190;         // Uc
+            regs[3] = 2205;         // U
+            // Every other read of the pass gets zero registers.
+            using (var dev = new DeviceAnswer(r => r[1] == 100 ? DeviceAnswer.Registers(100, DeviceAnswer.Register(r) == 16000 ? regs : new int[r[5]]) : null))
+            using (var form = OpenForm(dev))
+            {
+                var graph = Reflect.Get<GraphTab>(form, "graphTab1");
+                Reflect.Get<ComboBox>(graph, "cbGraph").SelectedItem = "U";
+                Reflect.Set(form, "started", true);
+                var pass = new Thread(() => Reflect.Call(form, "RunTest"));
+                pass.Start();
+                Thread.Sleep(500);
+                Reflect.Set(form, "started", false);
+                pass.Join();
+
+                string file = Locale.Brand.ProgrammName.Replace(" ", "") + ".Points.U.csv";
+                string[] Export()
+                {
+                    Reflect.Messages(() => Reflect.Call(graph, "BtExportGraph_Click", null, EventArgs.Empty));
+                    return File.ReadAllLines(file);
+                }
+                string[] rows = Export();
+                Assert.True(rows.Length > 2);
+                Assert.All(rows.Skip(1), row => Assert.EndsWith("\"220.00\";\"221.50\";\"219.00\";\"220.50\"", row));
+
+                Reflect.Call(graph, "BtSaveGraph_Click", null, EventArgs.Empty);
+                Reflect.Call(graph, "BtClearGraph_Click", null, EventArgs.Empty);
+                Assert.Single(Export());
+                Reflect.Call(graph, "BtLoadGraph_Click", null, EventArgs.Empty);
+                Assert.Equal(rows, Export());
+                File.Delete(file);
+                File.Delete("GraphPoints.bin");
             }
         }
 

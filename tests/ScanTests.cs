@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace EnipTest.Tests
@@ -54,30 +55,36 @@ namespace EnipTest.Tests
         [Fact]
         public void UsbScanFindsNoDeviceAndMutexHeldElsewhereBlocksIt()
         {
-            Assert.Null(Device.usbTransport.UpdateDeviceList());
-            Assert.True(Device.usbTransport.CheckMutex("ESGLOBALUSBMUTEX"));
-
-            using (var held = new ManualResetEvent(false))
-            using (var release = new ManualResetEvent(false))
+            ENIPTestConfig.source = new ENIPTestConfig { connect = ConnectType.USB };
+            using (var form = new MainForm())
             {
-                var holder = new Thread(() =>
+                string Scan()
                 {
-                    using (var m = new Mutex(false, "ESGLOBALUSBMUTEX"))
+                    Reflect.Call(form, "SetTransport");
+                    return (string)Reflect.Get<ComboBox>(form, "cbDevice").Items[0];
+                }
+
+                Assert.Equal(Locale.Errors.DevicesNotFount, Scan());
+                using (var held = new ManualResetEvent(false))
+                using (var release = new ManualResetEvent(false))
+                {
+                    var holder = new Thread(() =>
                     {
-                        m.WaitOne();
-                        held.Set();
-                        release.WaitOne();
-                        m.ReleaseMutex();
-                    }
-                });
-                holder.Start();
-                held.WaitOne();
-                Assert.False(Device.usbTransport.CheckMutex("ESGLOBALUSBMUTEX"));
-                Assert.Null(Device.usbTransport.UpdateDeviceList());
-                release.Set();
-                holder.Join();
+                        using (var m = new Mutex(false, "ESGLOBALUSBMUTEX"))
+                        {
+                            m.WaitOne();
+                            held.Set();
+                            release.WaitOne();
+                            m.ReleaseMutex();
+                        }
+                    });
+                    holder.Start();
+                    held.WaitOne();
+                    Assert.Equal(Locale.Errors.UsbBlocked, Scan());
+                    release.Set();
+                    holder.Join();
+                }
             }
-            Assert.True(Device.usbTransport.CheckMutex("ESGLOBALUSBMUTEX"));
         }
     }
 }
