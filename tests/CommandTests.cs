@@ -69,6 +69,8 @@ namespace EnipTest.Tests
                 if (DeviceAnswer.Register(r) != 40001)
                     return auth.Answer(r);
                 tu.Add(r);
+                if (tu.Count > 5)
+                    return DeviceAnswer.Echo(r);
                 int index = r[7] & 0x7F;
                 byte[] codes = { 0, 1, 2, 4, 9 };
                 return codes[index] == 0 ? DeviceAnswer.Echo(r) : new byte[] { 1, 101 | 0x80, codes[index] };
@@ -86,6 +88,11 @@ namespace EnipTest.Tests
                 }
                 Assert.Equal(new byte[] { 0x00, 3 }, tu[0].Skip(7).ToArray());
                 Assert.Equal(new byte[] { 0x81, 3 }, tu[1].Skip(7).ToArray());
+                // Before 2.5.0.7 the index has 4 bits and closing is bit 4.
+                Device.softVer = 0x02040007;
+                Reflect.Get<NumericUpDown>(form, "udTUDIOIndex").Value = 3;
+                Reflect.Call(form, "BtTU_Click", null, EventArgs.Empty);
+                Assert.Equal(0x12, tu[5][7]);
                 string[] log = Reflect.Get<TextBox>(form, "tbTULog").Text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
                 Assert.Equal(Locale.MainForm.DO + " ON (DIO 1):\t" + Locale.MainForm.TuDone, log[0]);
                 Assert.EndsWith("OFF (DIO 2):\t" + Locale.Errors.TuCmdBad, log[1]);

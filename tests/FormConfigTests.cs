@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace EnipTest.Tests
@@ -73,17 +74,21 @@ namespace EnipTest.Tests
 
         /// <summary>
         /// MainForm replaces the source with the edited copy on OK; the Graph tab's later choices
-        /// must land in that new source, which is the one saved.
+        /// must land in that new source, which is the one saved, even on the first save.
         /// </summary>
         [Fact]
         public void GraphChoiceAfterSettingsGoesToTheNewSource()
         {
-            ENIPTestConfig.source = new ENIPTestConfig();
+            Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\IXSANIX\\ENIP Test", false);
+            ENIPTestConfig.Load();
             using (var tab = new EnipTest.Controls.GraphTab())
             {
                 ENIPTestConfig.source = ENIPTestConfig.Clone();
                 var mode = Reflect.Get<ComboBox>(tab, "cbGraph");
                 mode.SelectedIndex = 1;
+                Assert.Equal(mode.Text, ENIPTestConfig.source.graph.type);
+                ENIPTestConfig.Save();
+                ENIPTestConfig.Load();
                 Assert.Equal(mode.Text, ENIPTestConfig.source.graph.type);
             }
         }

@@ -38,10 +38,16 @@ namespace EnipTest.Tests
                 {
                     var data = new List<byte>();
                     for (int s = 3; s < r.Length; s += 7)
-                        data.AddRange(new byte[] { 17, 6 }.Concat(DioRecord(r[s + 4])));
+                    {
+                        // Records of 6 registers, before 2.0.0.6, have no quality mask.
+                        byte[] rec = DioRecord(r[s + 4]);
+                        if (r[s + 6] == 6)
+                            rec = rec.Take(4).Concat(rec.Skip(8)).ToArray();
+                        data.AddRange(new byte[] { (byte)(rec.Length + 1), 6 }.Concat(rec));
+                    }
                     return DeviceAnswer.Block(20, data.ToArray());
                 }
-                return Authorized(r);
+                return PollingTests.DioConfigAnswer(r) ?? Authorized(r);
             }
             using (var dev = new DeviceAnswer(Answer))
             using (var form = PollingTests.OpenForm(dev))
@@ -49,8 +55,9 @@ namespace EnipTest.Tests
                 Reflect.Call(form, "BtReadTSLog_Click", null, EventArgs.Empty);
                 var grid = Reflect.Get<DataGridView>(form, "dgLog");
                 Assert.Equal(12, grid.Rows.Count);
-                Assert.Equal(new[] { 10, 2 }, dev.Requests.Where(r => r[1] == 20).Select(r => r[2] / 7));
+                Assert.Equal(new[] { 10, 2 }, dev.Requests.Where(r => r[1] == 20 && r[5] == 0).Select(r => r[2] / 7));
                 Assert.Equal("DIO1 -> ON", grid.Rows[0].Cells[1].Value);
+                Assert.Equal("Int TU1", grid.Rows[0].Cells[2].Value);
                 Assert.EndsWith(":123", (string)grid.Rows[0].Cells[3].Value);
                 Assert.Equal("0x00000001", grid.Rows[0].Cells[4].Value);
                 Assert.Equal("RcbEvent", grid.Rows[1].Cells[1].Value);
@@ -58,6 +65,16 @@ namespace EnipTest.Tests
                 Assert.Equal("Device OFF! ", grid.Rows[2].Cells[5].Value);
                 Assert.Equal(" ErrRTC -> ON", grid.Rows[3].Cells[2].Value);
                 Assert.Equal("DIO Invalid! ", grid.Rows[4].Cells[5].Value);
+
+                Device.softVer = 0x01030005;
+                Reflect.Call(form, "BtReadTSLog_Click", null, EventArgs.Empty);
+                Assert.Equal(12, grid.Rows.Count);
+                Assert.Equal("", grid.Rows[4].Cells[5].Value);
+                // Mono's grid sorts without raising SortCompare, so the event column's handler is
+                // called here as the grid calls it on Windows.
+                var sort = new DataGridViewSortCompareEventArgs(grid.Columns["clEvent"], "RcbEvent", "DIO1 -> ON", 1, 0);
+                Reflect.Call(form, "DgTSSortCompare", grid, sort);
+                Assert.True(sort.SortResult < 0);
 
                 Reflect.Call(form, "BtClearTSLog_Click", null, EventArgs.Empty);
                 Assert.Equal(Locale.Logs.LogDioEmpty, grid.Rows[0].Cells[0].Value);

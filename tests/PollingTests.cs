@@ -13,6 +13,8 @@ namespace EnipTest.Tests
     {
         internal static MainForm OpenForm(DeviceAnswer dev, uint softVer = 50331658, Device.PID id = Device.PID.ENIP2M)
         {
+            // A scan left by another test would reset the version on each open.
+            Device.Infos = null;
             var form = new MainForm();
             var device = Reflect.Get<ComboBox>(form, "cbDevice");
             device.DropDownStyle = ComboBoxStyle.Simple;
@@ -106,6 +108,8 @@ namespace EnipTest.Tests
                 Reflect.Call(graph, "BtSaveGraph_Click", null, EventArgs.Empty);
                 Reflect.Call(graph, "BtClearGraph_Click", null, EventArgs.Empty);
                 Assert.Single(Export());
+                // Loading from another mode switches back to the stored one and keeps the history.
+                Reflect.Get<ComboBox>(graph, "cbGraph").SelectedItem = "I";
                 Reflect.Call(graph, "BtLoadGraph_Click", null, EventArgs.Empty);
                 Assert.Equal(rows, Export());
                 File.Delete(file);
@@ -228,30 +232,35 @@ namespace EnipTest.Tests
             return rec;
         }
 
+        /// <summary>
+        /// The meter's DIO configuration (file 2), descriptions (file 3), quality mask and TS
+        /// voltages.
+        /// </summary>
+        internal static byte[] DioConfigAnswer(byte[] r)
+        {
+            if (r[1] == 20 && r[5] == 2)
+            {
+                var data = new System.Collections.Generic.List<byte>();
+                for (int k = 0; k < 4; k++)
+                    data.AddRange(new byte[] { 37, 6 }.Concat(DioRecord(r[7 + 7 * k])));
+                return DeviceAnswer.Block(20, data.ToArray());
+            }
+            if (r[1] == 20 && r[5] == 3)
+            {
+                byte[] text = System.Text.Encoding.Default.GetBytes("Выключатель " + r[7]);
+                return new byte[] { 1, 20, (byte)(text.Length + 2), (byte)(text.Length + 1), 6 }.Concat(text).ToArray();
+            }
+            if (DeviceAnswer.Register(r) == 40513)
+                return DeviceAnswer.Registers(100, 0x0002, 0);
+            if (DeviceAnswer.Register(r) == 40480)
+                return DeviceAnswer.Registers(100, new int[8]);
+            return null;
+        }
+
         [Fact]
         public void DioConfigurationNamesAndStatesFillTheDioGrid()
         {
-            Func<byte[], byte[]> answer = r =>
-            {
-                if (r[1] == 20 && r[5] == 2)
-                {
-                    var data = new System.Collections.Generic.List<byte>();
-                    for (int k = 0; k < 4; k++)
-                        data.AddRange(new byte[] { 37, 6 }.Concat(DioRecord(r[7 + 7 * k])));
-                    return DeviceAnswer.Block(20, data.ToArray());
-                }
-                if (r[1] == 20 && r[5] == 3)
-                {
-                    byte[] text = System.Text.Encoding.Default.GetBytes("Выключатель " + r[7]);
-                    return new byte[] { 1, 20, (byte)(text.Length + 2), (byte)(text.Length + 1), 6 }.Concat(text).ToArray();
-                }
-                if (DeviceAnswer.Register(r) == 40513)
-                    return DeviceAnswer.Registers(100, 0x0002, 0);
-                if (DeviceAnswer.Register(r) == 40480)
-                    return DeviceAnswer.Registers(100, new int[8]);
-                return null;
-            };
-            using (var dev = new DeviceAnswer(answer))
+            using (var dev = new DeviceAnswer(DioConfigAnswer))
             using (var form = OpenForm(dev))
             {
                 Reflect.Set(form, "started", true);

@@ -41,6 +41,7 @@ namespace EnipTest
       language = Locale.GetDefaultLanguage ();
       pass = "admin";
       ip = "192.168.0.10";
+      com = "COM1";
       ethInterface = "";
       lastMAC = "00-00-00-00-00-01";
       lastSN = "1";
@@ -51,7 +52,7 @@ namespace EnipTest
 
     /// <summary>
     /// Always replaces source with a fresh object, so a reference to the old source no longer sees
-    /// loaded values. Without the key, constructor defaults stay, and com is then null.
+    /// loaded values. Without the key, constructor defaults stay.
     /// </summary>
     public static void Load ()
     {
@@ -111,11 +112,11 @@ namespace EnipTest
     {
       ENIPTestConfig cfg;
       cfg = ENIPTestConfig.source;
-      RegistryKey rk;
+      RegistryKey rk = null;
       //--- Remove old registry tree ---
       try {
         rk = Registry.CurrentUser.CreateSubKey ("SOFTWARE\\IXSANIX");
-        rk.DeleteSubKeyTree ("ENIP Test");
+        rk.DeleteSubKeyTree ("ENIP Test", false);
         rk.Close ();
       }
       catch (Exception) {}
@@ -153,7 +154,9 @@ namespace EnipTest
         rk.SetValue ("UpdateTime", cfg.graph.updateTime);
         rk.Close ();
       }
-      catch (Exception) {}
+      catch (Exception) {
+        rk?.Close ();
+      }
     }
 
     /// <summary>

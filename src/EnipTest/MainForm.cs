@@ -277,11 +277,19 @@ namespace EnipTest
 
 		/// <summary>
 		/// Maps bytes at index onto T using T's marshalled layout with no byte swapping. index +
-		/// Marshal.SizeOf(T) must stay within the array.
+		/// Marshal.SizeOf(T) must stay within the array, which is pinned during the copy.
 		/// </summary>
 		public static T CreateStruct<T>(byte[] bytes, int index) where T : struct
 		{
-			return (T)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(bytes, index), typeof(T));
+			GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+			try
+			{
+				return (T)Marshal.PtrToStructure(Marshal.UnsafeAddrOfPinnedArrayElement(bytes, index), typeof(T));
+			}
+			finally
+			{
+				handle.Free();
+			}
 		}
 
 		public void ReadEnergy()
@@ -641,9 +649,10 @@ namespace EnipTest
 				string text = e.CellValue1.ToString();
 				string text2 = e.CellValue2.ToString();
 				// Event cells read "DIO<n> -> ...". The number between the 3-character prefix and
-				// the first space is compared numerically, so "DIO12 -> ON" gives 12.
-				text = text.Substring(3, text.IndexOf(' ') - 3);
-				text2 = text2.Substring(3, text2.IndexOf(' ') - 3);
+				// the first space is compared numerically, so "DIO12 -> ON" gives 12. Report-block
+				// rows read "RcbEvent", with no space, and count as 0.
+				text = (text.IndexOf(' ') < 0) ? "0" : text.Substring(3, text.IndexOf(' ') - 3);
+				text2 = (text2.IndexOf(' ') < 0) ? "0" : text2.Substring(3, text2.IndexOf(' ') - 3);
 				int num = int.Parse(text);
 				int num2 = int.Parse(text2);
 				e.SortResult = num - num2;
@@ -1975,10 +1984,12 @@ namespace EnipTest
 			{
 				int num = 0;
 				int num2 = 0;
+				bool polling = started;
 				// Each frame asks for four 36-byte configurations (18 registers each) with four
-				// 7-byte file-record sub-requests. The loop checks started, so a stop interrupts
-				// it between frames.
-				while (num < 32 && started)
+				// 7-byte file-record sub-requests. The loop checks started, so a stop of polling
+				// interrupts it between frames; a read made while idle, as the DIO journal's,
+				// runs to the end.
+				while (num < 32 && started == polling)
 				{
 					int num3 = 0;
 					array[num3++] = 1;
@@ -2690,9 +2701,9 @@ namespace EnipTest
 				array[6] = 2;
 				array[7] = (byte)c;
 				// The newer command packs the DIO index and the close flag into one byte. Below
-				// that version there are 4 index bits and the flag is bit 4; otherwise there are 7
+				// 2.5.0.7 there are 4 index bits and the flag is bit 4; otherwise there are 7
 				// index bits and the flag is bit 7. Closing DIO 3 gives 0x82.
-				if (Device.softVer < 2050007)
+				if (Device.softVer < 33882119)
 				{
 					array[7] &= 0xF;
 					if (rbSetTU.Checked)
@@ -2842,6 +2853,11 @@ namespace EnipTest
 					rec[num5].quality |= (uint)(array[num3++] << 8);
 					rec[num5].quality |= (uint)(array[num3++] << 16);
 					rec[num5].quality |= (uint)(array[num3++] << 24);
+				}
+				else
+				{
+					// Without a quality mask in the record every DIO counts as valid.
+					rec[num5].quality = uint.MaxValue;
 				}
 				// The oldest firmware packs flags into bits 15..13 of one word and the DIO number
 				// into the low 5 bits. The number is mapped onto the ID/reserv scheme with the
@@ -3166,6 +3182,12 @@ namespace EnipTest
 				return;
 			}
 			CloseDevice();
+			// An exception reply sets the high bit of the function; the journal stays as it was.
+			if ((array[1] & 0x80) != 0)
+			{
+				Program.ErrorMessage(Locale.Errors.IncorrectAns);
+				return;
+			}
 			dgLog.Rows.Clear();
 			dgLog.Columns.Clear();
 			dgLog.Columns.Add("cl1", "");
@@ -3621,6 +3643,7 @@ namespace EnipTest
 				Bitmap image = new Bitmap(width, serviceTab.Height);
 				serviceTab.DrawToBitmap(image, serviceTab.Bounds);
 				imageServiceTab.Dock = DockStyle.None;
+				imageServiceTab.Image?.Dispose();
 				imageServiceTab.Image = image;
 				imageServiceTab.Left = 0;
 				imageServiceTab.Top = 0;

@@ -52,7 +52,7 @@ namespace GLChart
             // fail while it is held.
             IntPtr hdc = gr.GetHdc();
             IntPtr hfont = font.ToHfont();
-            SelectObject(hdc, hfont);
+            IntPtr oldFont = SelectObject(hdc, hfont);
 
             // A is the space before the glyph, B its inked width, C the space after; values are
             // truncated to int.
@@ -64,10 +64,13 @@ namespace GLChart
                 Glyphs[i].width = (int)(abc[i].abcfB);
                 Glyphs[i].postOffet = (int)(abc[i].abcfC);
             }
+            // The font is deselected first: a font still selected in a DC is not deleted.
+            SelectObject(hdc, oldFont);
             DeleteObject(hfont);
             gr.ReleaseHdc(hdc);
             // LoadKerning takes its own HDC, so the one above is released first.
             LoadKerning(gr, font);
+            brush.Dispose();
             brush = new SolidBrush(Color.White);
             for (int i = 0; i < 256; i++)
             {
@@ -83,7 +86,11 @@ namespace GLChart
                 gr.DrawString(str, font, brush, x * Height - Height/6-Glyphs[i].preOffset+1, y * font.Height);
                 
             }
+            brush.Dispose();
+            gr.Dispose();
+            font.Dispose();
 
+            // The bitmap stays: it is the texture.
             Texture=GLChart.GLCreateTexture(bitmap);
             
         }
@@ -125,7 +132,7 @@ namespace GLChart
         {
             IntPtr hdc = g.GetHdc();
             IntPtr hfont = font.ToHfont();
-            SelectObject(hdc, hfont);
+            IntPtr oldFont = SelectObject(hdc, hfont);
 
             // First call with a null buffer only returns the pair count, used to size the array
             // for the second call.
@@ -169,6 +176,7 @@ namespace GLChart
                 Glyphs[i].postOffet = (int)(abc[i].abcfC);
             }
 
+            SelectObject(hdc, oldFont);
             DeleteObject(hfont);
 
             g.ReleaseHdc(hdc);

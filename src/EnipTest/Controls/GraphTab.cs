@@ -871,7 +871,7 @@ namespace EnipTest.Controls
             glChart1.Invalidate();
             sw.Stop();
             lbPointsCnt.Text = "Points count: 80";
-            lbDrawTime.Text = string.Format("Draw time, ms: {0:0.0}", sw.ElapsedTicks / 1000.0);
+            lbDrawTime.Text = string.Format("Draw time, ms: {0:0.0}", 1000.0 * sw.ElapsedTicks / Stopwatch.Frequency);
             lbMaxValue.Text = "Max:";
             lbMinValue.Text = "Min:";
         }
@@ -1349,6 +1349,7 @@ namespace EnipTest.Controls
             }
             b.Color = Color.Black;
             graphics.FillEllipse(b, cx - 2, cy - 2, 4, 4);
+            b.Dispose();
         }
 
         /// <summary>
@@ -1429,6 +1430,7 @@ namespace EnipTest.Controls
                     graphics.DrawString(si[i], font, b, cx + (int)v1s.X - 10, cy - (int)v1s.Y - 5);
                 }
             }
+            b.Dispose();
         }
 
         /// <summary>
@@ -1445,7 +1447,7 @@ namespace EnipTest.Controls
             // 55 px of margin leaves room for the degree labels drawn at radius + 40. Painting is
             // skipped on very small boxes, where the radius would go negative.
             radius = ((w < h ? w : h) / 2) - 55;
-            if (w == 0 || h < 100)
+            if (w == 0 || h < 100 || radius < 0)
                 return;
 
             sw.Reset();
@@ -1492,7 +1494,8 @@ namespace EnipTest.Controls
 
             pen.DashStyle = DashStyle.Solid;
 
-            pen.CustomEndCap = new AdjustableArrowCap(3, 5);
+            using (AdjustableArrowCap cap = new AdjustableArrowCap(3, 5))
+                pen.CustomEndCap = cap;
             pen.Width = 2;
 
             // The star is used when phase voltages exist. The triangle is used when only line
@@ -1527,8 +1530,9 @@ namespace EnipTest.Controls
                 graphics.DrawString(Locale.Errors.CurrentPhasingErr, font, b, 10, 20);
             }
 
+            b.Dispose();
             sw.Stop();
-            lbDrawTime.Text = string.Format("Draw time, ms: {0:0.0}", sw.ElapsedTicks / 1000.0);
+            lbDrawTime.Text = string.Format("Draw time, ms: {0:0.0}", 1000.0 * sw.ElapsedTicks / Stopwatch.Frequency);
         }
 
         /// <summary>
@@ -1771,8 +1775,9 @@ namespace EnipTest.Controls
         }
 
         /// <summary>
-        /// Replaces the buffer from the file, then selects the stored mode. Selecting a mode sets
-        /// clearGraphs, and the next DrawMeters would empty the buffer it just loaded.
+        /// Reads the file, selects the stored mode, and only then puts the loaded buffer in place:
+        /// selecting a mode draws at once and empties the buffer it finds. A file of another
+        /// layout, or a cut one, shows the load error.
         /// </summary>
         private void BtLoadGraph_Click(object sender, EventArgs e)
         {
@@ -1782,11 +1787,21 @@ namespace EnipTest.Controls
             using (GZipStream z = new GZipStream(fs, CompressionMode.Decompress))
             using (BinaryReader reader = new BinaryReader(z))
             {
-                metersData = TMetersData.Read(reader);
+                TMetersData loaded;
+                try
+                {
+                    loaded = TMetersData.Read(reader);
+                }
+                catch (Exception ex) when (ex is InvalidDataException || ex is IOException)
+                {
+                    Program.ErrorMessage(Locale.Errors.LoadGrapErr);
+                    return;
+                }
                 foreach (GraphModeDescriptor g in graphModes)
-                    if (g.name == metersData.graphMode)
+                    if (g.name == loaded.graphMode)
                     {
                         cbGraph.SelectedIndex = cbGraph.Items.IndexOf(g.name);
+                        metersData = loaded;
                         if (cbGraph.SelectedIndex < 0)
                         {
                             metersData.index = 0;
@@ -1802,6 +1817,7 @@ namespace EnipTest.Controls
                     }
                 // Reached when the stored mode name matches no known mode. The loaded data stays
                 // in metersData.
+                metersData = loaded;
                 Program.ErrorMessage(Locale.Errors.LoadGrapErr);
             }
         }
@@ -1973,7 +1989,8 @@ namespace EnipTest.Controls
             using (BufferedGraphics myBuffer = BufferedGraphicsManager.Current.Allocate(
                 e.Graphics, e.ClipRectangle))
             {
-                myBuffer.Graphics.Clip = new Region(pictureBox1.ClientRectangle);
+                using (Region clip = new Region(pictureBox1.ClientRectangle))
+                    myBuffer.Graphics.Clip = clip;
                 graphics = myBuffer.Graphics;
                 DrawVectorsPaint();
                 myBuffer.Render();
