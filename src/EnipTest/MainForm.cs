@@ -294,22 +294,22 @@ namespace EnipTest
 
 		public void ReadEnergy()
 		{
-			byte[] array = new byte[256];
+			byte[] frame = new byte[256];
 			if (Device.softVer < 33816583u)
 			{
 				return;
 			}
-			array[0] = 1;
-			array[1] = 102;
-			array[2] = 0;
-			array[3] = 4;
-			if (!WriteModbus(array, 4))
+			frame[0] = 1;
+			frame[1] = 102;
+			frame[2] = 0;
+			frame[3] = 4;
+			if (!WriteModbus(frame, 4))
 			{
 				OnFailure();
 				return;
 			}
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return;
@@ -323,51 +323,51 @@ namespace EnipTest
 			}
 			for (int i = 0; i < 4; i++)
 			{
-				energyTab1.energy[i] = CreateStruct<EnergyTab.TEnergy>(array, 2 + i * 5 * 4);
+				energyTab1.energy[i] = CreateStruct<EnergyTab.TEnergy>(frame, 2 + i * 5 * 4);
 			}
 		}
 
 		private void ReadStatistic()
 		{
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 160;
-			array[3] = 40;
-			array[4] = 0;
-			array[5] = 52;
+			bool hasAdcErrorCount = false;
+			bool hasAuthBlockTime = false;
+			bool hasExtDevices = false;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 160;
+			frame[3] = 40;
+			frame[4] = 0;
+			frame[5] = 52;
 			// Requested register count grows with the features present: 52 base, +2 for the 32-bit
 			// ADC error counter, +1 for AuthBlockTime and +13 for the external device block
 			// (2+10+10+4 bytes). With all of them that is 68 registers, or 136 bytes, and the
 			// parse below must consume the same fields in the same order.
 			if ((Device.id == Device.PID.KP && Device.softVer >= 16844034) || Device.softVer >= 16908293 || Device.id == Device.PID.Panel)
 			{
-				flag = true;
-				array[5] += 2;
+				hasAdcErrorCount = true;
+				frame[5] += 2;
 			}
 			if (Device.softVer >= 33816583 || Device.id == Device.PID.Panel)
 			{
-				flag2 = true;
-				array[5]++;
+				hasAuthBlockTime = true;
+				frame[5]++;
 			}
 			if (Device.softVer >= 50331658 || Device.id == Device.PID.Panel)
 			{
-				flag3 = true;
-				array[5] += 13;
+				hasExtDevices = true;
+				frame[5] += 13;
 			}
-			// array2 is sized from the final register count, so every field parsed below must fit
-			// in array[5] * 2 bytes.
-			byte[] array2 = new byte[array[5] * 2];
-			if (!WriteModbus(array, 6))
+			// registers is sized from the final register count, so every field parsed below must fit
+			// in frame[5] * 2 bytes.
+			byte[] registers = new byte[frame[5] * 2];
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return;
 			}
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return;
@@ -376,66 +376,66 @@ namespace EnipTest
 			// Each 16-bit register arrives big-endian and is swapped here so BitConverter can read
 			// it. Multi-register values are then read with the first register as the low word, so
 			// the device must send the least significant register first.
-			for (int i = 0; i < array2.Length / 2; i++)
+			for (int i = 0; i < registers.Length / 2; i++)
 			{
-				array2[i * 2] = array[3 + i * 2 + 1];
-				array2[i * 2 + 1] = array[3 + i * 2];
+				registers[i * 2] = frame[3 + i * 2 + 1];
+				registers[i * 2 + 1] = frame[3 + i * 2];
 			}
-			int num = 0;
+			int offset = 0;
 			for (int j = 0; j < 4; j++)
 			{
-				diagnostic.RsRx[j] = BitConverter.ToUInt64(array2, num);
-				num += 8;
+				diagnostic.RsRx[j] = BitConverter.ToUInt64(registers, offset);
+				offset += 8;
 			}
 			for (int k = 0; k < 4; k++)
 			{
-				diagnostic.RsTx[k] = BitConverter.ToUInt64(array2, num);
-				num += 8;
+				diagnostic.RsTx[k] = BitConverter.ToUInt64(registers, offset);
+				offset += 8;
 			}
-			diagnostic.EthRx = BitConverter.ToUInt64(array2, num);
-			num += 8;
-			diagnostic.EthTx = BitConverter.ToUInt64(array2, num);
-			num += 8;
-			diagnostic.Uptime = BitConverter.ToUInt32(array2, num);
-			num += 4;
-			diagnostic.LastError = BitConverter.ToUInt32(array2, num);
-			num += 4;
-			diagnostic.DiCount = BitConverter.ToUInt32(array2, num);
-			num += 4;
-			diagnostic.DoCount = BitConverter.ToUInt32(array2, num);
-			num += 4;
-			diagnostic.ConvTimeAv = BitConverter.ToUInt16(array2, num);
-			num += 2;
-			diagnostic.ConvTimeMax = BitConverter.ToUInt16(array2, num);
-			num += 2;
-			diagnostic.MainCycleTimeAv = BitConverter.ToUInt16(array2, num);
-			num += 2;
-			diagnostic.MainCycleTimeMax = BitConverter.ToUInt16(array2, num);
-			num += 2;
-			if (flag)
+			diagnostic.EthRx = BitConverter.ToUInt64(registers, offset);
+			offset += 8;
+			diagnostic.EthTx = BitConverter.ToUInt64(registers, offset);
+			offset += 8;
+			diagnostic.Uptime = BitConverter.ToUInt32(registers, offset);
+			offset += 4;
+			diagnostic.LastError = BitConverter.ToUInt32(registers, offset);
+			offset += 4;
+			diagnostic.DiCount = BitConverter.ToUInt32(registers, offset);
+			offset += 4;
+			diagnostic.DoCount = BitConverter.ToUInt32(registers, offset);
+			offset += 4;
+			diagnostic.ConvTimeAv = BitConverter.ToUInt16(registers, offset);
+			offset += 2;
+			diagnostic.ConvTimeMax = BitConverter.ToUInt16(registers, offset);
+			offset += 2;
+			diagnostic.MainCycleTimeAv = BitConverter.ToUInt16(registers, offset);
+			offset += 2;
+			diagnostic.MainCycleTimeMax = BitConverter.ToUInt16(registers, offset);
+			offset += 2;
+			if (hasAdcErrorCount)
 			{
-				diagnostic.AdcErrorCnt = BitConverter.ToUInt32(array2, num);
-				num += 4;
+				diagnostic.AdcErrorCnt = BitConverter.ToUInt32(registers, offset);
+				offset += 4;
 			}
-			if (flag2)
+			if (hasAuthBlockTime)
 			{
-				diagnostic.AuthBlockTime = BitConverter.ToUInt16(array2, num);
-				num += 2;
+				diagnostic.AuthBlockTime = BitConverter.ToUInt16(registers, offset);
+				offset += 2;
 			}
-			if (flag3)
+			if (hasExtDevices)
 			{
-				diagnostic.ExtDevCount = BitConverter.ToUInt16(array2, num);
-				num += 2;
+				diagnostic.ExtDevCount = BitConverter.ToUInt16(registers, offset);
+				offset += 2;
 				for (int l = 0; l < 10; l++)
 				{
-					diagnostic.ExtDevType[l] = array2[num++];
+					diagnostic.ExtDevType[l] = registers[offset++];
 				}
 				for (int m = 0; m < 10; m++)
 				{
-					diagnostic.ExtDevStatus[m] = array2[num++];
+					diagnostic.ExtDevStatus[m] = registers[offset++];
 				}
-				diagnostic.ExtPollCycleTime = BitConverter.ToUInt32(array2, num);
-				num += 4;
+				diagnostic.ExtPollCycleTime = BitConverter.ToUInt32(registers, offset);
+				offset += 4;
 			}
 			else
 			{
@@ -451,7 +451,7 @@ namespace EnipTest
 		private void PrintDiagnostic()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string[] array = new string[13]
+			string[] errorNames = new string[13]
 			{
 				Locale.Diag.ErrADC,
 				Locale.Diag.ErrEth,
@@ -467,7 +467,7 @@ namespace EnipTest
 				Locale.Diag.ErrKSZ,
 				Locale.Diag.ErrMAX
 			};
-			string[] array2 = new string[12]
+			string[] extDevTypeNames = new string[12]
 			{
 				Locale.Brand.DeviceNameEnmv + "1-0-3",
 				Locale.Brand.DeviceNameEnmv + "1-4-3",
@@ -482,7 +482,7 @@ namespace EnipTest
 				"ITS",
 				"ZNOI"
 			};
-			string[] array3 = new string[5]
+			string[] extDevStatusNames = new string[5]
 			{
 				"OK",
 				Locale.Diag.ExtNoAnswer,
@@ -530,16 +530,16 @@ namespace EnipTest
 				{
 					// Unknown type or status codes show as "?" instead of indexing past the name
 					// tables.
-					string value = ((diagnostic.ExtDevType[i] < array2.Length) ? array2[diagnostic.ExtDevType[i]] : "?");
-					string value2 = ((diagnostic.ExtDevStatus[i] < array3.Length) ? array3[diagnostic.ExtDevStatus[i]] : "?");
-					stringBuilder.AppendLine($"\t{i + 1,2}{value,20}{value2,20}");
+					string typeName = ((diagnostic.ExtDevType[i] < extDevTypeNames.Length) ? extDevTypeNames[diagnostic.ExtDevType[i]] : "?");
+					string statusName = ((diagnostic.ExtDevStatus[i] < extDevStatusNames.Length) ? extDevStatusNames[diagnostic.ExtDevStatus[i]] : "?");
+					stringBuilder.AppendLine($"\t{i + 1,2}{typeName,20}{statusName,20}");
 				}
 				// Poll cycle time is divided by 200 to get milliseconds, so 2000 means 10 ms.
 				stringBuilder.AppendLine($"\tЦикл опроса: {diagnostic.ExtPollCycleTime / 200} ms");
 				stringBuilder.AppendLine();
 			}
 			stringBuilder.AppendLine(Locale.Diag.Diagnostic + ":");
-			for (int j = 0; j < array.Length; j++)
+			for (int j = 0; j < errorNames.Length; j++)
 			{
 				// Bit j of the diagnostic word selects name j. Bits above 12 have no name and are
 				// ignored.
@@ -553,7 +553,7 @@ namespace EnipTest
 				{
 					stringBuilder.Append(string.Format("\t{0}. {1} {2}{3}\r\n", new object[4]
 					{
-						array[j],
+						errorNames[j],
 						Locale.Diag.AuthTimeout,
 						diagnostic.AuthBlockTime * 262 / 1000,
 						Locale.Units.Second
@@ -561,7 +561,7 @@ namespace EnipTest
 				}
 				else
 				{
-					stringBuilder.Append("\t" + array[j] + "\r\n");
+					stringBuilder.Append("\t" + errorNames[j] + "\r\n");
 				}
 			}
 			if (modbusData.diagnostic == 0)
@@ -646,16 +646,16 @@ namespace EnipTest
 			}
 			else if (e.Column.Name == "clEvent")
 			{
-				string text = e.CellValue1.ToString();
-				string text2 = e.CellValue2.ToString();
+				string event1 = e.CellValue1.ToString();
+				string event2 = e.CellValue2.ToString();
 				// Event cells read "DIO<n> -> ...". The number between the 3-character prefix and
 				// the first space is compared numerically, so "DIO12 -> ON" gives 12. Report-block
 				// rows read "RcbEvent", with no space, and count as 0.
-				text = (text.IndexOf(' ') < 0) ? "0" : text.Substring(3, text.IndexOf(' ') - 3);
-				text2 = (text2.IndexOf(' ') < 0) ? "0" : text2.Substring(3, text2.IndexOf(' ') - 3);
-				int num = int.Parse(text);
-				int num2 = int.Parse(text2);
-				e.SortResult = num - num2;
+				event1 = (event1.IndexOf(' ') < 0) ? "0" : event1.Substring(3, event1.IndexOf(' ') - 3);
+				event2 = (event2.IndexOf(' ') < 0) ? "0" : event2.Substring(3, event2.IndexOf(' ') - 3);
+				int dio1 = int.Parse(event1);
+				int dio2 = int.Parse(event2);
+				e.SortResult = dio1 - dio2;
 				if (e.SortResult == 0)
 				{
 					// Ties are broken by row number, swapped for descending order, so equal rows
@@ -672,17 +672,17 @@ namespace EnipTest
 			}
 			else if (e.Column.Name == "clTime")
 			{
-				string text3 = dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString();
-				string text4 = dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString();
+				string timeText1 = dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString();
+				string timeText2 = dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString();
 				// Time cells end in ":mmm". The last 3 characters are the milliseconds, and the
 				// last 4 are removed before parsing the date.
-				int num3 = int.Parse(text3.Substring(text3.Length - 3));
-				int num4 = int.Parse(text4.Substring(text4.Length - 3));
-				text3 = text3.Substring(0, text3.Length - 4);
-				text4 = text4.Substring(0, text4.Length - 4);
-				DateTime dateTime = DateTime.Parse(text3).AddMilliseconds(num3);
-				DateTime dateTime2 = DateTime.Parse(text4).AddMilliseconds(num4);
-				e.SortResult = DateTime.Compare(dateTime, dateTime2);
+				int ms1 = int.Parse(timeText1.Substring(timeText1.Length - 3));
+				int ms2 = int.Parse(timeText2.Substring(timeText2.Length - 3));
+				timeText1 = timeText1.Substring(0, timeText1.Length - 4);
+				timeText2 = timeText2.Substring(0, timeText2.Length - 4);
+				DateTime time1 = DateTime.Parse(timeText1).AddMilliseconds(ms1);
+				DateTime time2 = DateTime.Parse(timeText2).AddMilliseconds(ms2);
+				e.SortResult = DateTime.Compare(time1, time2);
 			}
 			else
 			{
@@ -710,9 +710,9 @@ namespace EnipTest
 			}
 			else if (e.Column.Name == "clTime")
 			{
-				DateTime t = DateTime.Parse(dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString());
-				DateTime t2 = DateTime.Parse(dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString());
-				e.SortResult = DateTime.Compare(t, t2);
+				DateTime time1 = DateTime.Parse(dgLog.Rows[e.RowIndex1].Cells["clTime"].Value.ToString());
+				DateTime time2 = DateTime.Parse(dgLog.Rows[e.RowIndex2].Cells["clTime"].Value.ToString());
+				e.SortResult = DateTime.Compare(time1, time2);
 			}
 			else
 			{
@@ -760,10 +760,10 @@ namespace EnipTest
 			// firmware comparisons.
 			byte[] bytes = BitConverter.GetBytes(enipInfo.softVersion);
 			Array.Reverse(bytes);
-			uint num = BitConverter.ToUInt32(bytes, 0);
+			uint softVersion = BitConverter.ToUInt32(bytes, 0);
 			// Older firmware takes no duration or open/close choice, so the controls are locked at
 			// close and 2 s.
-			if (num < 16777219u && Device.id != Device.PID.Panel)
+			if (softVersion < 16777219u && Device.id != Device.PID.Panel)
 			{
 				udTimeTU.Enabled = false;
 				lbTimeTU.Enabled = false;
@@ -779,7 +779,7 @@ namespace EnipTest
 				rbSetTU.Enabled = true;
 				rbResetTU.Enabled = true;
 			}
-			Device.softVer = num;
+			Device.softVer = softVersion;
 			Device.serial = enipInfo.serial;
 		}
 
@@ -856,18 +856,18 @@ namespace EnipTest
 		/// </summary>
 		public void Authorize()
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 158;
-			array[3] = 40;
-			array[4] = 0;
-			array[5] = 1;
-			if (!WriteModbus(array, 6))
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 158;
+			frame[3] = 40;
+			frame[4] = 0;
+			frame[5] = 1;
+			if (!WriteModbus(frame, 6))
 			{
 				throw new Exception(Locale.Errors.AuthSendFiled);
 			}
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				throw new Exception(Locale.Errors.AuthAnsFiled);
 			}
@@ -875,98 +875,98 @@ namespace EnipTest
 			// device has no authorization, so success is assumed.
 			if (count == 5)
 			{
-				if (array[0] == 1 && (array[1] & 0x80) == 128)
+				if (frame[0] == 1 && (frame[1] & 0x80) == 128)
 				{
 					return;
 				}
-				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 5).Replace("-", " "));
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(frame, 0, 5).Replace("-", " "));
 			}
-			bool flag = true;
+			bool badAnswer = true;
 			// A 7-byte reply is address, function, byte count 2, a two-byte value and CRC. Value 1
 			// means already authorized; any other value goes on to send the password.
-			if (count == 7 && array[0] == 1 && array[2] == 2 && array[3] == 0)
+			if (count == 7 && frame[0] == 1 && frame[2] == 2 && frame[3] == 0)
 			{
-				if (array[4] == 1)
+				if (frame[4] == 1)
 				{
 					return;
 				}
-				flag = false;
+				badAnswer = false;
 			}
-			if (flag)
+			if (badAnswer)
 			{
-				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(frame, 0, 7).Replace("-", " "));
 			}
-			array[0] = 1;
-			array[1] = 101;
-			array[2] = 158;
-			array[3] = 40;
-			array[4] = 0;
-			array[5] = 17;
-			array[6] = 34;
-			array[7] = 0;
+			frame[0] = 1;
+			frame[1] = 101;
+			frame[2] = 158;
+			frame[3] = 40;
+			frame[4] = 0;
+			frame[5] = 17;
+			frame[6] = 34;
+			frame[7] = 0;
 			// The payload is 34 bytes (17 registers): a zero byte, the password length, then 32
 			// bytes of password padded with zeros. Only the first 32 characters are sent, each
 			// truncated to its low byte.
-			array[8] = (byte)Config.pass.Length;
+			frame[8] = (byte)Config.pass.Length;
 			for (int i = 0; i < 32; i++)
 			{
 				if (i < Config.pass.Length)
 				{
-					array[9 + i] = (byte)Config.pass[i];
+					frame[9 + i] = (byte)Config.pass[i];
 				}
 				else
 				{
-					array[9 + i] = 0;
+					frame[9 + i] = 0;
 				}
 			}
-			if (!WriteModbus(array, 41))
+			if (!WriteModbus(frame, 41))
 			{
 				throw new Exception(Locale.Errors.AuthSendFiled);
 			}
-			if (!ReadModbus(array, out count))
+			if (!ReadModbus(frame, out count))
 			{
 				throw new Exception(Locale.Errors.AuthAnsFiled);
 			}
-			flag = true;
+			badAnswer = true;
 			// The write is accepted only when the 8-byte reply echoes the address, function, start
 			// register and register count.
-			if (count == 8 && array[0] == 1 && array[1] == 101 && array[2] == 158 && array[3] == 40 && array[4] == 0 && array[5] == 17)
+			if (count == 8 && frame[0] == 1 && frame[1] == 101 && frame[2] == 158 && frame[3] == 40 && frame[4] == 0 && frame[5] == 17)
 			{
-				flag = false;
+				badAnswer = false;
 			}
-			if (flag)
+			if (badAnswer)
 			{
-				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+				throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(frame, 0, 7).Replace("-", " "));
 			}
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 158;
-			array[3] = 40;
-			array[4] = 0;
-			array[5] = 1;
-			if (!WriteModbus(array, 6))
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 158;
+			frame[3] = 40;
+			frame[4] = 0;
+			frame[5] = 1;
+			if (!WriteModbus(frame, 6))
 			{
 				throw new Exception(Locale.Errors.AuthSendFiled);
 			}
-			if (!ReadModbus(array, out count))
+			if (!ReadModbus(frame, out count))
 			{
 				throw new Exception(Locale.Errors.AuthAnsFiled);
 			}
 			// The status is read again. 1 is success, 255 means authorization is blocked, and any
 			// other value means the password was rejected.
-			if (count == 7 && array[0] == 1 && array[2] == 2 && array[3] == 0)
+			if (count == 7 && frame[0] == 1 && frame[2] == 2 && frame[3] == 0)
 			{
-				if (array[4] == 1)
+				if (frame[4] == 1)
 				{
 					return;
 				}
-				if (array[4] == byte.MaxValue)
+				if (frame[4] == byte.MaxValue)
 				{
 					throw new Exception(Locale.Errors.AuthBlocked);
 				}
 				throw new Exception(Locale.Errors.AuthBadPass);
 			}
-			throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(array, 0, 7).Replace("-", " "));
+			throw new Exception(Locale.Errors.AuthAnsBad + ": " + BitConverter.ToString(frame, 0, 7).Replace("-", " "));
 		}
 
 		private void ScanDevices()
@@ -975,25 +975,25 @@ namespace EnipTest
 			cbDevice.Items.Clear();
 			cbDevice.Refresh();
 			dgInfo.DataSource = null;
-			string[] array;
+			string[] paths;
 			if (Config.connect == ConnectType.TCP && !Config.autoscan)
 			{
 				// Fixed-address TCP probes the one configured address. The command buttons are
 				// enabled only if it answers.
-				array = Device.tcpTransport.UpdateSingleDevice(Config.ip);
+				paths = Device.tcpTransport.UpdateSingleDevice(Config.ip);
 				foreach (Button button in buttons)
 				{
-					button.Enabled = array != null;
+					button.Enabled = paths != null;
 				}
 				cbDevice.Text = Config.ip;
 				selectedDevice = 0;
 			}
 			else
 			{
-				array = Device.UpdateDeviceList();
-				if (array != null)
+				paths = Device.UpdateDeviceList();
+				if (paths != null)
 				{
-					cbDevice.Items.AddRange(array);
+					cbDevice.Items.AddRange(paths);
 				}
 				// With nothing found, a placeholder line explains why, so SelectedIndex = 0 below
 				// always has an item to select.
@@ -1020,9 +1020,9 @@ namespace EnipTest
 					}
 					cbDevice.Enabled = false;
 					btnStartTest.Enabled = false;
-					foreach (Button button2 in buttons)
+					foreach (Button button in buttons)
 					{
-						button2.Enabled = false;
+						button.Enabled = false;
 					}
 				}
 				else
@@ -1032,9 +1032,9 @@ namespace EnipTest
 						cbDevice.Enabled = true;
 					}
 					btnStartTest.Enabled = true;
-					foreach (Button button3 in buttons)
+					foreach (Button button in buttons)
 					{
-						button3.Enabled = true;
+						button.Enabled = true;
 					}
 				}
 				cbDevice.SelectedIndex = 0;
@@ -1070,19 +1070,19 @@ namespace EnipTest
 			{
 				return;
 			}
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 158;
-			array[3] = 67;
-			array[4] = 0;
-			array[5] = 1;
-			if (!WriteModbus(array, 6))
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 158;
+			frame[3] = 67;
+			frame[4] = 0;
+			frame[5] = 1;
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return;
 			}
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return;
@@ -1093,7 +1093,7 @@ namespace EnipTest
 			{
 				return;
 			}
-			Device.angle_type = array[4];
+			Device.angle_type = frame[4];
 		}
 
 		private double GetAngleFromABC(float a, float b, float c)
@@ -1105,26 +1105,26 @@ namespace EnipTest
 			// Law of cosines gives the angle opposite side c in radians. Sides 3, 4, 5 give cos 0,
 			// which is π/2. Zero sides, or sides that cannot form a triangle (|cos| > 1), return
 			// 0.
-			double num = (double)(a * a + b * b - c * c) / (2f * a * b);
-			if (num > 1.0 || num < -1.0)
+			double cosine = (double)(a * a + b * b - c * c) / (2f * a * b);
+			if (cosine > 1.0 || cosine < -1.0)
 			{
 				return 0.0;
 			}
-			return Math.Acos(num);
+			return Math.Acos(cosine);
 		}
 
 		private double GetAngleFromPQ(float P, float Q)
 		{
 			// Returns the direction of (P, Q) in degrees, 0..360 counterclockwise from the +P
 			// axis. Vector.AngleBetween gives -180..180, so negative results get 360 added.
-			Vector vector = new Vector(1.0, 0.0);
-			Vector vector2 = new Vector(P, Q);
-			double num = Vector.AngleBetween(vector, vector2);
-			if (num < 0.0)
+			Vector axis = new Vector(1.0, 0.0);
+			Vector power = new Vector(P, Q);
+			double angle = Vector.AngleBetween(axis, power);
+			if (angle < 0.0)
 			{
-				num += 360.0;
+				angle += 360.0;
 			}
-			return num;
+			return angle;
 		}
 
 		private string GetDioName(int index)
@@ -1133,21 +1133,21 @@ namespace EnipTest
 			{
 				return "Disabled";
 			}
-			string text;
+			string name;
 			switch (diocfg[index].control.id)
 			{
 			case DIO.TDIOID.idTU:
 			{
-				text = "TU ";
+				name = "TU ";
 				TTUConfig tu = diocfg[index].tu;
 				// Odd indexTU is the OFF half of a pair.
-				text += (((tu.indexTU & 1) != 0) ? "OFF" : "ON");
+				name += (((tu.indexTU & 1) != 0) ? "OFF" : "ON");
 				// Mode -1 is the synthesized legacy layout. The TU number comes from how many
 				// enabled TU entries come before this one, halved, since they form on/off pairs.
 				// Index 5 with 5 earlier TU entries shows as TU 3.
 				if (tu.mode == -1)
 				{
-					int num = 0;
+					int tuBefore = 0;
 					for (int i = 0; i < 32; i++)
 					{
 						if (diocfg[i].control.enabled != 0 && diocfg[i].control.id == DIO.TDIOID.idTU)
@@ -1156,68 +1156,68 @@ namespace EnipTest
 							{
 								break;
 							}
-							num++;
+							tuBefore++;
 						}
 					}
-					return text + (num / 2 + 1);
+					return name + (tuBefore / 2 + 1);
 				}
 				switch (tu.mode)
 				{
 				case 0:
-					text = $"Ext{tu.extDevIndex + 1} TU{tu.indexTU + 1}";
+					name = $"Ext{tu.extDevIndex + 1} TU{tu.indexTU + 1}";
 					break;
 				case 1:
-					text = $"Int TU{tu.indexTU + 1}";
+					name = $"Int TU{tu.indexTU + 1}";
 					break;
 				case 2:
-					text = $"Virtual TU{tu.indexTU + 1}";
+					name = $"Virtual TU{tu.indexTU + 1}";
 					break;
 				}
 				if (diocfg[index].tu.autoTU != 0)
 				{
-					text += " +Logic";
+					name += " +Logic";
 				}
-				return text;
+				return name;
 			}
 			case DIO.TDIOID.idTS:
 				if (diocfg[index].ts.hw != 0)
 				{
-					text = "HW TS" + (diocfg[index].ts.hw_ts + 1);
+					name = "HW TS" + (diocfg[index].ts.hw_ts + 1);
 					// Power type 0 is DC, -1 has no suffix, and any other value is AC.
 					switch (diocfg[index].ts.power_type)
 					{
 					case 0:
-						text += " DC";
+						name += " DC";
 						break;
 					default:
-						text += " AC";
+						name += " AC";
 						break;
 					case -1:
 						break;
 					}
 					if (diocfg[index].ts.invert != 0)
 					{
-						text += " (Invert)";
+						name += " (Invert)";
 					}
 				}
 				else if (diocfg[index].ts.extDevIndex == -1)
 				{
-					text = "ExtTS" + (diocfg[index].ts.extTSIndex + 1) + "/GOOSE";
+					name = "ExtTS" + (diocfg[index].ts.extTSIndex + 1) + "/GOOSE";
 				}
 				else
 				{
-					text = "Ext" + (diocfg[index].ts.extDevIndex + 1) + " TS" + (diocfg[index].ts.extTSIndex + 1);
+					name = "Ext" + (diocfg[index].ts.extDevIndex + 1) + " TS" + (diocfg[index].ts.extTSIndex + 1);
 				}
-				return text;
+				return name;
 			case DIO.TDIOID.idSetpoint:
 			{
-				int sourse = diocfg[index].sp.sourse;
-				string text2;
-				string text3;
-				if (sourse == -1)
+				int source = diocfg[index].sp.sourse;
+				string sourceName;
+				string modeName;
+				if (source == -1)
 				{
-					text2 = "";
-					text3 = "";
+					sourceName = "";
+					modeName = "";
 				}
 				else
 				{
@@ -1226,36 +1226,36 @@ namespace EnipTest
 					// 0..71.
 					if (Device.id == Device.PID.Panel)
 					{
-						sourse -= 32;
-						text2 = ((sourse >= 0 && sourse < DIO.DIOMethods.spSource.Length) ? (" " + DIO.DIOMethods.spSource[sourse]) : " ERROR");
+						source -= 32;
+						sourceName = ((source >= 0 && source < DIO.DIOMethods.spSource.Length) ? (" " + DIO.DIOMethods.spSource[source]) : " ERROR");
 					}
-					else if (sourse > 153)
+					else if (source > 153)
 					{
-						text2 = " ERROR";
+						sourceName = " ERROR";
 					}
-					else if (sourse > 143)
+					else if (source > 143)
 					{
-						text2 = $" Ext{sourse - 143}";
+						sourceName = $" Ext{source - 143}";
 					}
 					else
 					{
-						if (sourse > 71)
+						if (source > 71)
 						{
-							sourse -= 72;
+							source -= 72;
 						}
-						text2 = " " + DIO.DIOMethods.spSource[sourse];
+						sourceName = " " + DIO.DIOMethods.spSource[source];
 					}
-					string[] array = new string[4] { "min", "max", "out", "in" };
+					string[] modeNames = new string[4] { "min", "max", "out", "in" };
 					if (diocfg[index].sp.mode > 3)
 					{
-						text3 = " ERROR";
+						modeName = " ERROR";
 					}
 					else
 					{
-						text3 = " " + array[diocfg[index].sp.mode];
+						modeName = " " + modeNames[diocfg[index].sp.mode];
 					}
 				}
-				return "Setpoint" + text2 + text3;
+				return "Setpoint" + sourceName + modeName;
 			}
 			case DIO.TDIOID.idGOOSE:
 				return "GOOSE";
@@ -1270,34 +1270,34 @@ namespace EnipTest
 
 		private bool ReadMeters()
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 62;
-			array[3] = 128;
-			array[4] = 0;
-			array[5] = 92;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 62;
+			frame[3] = 128;
+			frame[4] = 0;
+			frame[5] = 92;
 			// Non-KP devices with older firmware are read with standard function 3 from register
 			// 0, keeping the same register count.
 			if (Device.id != Device.PID.KP && Device.softVer < 16777219)
 			{
-				array[1] = 3;
-				array[2] = 0;
-				array[3] = 0;
+				frame[1] = 3;
+				frame[2] = 0;
+				frame[3] = 0;
 			}
 			if (Device.softVer >= 50331658)
 			{
-				array[5] = 112;
+				frame[5] = 112;
 			}
 			app_log.add_record("Request data, begin...");
-			if (!WriteModbus(array, 6))
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return false;
 			}
 			app_log.add_record("Request sent. Wait answer...");
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return false;
@@ -1307,128 +1307,128 @@ namespace EnipTest
 			errorCount = 0;
 			// Clears the top bit of the register at bytes 163..164 before it is read as a scale
 			// factor.
-			array[164] &= 127;
-			double num = Modbus.ToUshort(array, 159);
-			double num2 = Modbus.ToUshort(array, 161);
-			double num3 = Modbus.ToUshort(array, 163);
-			double num4 = Modbus.ToUshort(array, 165);
-			double num5;
+			frame[164] &= 127;
+			double scaleU = Modbus.ToUshort(frame, 159);
+			double scaleI = Modbus.ToUshort(frame, 161);
+			double quantU = Modbus.ToUshort(frame, 163);
+			double quantI = Modbus.ToUshort(frame, 165);
+			double scaleP;
 			if (coeffs.U == 0f || coeffs.I == 0f || coeffs.P == 0f)
 			{
-				num5 = num2 * num / 1000.0 * (num3 * num4 / 100.0);
-				num = num * num3 / 1000.0;
-				num2 = num2 * num4 / 1000000.0;
+				scaleP = scaleI * scaleU / 1000.0 * (quantU * quantI / 100.0);
+				scaleU = scaleU * quantU / 1000.0;
+				scaleI = scaleI * quantI / 1000000.0;
 			}
 			else
 			{
-				num = coeffs.U;
-				num2 = coeffs.I;
-				num5 = coeffs.P;
+				scaleU = coeffs.U;
+				scaleI = coeffs.I;
+				scaleP = coeffs.P;
 			}
-			Device.K_W = num3 * num4 / 100.0 / 1000.0;
-			modbusData.Ua = Modbus.ToFloat(array, 3, num, signed: false);
-			modbusData.Ub = Modbus.ToFloat(array, 5, num, signed: false);
-			modbusData.Uc = Modbus.ToFloat(array, 7, num, signed: false);
-			modbusData.U = Modbus.ToFloat(array, 9, num, signed: false);
-			modbusData.Uab = Modbus.ToFloat(array, 11, num, signed: false);
-			modbusData.Ubc = Modbus.ToFloat(array, 13, num, signed: false);
-			modbusData.Uca = Modbus.ToFloat(array, 15, num, signed: false);
-			modbusData.Ul = Modbus.ToFloat(array, 17, num, signed: false);
-			modbusData.Ia = Modbus.ToFloat(array, 19, num2, signed: false);
-			modbusData.Ib = Modbus.ToFloat(array, 21, num2, signed: false);
-			modbusData.Ic = Modbus.ToFloat(array, 23, num2, signed: false);
-			modbusData.I = Modbus.ToFloat(array, 25, num2, signed: false);
-			modbusData.Pa = Modbus.ToFloat(array, 27, num5, signed: true);
-			modbusData.Pb = Modbus.ToFloat(array, 29, num5, signed: true);
-			modbusData.Pc = Modbus.ToFloat(array, 31, num5, signed: true);
-			modbusData.P = Modbus.ToFloat(array, 33, num5, signed: true);
-			modbusData.Qa = Modbus.ToFloat(array, 35, num5, signed: true);
-			modbusData.Qb = Modbus.ToFloat(array, 37, num5, signed: true);
-			modbusData.Qc = Modbus.ToFloat(array, 39, num5, signed: true);
-			modbusData.Q = Modbus.ToFloat(array, 41, num5, signed: true);
-			modbusData.Sa = Modbus.ToFloat(array, 43, num5, signed: false);
-			modbusData.Sb = Modbus.ToFloat(array, 45, num5, signed: false);
-			modbusData.Sc = Modbus.ToFloat(array, 47, num5, signed: false);
-			modbusData.S = Modbus.ToFloat(array, 49, num5, signed: false);
-			modbusData.Ua1 = Modbus.ToFloat(array, 51, num, signed: false);
-			modbusData.Ub1 = Modbus.ToFloat(array, 53, num, signed: false);
-			modbusData.Uc1 = Modbus.ToFloat(array, 55, num, signed: false);
-			modbusData.U1 = Modbus.ToFloat(array, 57, num, signed: false);
-			modbusData.Uab1 = Modbus.ToFloat(array, 59, num, signed: false);
-			modbusData.Ubc1 = Modbus.ToFloat(array, 61, num, signed: false);
-			modbusData.Uca1 = Modbus.ToFloat(array, 63, num, signed: false);
-			modbusData.Ul1 = Modbus.ToFloat(array, 65, num, signed: false);
-			modbusData.Ia1 = Modbus.ToFloat(array, 67, num2, signed: false);
-			modbusData.Ib1 = Modbus.ToFloat(array, 69, num2, signed: false);
-			modbusData.Ic1 = Modbus.ToFloat(array, 71, num2, signed: false);
-			modbusData.I1 = Modbus.ToFloat(array, 73, num2, signed: false);
-			modbusData.Pa1 = Modbus.ToFloat(array, 75, num5, signed: true);
-			modbusData.Pb1 = Modbus.ToFloat(array, 77, num5, signed: true);
-			modbusData.Pc1 = Modbus.ToFloat(array, 79, num5, signed: true);
-			modbusData.P1 = Modbus.ToFloat(array, 81, num5, signed: true);
-			modbusData.Qa1 = Modbus.ToFloat(array, 83, num5, signed: true);
-			modbusData.Qb1 = Modbus.ToFloat(array, 85, num5, signed: true);
-			modbusData.Qc1 = Modbus.ToFloat(array, 87, num5, signed: true);
-			modbusData.Q1 = Modbus.ToFloat(array, 89, num5, signed: true);
-			modbusData.Sa1 = Modbus.ToFloat(array, 91, num5, signed: false);
-			modbusData.Sb1 = Modbus.ToFloat(array, 93, num5, signed: false);
-			modbusData.Sc1 = Modbus.ToFloat(array, 95, num5, signed: false);
-			modbusData.S1 = Modbus.ToFloat(array, 97, num5, signed: false);
-			double num6 = 0.001;
+			Device.K_W = quantU * quantI / 100.0 / 1000.0;
+			modbusData.Ua = Modbus.ToFloat(frame, 3, scaleU, signed: false);
+			modbusData.Ub = Modbus.ToFloat(frame, 5, scaleU, signed: false);
+			modbusData.Uc = Modbus.ToFloat(frame, 7, scaleU, signed: false);
+			modbusData.U = Modbus.ToFloat(frame, 9, scaleU, signed: false);
+			modbusData.Uab = Modbus.ToFloat(frame, 11, scaleU, signed: false);
+			modbusData.Ubc = Modbus.ToFloat(frame, 13, scaleU, signed: false);
+			modbusData.Uca = Modbus.ToFloat(frame, 15, scaleU, signed: false);
+			modbusData.Ul = Modbus.ToFloat(frame, 17, scaleU, signed: false);
+			modbusData.Ia = Modbus.ToFloat(frame, 19, scaleI, signed: false);
+			modbusData.Ib = Modbus.ToFloat(frame, 21, scaleI, signed: false);
+			modbusData.Ic = Modbus.ToFloat(frame, 23, scaleI, signed: false);
+			modbusData.I = Modbus.ToFloat(frame, 25, scaleI, signed: false);
+			modbusData.Pa = Modbus.ToFloat(frame, 27, scaleP, signed: true);
+			modbusData.Pb = Modbus.ToFloat(frame, 29, scaleP, signed: true);
+			modbusData.Pc = Modbus.ToFloat(frame, 31, scaleP, signed: true);
+			modbusData.P = Modbus.ToFloat(frame, 33, scaleP, signed: true);
+			modbusData.Qa = Modbus.ToFloat(frame, 35, scaleP, signed: true);
+			modbusData.Qb = Modbus.ToFloat(frame, 37, scaleP, signed: true);
+			modbusData.Qc = Modbus.ToFloat(frame, 39, scaleP, signed: true);
+			modbusData.Q = Modbus.ToFloat(frame, 41, scaleP, signed: true);
+			modbusData.Sa = Modbus.ToFloat(frame, 43, scaleP, signed: false);
+			modbusData.Sb = Modbus.ToFloat(frame, 45, scaleP, signed: false);
+			modbusData.Sc = Modbus.ToFloat(frame, 47, scaleP, signed: false);
+			modbusData.S = Modbus.ToFloat(frame, 49, scaleP, signed: false);
+			modbusData.Ua1 = Modbus.ToFloat(frame, 51, scaleU, signed: false);
+			modbusData.Ub1 = Modbus.ToFloat(frame, 53, scaleU, signed: false);
+			modbusData.Uc1 = Modbus.ToFloat(frame, 55, scaleU, signed: false);
+			modbusData.U1 = Modbus.ToFloat(frame, 57, scaleU, signed: false);
+			modbusData.Uab1 = Modbus.ToFloat(frame, 59, scaleU, signed: false);
+			modbusData.Ubc1 = Modbus.ToFloat(frame, 61, scaleU, signed: false);
+			modbusData.Uca1 = Modbus.ToFloat(frame, 63, scaleU, signed: false);
+			modbusData.Ul1 = Modbus.ToFloat(frame, 65, scaleU, signed: false);
+			modbusData.Ia1 = Modbus.ToFloat(frame, 67, scaleI, signed: false);
+			modbusData.Ib1 = Modbus.ToFloat(frame, 69, scaleI, signed: false);
+			modbusData.Ic1 = Modbus.ToFloat(frame, 71, scaleI, signed: false);
+			modbusData.I1 = Modbus.ToFloat(frame, 73, scaleI, signed: false);
+			modbusData.Pa1 = Modbus.ToFloat(frame, 75, scaleP, signed: true);
+			modbusData.Pb1 = Modbus.ToFloat(frame, 77, scaleP, signed: true);
+			modbusData.Pc1 = Modbus.ToFloat(frame, 79, scaleP, signed: true);
+			modbusData.P1 = Modbus.ToFloat(frame, 81, scaleP, signed: true);
+			modbusData.Qa1 = Modbus.ToFloat(frame, 83, scaleP, signed: true);
+			modbusData.Qb1 = Modbus.ToFloat(frame, 85, scaleP, signed: true);
+			modbusData.Qc1 = Modbus.ToFloat(frame, 87, scaleP, signed: true);
+			modbusData.Q1 = Modbus.ToFloat(frame, 89, scaleP, signed: true);
+			modbusData.Sa1 = Modbus.ToFloat(frame, 91, scaleP, signed: false);
+			modbusData.Sb1 = Modbus.ToFloat(frame, 93, scaleP, signed: false);
+			modbusData.Sc1 = Modbus.ToFloat(frame, 95, scaleP, signed: false);
+			modbusData.S1 = Modbus.ToFloat(frame, 97, scaleP, signed: false);
+			double cosScale = 0.001;
 			bool signed = true;
 			// Angle type 2 sends an unsigned angle in hundredths. Types 0 and 1 send a signed
 			// value in thousandths.
 			if (Device.angle_type == 2)
 			{
-				num6 = 0.01;
+				cosScale = 0.01;
 				signed = false;
 			}
-			modbusData.cosa = Modbus.ToFloat(array, 99, num6, signed);
-			modbusData.cosb = Modbus.ToFloat(array, 101, num6, signed);
-			modbusData.cosc = Modbus.ToFloat(array, 103, num6, signed);
-			modbusData.cos = Modbus.ToFloat(array, 105, num6, signed);
-			float num7 = Modbus.ToFloat(array, 107, 0.001, signed: false);
+			modbusData.cosa = Modbus.ToFloat(frame, 99, cosScale, signed);
+			modbusData.cosb = Modbus.ToFloat(frame, 101, cosScale, signed);
+			modbusData.cosc = Modbus.ToFloat(frame, 103, cosScale, signed);
+			modbusData.cos = Modbus.ToFloat(frame, 105, cosScale, signed);
+			float frequency = Modbus.ToFloat(frame, 107, 0.001, signed: false);
 			// A frequency between 4 and 6 is taken as being 10 times too small and is multiplied
 			// by 10, so 5.0 becomes 50.0.
-			if (num7 >= 4f && num7 < 6f)
+			if (frequency >= 4f && frequency < 6f)
 			{
-				num7 *= 10f;
+				frequency *= 10f;
 			}
-			modbusData.F = num7;
-			modbusData.Uz = Modbus.ToFloat(array, 109, num, signed: false);
-			modbusData.Up = Modbus.ToFloat(array, 111, num, signed: false);
-			modbusData.Un = Modbus.ToFloat(array, 113, num, signed: false);
-			modbusData.KuU = Modbus.ToFloat(array, 115, 0.001, signed: false);
-			modbusData.KdU = Modbus.ToFloat(array, 117, 0.001, signed: false);
-			modbusData.Iz = Modbus.ToFloat(array, 119, num2, signed: false);
-			modbusData.Ip = Modbus.ToFloat(array, 121, num2, signed: false);
-			modbusData.In = Modbus.ToFloat(array, 123, num2, signed: false);
-			modbusData.KuI = Modbus.ToFloat(array, 125, 0.001, signed: false);
-			modbusData.KdI = Modbus.ToFloat(array, 127, 0.001, signed: false);
-			modbusData.THD = Modbus.ToFloat(array, 129, 0.001, signed: true);
+			modbusData.F = frequency;
+			modbusData.Uz = Modbus.ToFloat(frame, 109, scaleU, signed: false);
+			modbusData.Up = Modbus.ToFloat(frame, 111, scaleU, signed: false);
+			modbusData.Un = Modbus.ToFloat(frame, 113, scaleU, signed: false);
+			modbusData.KuU = Modbus.ToFloat(frame, 115, 0.001, signed: false);
+			modbusData.KdU = Modbus.ToFloat(frame, 117, 0.001, signed: false);
+			modbusData.Iz = Modbus.ToFloat(frame, 119, scaleI, signed: false);
+			modbusData.Ip = Modbus.ToFloat(frame, 121, scaleI, signed: false);
+			modbusData.In = Modbus.ToFloat(frame, 123, scaleI, signed: false);
+			modbusData.KuI = Modbus.ToFloat(frame, 125, 0.001, signed: false);
+			modbusData.KdI = Modbus.ToFloat(frame, 127, 0.001, signed: false);
+			modbusData.THD = Modbus.ToFloat(frame, 129, 0.001, signed: true);
 			if (Device.softVer >= 33816583)
 			{
-				modbusData.P0 = Modbus.ToFloat(array, 179, num5, signed: true);
-				modbusData.Q0 = Modbus.ToFloat(array, 183, num5, signed: true);
+				modbusData.P0 = Modbus.ToFloat(frame, 179, scaleP, signed: true);
+				modbusData.Q0 = Modbus.ToFloat(frame, 183, scaleP, signed: true);
 			}
 			else
 			{
 				modbusData.P0 = 0f;
 				modbusData.Q0 = 0f;
 			}
-			modbusData.WPp = Modbus.ToDouble(array, 131, Device.K_W, signed: false);
-			modbusData.WPm = Modbus.ToDouble(array, 135, Device.K_W, signed: false);
-			modbusData.WQp = Modbus.ToDouble(array, 139, Device.K_W, signed: false);
-			modbusData.WQm = Modbus.ToDouble(array, 143, Device.K_W, signed: false);
-			modbusData.DIO = Modbus.ToUint(array, 147);
-			modbusData.time = Modbus.ToUint(array, 151);
-			modbusData.ms = Modbus.ToUshort(array, 155);
-			modbusData.T = Modbus.ToFloat(array, 157, 0.1, signed: true);
-			modbusData.E_Ua = Modbus.ToFloat(array, 171, 0.01, signed: false);
-			modbusData.E_Ub = Modbus.ToFloat(array, 173, 0.01, signed: false);
-			modbusData.E_Uc = Modbus.ToFloat(array, 175, 0.01, signed: false);
-			modbusData.E_I0 = Modbus.ToFloat(array, 177, 0.0002, signed: false);
-			modbusData.diagnostic = Modbus.ToUshort(array, 181);
+			modbusData.WPp = Modbus.ToDouble(frame, 131, Device.K_W, signed: false);
+			modbusData.WPm = Modbus.ToDouble(frame, 135, Device.K_W, signed: false);
+			modbusData.WQp = Modbus.ToDouble(frame, 139, Device.K_W, signed: false);
+			modbusData.WQm = Modbus.ToDouble(frame, 143, Device.K_W, signed: false);
+			modbusData.DIO = Modbus.ToUint(frame, 147);
+			modbusData.time = Modbus.ToUint(frame, 151);
+			modbusData.ms = Modbus.ToUshort(frame, 155);
+			modbusData.T = Modbus.ToFloat(frame, 157, 0.1, signed: true);
+			modbusData.E_Ua = Modbus.ToFloat(frame, 171, 0.01, signed: false);
+			modbusData.E_Ub = Modbus.ToFloat(frame, 173, 0.01, signed: false);
+			modbusData.E_Uc = Modbus.ToFloat(frame, 175, 0.01, signed: false);
+			modbusData.E_I0 = Modbus.ToFloat(frame, 177, 0.0002, signed: false);
+			modbusData.diagnostic = Modbus.ToUshort(frame, 181);
 			modbusData.reserv = 0f;
 			// Newer firmware appends ten floats from byte 187. That is 40 bytes, or 20 registers,
 			// which is why the request grows from 92 to 112 registers. Older devices get NaN, and
@@ -1436,16 +1436,16 @@ namespace EnipTest
 			if (Device.softVer >= 50331658)
 			{
 				int index = 187;
-				modbusData.Ext1 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext2 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext3 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext4 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext5 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext6 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext7 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext8 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext9 = Modbus.RawFloat(array, ref index);
-				modbusData.Ext10 = Modbus.RawFloat(array, ref index);
+				modbusData.Ext1 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext2 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext3 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext4 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext5 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext6 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext7 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext8 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext9 = Modbus.RawFloat(frame, ref index);
+				modbusData.Ext10 = Modbus.RawFloat(frame, ref index);
 			}
 			else
 			{
@@ -1465,22 +1465,22 @@ namespace EnipTest
 
 		private bool ReadMetersPanel()
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 66;
-			array[3] = 104;
-			array[4] = 0;
-			array[5] = 124;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 66;
+			frame[3] = 104;
+			frame[4] = 0;
+			frame[5] = 124;
 			app_log.add_record("Request data, begin...");
-			if (!WriteModbus(array, 6))
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return false;
 			}
 			app_log.add_record("Request sent. Wait answer...");
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return false;
@@ -1495,82 +1495,82 @@ namespace EnipTest
 			{
 				return false;
 			}
-			int num = 3;
+			int offset = 3;
 			Modbus.Data data = modbusData;
-			Modbus.RawFloat(array, ref num);
-			Modbus.RawFloat(array, ref num);
-			ushort num2 = Modbus.ToUshort(array, num);
-			num += 2;
+			Modbus.RawFloat(frame, ref offset);
+			Modbus.RawFloat(frame, ref offset);
+			ushort units = Modbus.ToUshort(frame, offset);
+			offset += 2;
 			// Panel values arrive already scaled, so unity coefficients keep ReadMeters-style
 			// scaling out and leave only the unit codes in use.
 			coeffs.U = 1f;
 			coeffs.I = 1f;
 			coeffs.P = 1f;
-			coeffs.UUnit = (ushort)(num2 & 0xF);
-			coeffs.IUnit = (ushort)((num2 >> 4) & 0xF);
-			coeffs.PUnit = (ushort)((num2 >> 8) & 0xF);
+			coeffs.UUnit = (ushort)(units & 0xF);
+			coeffs.IUnit = (ushort)((units >> 4) & 0xF);
+			coeffs.PUnit = (ushort)((units >> 8) & 0xF);
 			Device.K_W = 0.1;
 			// Skips the reserved word after the unit word.
-			num += 2;
-			data.DIO = Modbus.ToUint(array, num);
-			num += 4;
-			ulong num3 = Modbus.ToUint(array, num);
-			num += 4;
+			offset += 2;
+			data.DIO = Modbus.ToUint(frame, offset);
+			offset += 4;
+			ulong qualityMask = Modbus.ToUint(frame, offset);
+			offset += 4;
 			for (int i = 0; i < 32; i++)
 			{
-				newDIOState[i].quality = (((num3 & (1uL << i)) != 0) ? 1 : 0);
+				newDIOState[i].quality = (((qualityMask & (1uL << i)) != 0) ? 1 : 0);
 			}
-			data.time = Modbus.ToUint(array, num);
-			num += 4;
-			data.ms = Modbus.ToUshort(array, num);
-			num += 2;
-			data.T = Modbus.ToFloat(array, num, 0.1, signed: true);
-			num += 2;
-			data.Ua = Modbus.RawFloat(array, ref num);
-			data.Ub = Modbus.RawFloat(array, ref num);
-			data.Uc = Modbus.RawFloat(array, ref num);
+			data.time = Modbus.ToUint(frame, offset);
+			offset += 4;
+			data.ms = Modbus.ToUshort(frame, offset);
+			offset += 2;
+			data.T = Modbus.ToFloat(frame, offset, 0.1, signed: true);
+			offset += 2;
+			data.Ua = Modbus.RawFloat(frame, ref offset);
+			data.Ub = Modbus.RawFloat(frame, ref offset);
+			data.Uc = Modbus.RawFloat(frame, ref offset);
 			// The Panel sends only per-phase values, so averages, sums, apparent power and the cos
 			// values are derived here from the first-harmonic values.
 			data.U = (data.Ua + data.Ub + data.Uc) / 3f;
-			data.Uab = Modbus.RawFloat(array, ref num);
-			data.Ubc = Modbus.RawFloat(array, ref num);
-			data.Uca = Modbus.RawFloat(array, ref num);
+			data.Uab = Modbus.RawFloat(frame, ref offset);
+			data.Ubc = Modbus.RawFloat(frame, ref offset);
+			data.Uca = Modbus.RawFloat(frame, ref offset);
 			data.Ul = (data.Uab + data.Ubc + data.Uca) / 3f;
-			data.Ia = Modbus.RawFloat(array, ref num);
-			data.Ib = Modbus.RawFloat(array, ref num);
-			data.Ic = Modbus.RawFloat(array, ref num);
+			data.Ia = Modbus.RawFloat(frame, ref offset);
+			data.Ib = Modbus.RawFloat(frame, ref offset);
+			data.Ic = Modbus.RawFloat(frame, ref offset);
 			data.I = (data.Ia + data.Ib + data.Ic) / 3f;
-			data.Pa = Modbus.RawFloat(array, ref num);
-			data.Pb = Modbus.RawFloat(array, ref num);
-			data.Pc = Modbus.RawFloat(array, ref num);
+			data.Pa = Modbus.RawFloat(frame, ref offset);
+			data.Pb = Modbus.RawFloat(frame, ref offset);
+			data.Pc = Modbus.RawFloat(frame, ref offset);
 			data.P = data.Pa + data.Pb + data.Pc;
-			data.Qa = Modbus.RawFloat(array, ref num);
-			data.Qb = Modbus.RawFloat(array, ref num);
-			data.Qc = Modbus.RawFloat(array, ref num);
+			data.Qa = Modbus.RawFloat(frame, ref offset);
+			data.Qb = Modbus.RawFloat(frame, ref offset);
+			data.Qc = Modbus.RawFloat(frame, ref offset);
 			data.Q = data.Qa + data.Qb + data.Qc;
 			data.Sa = (float)Math.Sqrt(data.Pa * data.Pa + data.Qa * data.Qa);
 			data.Sb = (float)Math.Sqrt(data.Pb * data.Pb + data.Qb * data.Qb);
 			data.Sc = (float)Math.Sqrt(data.Pc * data.Pc + data.Qc * data.Qc);
 			data.S = data.Sa + data.Sb + data.Sc;
-			data.Ua1 = Modbus.RawFloat(array, ref num);
-			data.Ub1 = Modbus.RawFloat(array, ref num);
-			data.Uc1 = Modbus.RawFloat(array, ref num);
+			data.Ua1 = Modbus.RawFloat(frame, ref offset);
+			data.Ub1 = Modbus.RawFloat(frame, ref offset);
+			data.Uc1 = Modbus.RawFloat(frame, ref offset);
 			data.U1 = (data.Ua1 + data.Ub1 + data.Uc1) / 3f;
-			data.Uab1 = Modbus.RawFloat(array, ref num);
-			data.Ubc1 = Modbus.RawFloat(array, ref num);
-			data.Uca1 = Modbus.RawFloat(array, ref num);
+			data.Uab1 = Modbus.RawFloat(frame, ref offset);
+			data.Ubc1 = Modbus.RawFloat(frame, ref offset);
+			data.Uca1 = Modbus.RawFloat(frame, ref offset);
 			data.Ul1 = (data.Uab1 + data.Ubc1 + data.Uca1) / 3f;
-			data.Ia1 = Modbus.RawFloat(array, ref num);
-			data.Ib1 = Modbus.RawFloat(array, ref num);
-			data.Ic1 = Modbus.RawFloat(array, ref num);
+			data.Ia1 = Modbus.RawFloat(frame, ref offset);
+			data.Ib1 = Modbus.RawFloat(frame, ref offset);
+			data.Ic1 = Modbus.RawFloat(frame, ref offset);
 			data.I1 = (data.Ia1 + data.Ib1 + data.Ic1) / 3f;
-			data.Pa1 = Modbus.RawFloat(array, ref num);
-			data.Pb1 = Modbus.RawFloat(array, ref num);
-			data.Pc1 = Modbus.RawFloat(array, ref num);
+			data.Pa1 = Modbus.RawFloat(frame, ref offset);
+			data.Pb1 = Modbus.RawFloat(frame, ref offset);
+			data.Pc1 = Modbus.RawFloat(frame, ref offset);
 			data.P1 = data.Pa1 + data.Pb1 + data.Pc1;
-			data.Qa1 = Modbus.RawFloat(array, ref num);
-			data.Qb1 = Modbus.RawFloat(array, ref num);
-			data.Qc1 = Modbus.RawFloat(array, ref num);
+			data.Qa1 = Modbus.RawFloat(frame, ref offset);
+			data.Qb1 = Modbus.RawFloat(frame, ref offset);
+			data.Qc1 = Modbus.RawFloat(frame, ref offset);
 			data.Q1 = data.Qa1 + data.Qb1 + data.Qc1;
 			data.Sa1 = (float)Math.Sqrt(data.Pa1 * data.Pa1 + data.Qa1 * data.Qa1);
 			data.Sb1 = (float)Math.Sqrt(data.Pb1 * data.Pb1 + data.Qb1 * data.Qb1);
@@ -1582,15 +1582,15 @@ namespace EnipTest
 			data.cosb = ((data.Sb1 < 0.001f) ? 1f : (data.Pb1 / data.Sb1));
 			data.cosc = ((data.Sc1 < 0.001f) ? 1f : (data.Pc1 / data.Sc1));
 			data.cos = ((data.S1 < 0.001f) ? 1f : (data.P1 / data.S1));
-			data.F = Modbus.RawFloat(array, ref num);
-			data.Uz = Modbus.RawFloat(array, ref num);
-			data.Up = Modbus.RawFloat(array, ref num);
-			data.Un = Modbus.RawFloat(array, ref num);
-			data.Iz = Modbus.RawFloat(array, ref num);
-			data.Ip = Modbus.RawFloat(array, ref num);
-			data.In = Modbus.RawFloat(array, ref num);
-			data.P0 = Modbus.RawFloat(array, ref num);
-			data.Q0 = Modbus.RawFloat(array, ref num);
+			data.F = Modbus.RawFloat(frame, ref offset);
+			data.Uz = Modbus.RawFloat(frame, ref offset);
+			data.Up = Modbus.RawFloat(frame, ref offset);
+			data.Un = Modbus.RawFloat(frame, ref offset);
+			data.Iz = Modbus.RawFloat(frame, ref offset);
+			data.Ip = Modbus.RawFloat(frame, ref offset);
+			data.In = Modbus.RawFloat(frame, ref offset);
+			data.P0 = Modbus.RawFloat(frame, ref offset);
+			data.Q0 = Modbus.RawFloat(frame, ref offset);
 			data.KuU = ((data.Up > 0.01f && data.Un <= data.Up) ? (data.Un / data.Up) : 1f);
 			// Distortion factor is sqrt(U² / U1² - 1). Example: U 101 and U1 100 give about 0.142.
 			// It is 0 when U is tiny or U1 exceeds U, where the root would be invalid.
@@ -1603,32 +1603,32 @@ namespace EnipTest
 			{
 				data.THD = 0f;
 			}
-			data.WPp = Modbus.ToDouble(array, num, Device.K_W, signed: false);
-			num += 4;
-			data.WPm = Modbus.ToDouble(array, num, Device.K_W, signed: false);
-			num += 4;
-			data.WQp = Modbus.ToDouble(array, num, Device.K_W, signed: false);
-			num += 4;
-			data.WQm = Modbus.ToDouble(array, num, Device.K_W, signed: false);
-			num += 4;
-			data.Ext1 = Modbus.RawFloat(array, ref num);
-			data.Ext2 = Modbus.RawFloat(array, ref num);
-			data.Ext3 = Modbus.RawFloat(array, ref num);
-			data.Ext4 = Modbus.RawFloat(array, ref num);
-			data.Ext5 = Modbus.RawFloat(array, ref num);
-			data.Ext6 = Modbus.RawFloat(array, ref num);
-			data.Ext7 = Modbus.RawFloat(array, ref num);
-			data.Ext8 = Modbus.RawFloat(array, ref num);
-			data.Ext9 = Modbus.RawFloat(array, ref num);
-			data.Ext10 = Modbus.RawFloat(array, ref num);
+			data.WPp = Modbus.ToDouble(frame, offset, Device.K_W, signed: false);
+			offset += 4;
+			data.WPm = Modbus.ToDouble(frame, offset, Device.K_W, signed: false);
+			offset += 4;
+			data.WQp = Modbus.ToDouble(frame, offset, Device.K_W, signed: false);
+			offset += 4;
+			data.WQm = Modbus.ToDouble(frame, offset, Device.K_W, signed: false);
+			offset += 4;
+			data.Ext1 = Modbus.RawFloat(frame, ref offset);
+			data.Ext2 = Modbus.RawFloat(frame, ref offset);
+			data.Ext3 = Modbus.RawFloat(frame, ref offset);
+			data.Ext4 = Modbus.RawFloat(frame, ref offset);
+			data.Ext5 = Modbus.RawFloat(frame, ref offset);
+			data.Ext6 = Modbus.RawFloat(frame, ref offset);
+			data.Ext7 = Modbus.RawFloat(frame, ref offset);
+			data.Ext8 = Modbus.RawFloat(frame, ref offset);
+			data.Ext9 = Modbus.RawFloat(frame, ref offset);
+			data.Ext10 = Modbus.RawFloat(frame, ref offset);
 			return true;
 		}
 
 		private void ReadSamples()
 		{
-			byte[] array = new byte[256];
-			byte[] array2 = new byte[6] { 157, 157, 157, 156, 156, 156 };
-			byte[] array3 = new byte[6] { 48, 128, 208, 64, 144, 224 };
+			byte[] frame = new byte[256];
+			byte[] startHigh = new byte[6] { 157, 157, 157, 156, 156, 156 };
+			byte[] startLow = new byte[6] { 48, 128, 208, 64, 144, 224 };
 			graphTab1.pointsLen = 80;
 			for (int i = 0; i < 6; i++)
 			{
@@ -1636,19 +1636,19 @@ namespace EnipTest
 				{
 					continue;
 				}
-				array[0] = 1;
-				array[1] = 100;
-				array[2] = array2[i];
-				array[3] = array3[i];
-				array[4] = 0;
-				array[5] = 80;
-				if (!WriteModbus(array, 6))
+				frame[0] = 1;
+				frame[1] = 100;
+				frame[2] = startHigh[i];
+				frame[3] = startLow[i];
+				frame[4] = 0;
+				frame[5] = 80;
+				if (!WriteModbus(frame, 6))
 				{
 					OnFailure();
 					break;
 				}
 				bytesSent += 8L;
-				if (!ReadModbus(array, out var count))
+				if (!ReadModbus(frame, out var count))
 				{
 					OnFailure();
 					break;
@@ -1656,21 +1656,21 @@ namespace EnipTest
 				bytesRead += count;
 				for (int j = 0; j < 80; j++)
 				{
-					graphTab1.points[i][j] = Modbus.ToShort(array, j * 2 + 3);
+					graphTab1.points[i][j] = Modbus.ToShort(frame, j * 2 + 3);
 				}
 			}
 		}
 
 		private void ReadSamplesPanel()
 		{
-			byte[] array = new byte[256];
-			float num = 0.7833333f;
-			float num2 = 1.15f;
-			float num3 = 47.5f;
-			float num4 = 1.4142135f;
-			float num5 = num * (4000f + num2) / (num2 * num4);
-			float num6 = num * 2000f / (num3 * num4);
-			float num9 = 32767f;
+			byte[] frame = new byte[256];
+			float adcFactor = 0.7833333f;
+			float dividerLowArm = 1.15f;
+			float burden = 47.5f;
+			float sqrt2 = 1.4142135f;
+			float voltageDivisor = adcFactor * (4000f + dividerLowArm) / (dividerLowArm * sqrt2);
+			float currentDivisor = adcFactor * 2000f / (burden * sqrt2);
+			float fullScale = 32767f;
 			graphTab1.pointsLen = 161;
 			for (int i = 0; i < 6; i++)
 			{
@@ -1681,21 +1681,21 @@ namespace EnipTest
 				// Curve index and device block are swapped in halves: curves 0..2 read blocks
 				// 3..5, and curves 3..5 read blocks 0..2. The start register is 30000 + 107 *
 				// block, so curve 0 reads from 30321.
-				int num7 = ((i < 3) ? (i + 3) : (i - 3));
-				int num10 = 30000 + 107 * num7;
-				array[0] = 1;
-				array[1] = 100;
-				array[2] = (byte)(num10 >> 8);
-				array[3] = (byte)num10;
-				array[4] = 0;
-				array[5] = 107;
-				if (!WriteModbus(array, 6))
+				int block = ((i < 3) ? (i + 3) : (i - 3));
+				int register = 30000 + 107 * block;
+				frame[0] = 1;
+				frame[1] = 100;
+				frame[2] = (byte)(register >> 8);
+				frame[3] = (byte)register;
+				frame[4] = 0;
+				frame[5] = 107;
+				if (!WriteModbus(frame, 6))
 				{
 					OnFailure();
 					break;
 				}
 				bytesSent += 8L;
-				if (!ReadModbus(array, out var count))
+				if (!ReadModbus(frame, out var count))
 				{
 					OnFailure();
 					break;
@@ -1711,17 +1711,17 @@ namespace EnipTest
 				// The per-frame scale is the float at bytes 3..6, times 32767, divided by the
 				// divisor for the block group. Dividing by 511 maps the 10-bit range of about ±511
 				// onto that scale.
-				float num8 = BitConverter.ToSingle(array, 3) * num9 / ((num7 < 3) ? num6 : num5) / 511f;
+				float scale = BitConverter.ToSingle(frame, 3) * fullScale / ((block < 3) ? currentDivisor : voltageDivisor) / 511f;
 				for (int j = 0; j < 161; j++)
 				{
-					byte b = array[7 + j];
-					byte b2 = (byte)((array[175 + j / 4] >> j % 4 * 2) & 3);
+					byte lowBits = frame[7 + j];
+					byte highBits = (byte)((frame[175 + j / 4] >> j % 4 * 2) & 3);
 					// Each sample is rebuilt as a 10-bit signed value. The low 8 bits come from
 					// bytes 7..167, and the top 2 bits are packed four per byte from offset 175.
 					// Shifting into bits 6..15 and then arithmetic-shifting right by 6
 					// sign-extends the value. Example: high bits 3 and low byte 0xFF give 0xFFC0,
 					// which becomes -1.
-					graphTab1.points[i][j] = ((short)((b2 << 14) | (b << 6)) >> 6) * num8;
+					graphTab1.points[i][j] = ((short)((highBits << 14) | (lowBits << 6)) >> 6) * scale;
 				}
 			}
 		}
@@ -1744,8 +1744,8 @@ namespace EnipTest
 					if (modbusData.Uab1 + modbusData.Ubc1 + modbusData.Uca1 != 0f)
 					{
 						graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Uab1);
-						double angleFromABC = GetAngleFromABC(modbusData.Uab1, modbusData.Ubc1, modbusData.Uca1);
-						graphTab1.UIvectors[2] = new Vector((double)modbusData.Ubc1 * Math.Sin(angleFromABC), (double)(0f - modbusData.Ubc1) * Math.Cos(angleFromABC));
+						double angle = GetAngleFromABC(modbusData.Uab1, modbusData.Ubc1, modbusData.Uca1);
+						graphTab1.UIvectors[2] = new Vector((double)modbusData.Ubc1 * Math.Sin(angle), (double)(0f - modbusData.Ubc1) * Math.Cos(angle));
 						graphTab1.UIvectors[4] = Vector.Add(graphTab1.UIvectors[0], graphTab1.UIvectors[2]);
 						graphTab1.UIvectors[4] = Vector.Multiply(-1.0, graphTab1.UIvectors[4]);
 					}
@@ -1753,16 +1753,16 @@ namespace EnipTest
 				else
 				{
 					graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Ua1);
-					double angleFromABC2 = GetAngleFromABC(modbusData.Ua1, modbusData.Ub1, modbusData.Uab1);
-					graphTab1.UIvectors[2] = new Vector((double)modbusData.Ub1 * Math.Sin(angleFromABC2), (double)modbusData.Ub1 * Math.Cos(angleFromABC2));
-					angleFromABC2 = GetAngleFromABC(modbusData.Ua1, modbusData.Uc1, modbusData.Uca1);
-					graphTab1.UIvectors[4] = new Vector((double)(0f - modbusData.Uc1) * Math.Sin(angleFromABC2), (double)modbusData.Uc1 * Math.Cos(angleFromABC2));
-					angleFromABC2 = GetAngleFromPQ(modbusData.Pa1, modbusData.Qa1);
-					graphTab1.UIvectors[1] = graphTab1.VectorRotate(graphTab1.UIvectors[0], 0.0 - angleFromABC2);
-					angleFromABC2 = GetAngleFromPQ(modbusData.Pb1, modbusData.Qb1);
-					graphTab1.UIvectors[3] = graphTab1.VectorRotate(graphTab1.UIvectors[2], 0.0 - angleFromABC2);
-					angleFromABC2 = GetAngleFromPQ(modbusData.Pc1, modbusData.Qc1);
-					graphTab1.UIvectors[5] = graphTab1.VectorRotate(graphTab1.UIvectors[4], 0.0 - angleFromABC2);
+					double angle = GetAngleFromABC(modbusData.Ua1, modbusData.Ub1, modbusData.Uab1);
+					graphTab1.UIvectors[2] = new Vector((double)modbusData.Ub1 * Math.Sin(angle), (double)modbusData.Ub1 * Math.Cos(angle));
+					angle = GetAngleFromABC(modbusData.Ua1, modbusData.Uc1, modbusData.Uca1);
+					graphTab1.UIvectors[4] = new Vector((double)(0f - modbusData.Uc1) * Math.Sin(angle), (double)modbusData.Uc1 * Math.Cos(angle));
+					angle = GetAngleFromPQ(modbusData.Pa1, modbusData.Qa1);
+					graphTab1.UIvectors[1] = graphTab1.VectorRotate(graphTab1.UIvectors[0], 0.0 - angle);
+					angle = GetAngleFromPQ(modbusData.Pb1, modbusData.Qb1);
+					graphTab1.UIvectors[3] = graphTab1.VectorRotate(graphTab1.UIvectors[2], 0.0 - angle);
+					angle = GetAngleFromPQ(modbusData.Pc1, modbusData.Qc1);
+					graphTab1.UIvectors[5] = graphTab1.VectorRotate(graphTab1.UIvectors[4], 0.0 - angle);
 				}
 				// Voltage vectors are drawn at 100x and currents at 1000 * I / U times the unit
 				// voltage direction, giving both the same drawing scale.
@@ -1775,20 +1775,20 @@ namespace EnipTest
 			}
 			else
 			{
-				byte[] array = new byte[256];
-				array[0] = 1;
-				array[1] = 100;
-				array[2] = 158;
-				array[3] = 68;
-				array[4] = 0;
-				array[5] = 12;
-				if (!WriteModbus(array, 6))
+				byte[] frame = new byte[256];
+				frame[0] = 1;
+				frame[1] = 100;
+				frame[2] = 158;
+				frame[3] = 68;
+				frame[4] = 0;
+				frame[5] = 12;
+				if (!WriteModbus(frame, 6))
 				{
 					OnFailure();
 					return;
 				}
 				bytesSent += 8L;
-				if (!ReadModbus(array, out var count))
+				if (!ReadModbus(frame, out var count))
 				{
 					OnFailure();
 					return;
@@ -1807,9 +1807,9 @@ namespace EnipTest
 				int index = 3;
 				for (int k = 0; k < 6; k++)
 				{
-					short x = Modbus.ToShort(array, index);
+					short x = Modbus.ToShort(frame, index);
 					index += 2;
-					short y = Modbus.ToShort(array, index);
+					short y = Modbus.ToShort(frame, index);
 					index += 2;
 					graphTab1.UIvectors[k] = new Vector(x, y);
 				}
@@ -1853,7 +1853,7 @@ namespace EnipTest
 
 		private void ReadCoeffInfo()
 		{
-			byte[] array = new byte[256];
+			byte[] frame = new byte[256];
 			if (Device.id == Device.PID.Panel)
 			{
 				return;
@@ -1861,17 +1861,17 @@ namespace EnipTest
 			// Coefficients are zeroed first, so a failed read makes ReadMeters fall back to
 			// register-derived scaling.
 			coeffs = default(Modbus.TransformCoeffs);
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 234;
-			array[3] = 107;
-			array[4] = 0;
-			array[5] = 9;
-			if (!WriteModbus(array, 6))
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 234;
+			frame[3] = 107;
+			frame[4] = 0;
+			frame[5] = 9;
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 			}
-			else if (!ReadModbus(array, out var count))
+			else if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 			}
@@ -1888,54 +1888,54 @@ namespace EnipTest
 			{
 				// Correct reply: 3 header bytes, 18 data bytes (9 registers) and 2 CRC bytes,
 				// parsed big-endian into the struct.
-				Modbus.CreateStructBE(array, 3, ref coeffs);
+				Modbus.CreateStructBE(frame, 3, ref coeffs);
 			}
 		}
 
 		private string ReadDioName(int index)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 20;
-			array[2] = 7;
-			array[3] = 6;
-			array[4] = 0;
-			array[5] = 3;
-			array[6] = 0;
-			array[7] = (byte)index;
-			array[8] = 0;
-			array[9] = 0;
-			if (!WriteModbus(array, 10))
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 20;
+			frame[2] = 7;
+			frame[3] = 6;
+			frame[4] = 0;
+			frame[5] = 3;
+			frame[6] = 0;
+			frame[7] = (byte)index;
+			frame[8] = 0;
+			frame[9] = 0;
+			if (!WriteModbus(frame, 10))
 			{
 				OnFailure();
 				return "ERROR";
 			}
 			bytesSent += 12L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return "ERROR";
 			}
 			bytesRead += count;
-			if (array[1] != 20)
+			if (frame[1] != 20)
 			{
 				return "ERROR";
 			}
 			// The sub-response length byte counts the reference-type byte plus the text. The full
 			// reply is 3 header bytes, that length, plus the reference byte and 2 CRC bytes.
-			if (array[3] + 6 != count)
+			if (frame[3] + 6 != count)
 			{
 				return "ERROR";
 			}
-			count = array[3] - 1;
+			count = frame[3] - 1;
 			// The text is decoded with the system ANSI code page.
-			return Encoding.Default.GetString(array, 5, count);
+			return Encoding.Default.GetString(frame, 5, count);
 		}
 
 		private void ReadDioConfig()
 		{
-			byte[] array = new byte[256];
-			byte[] array2 = new byte[36];
+			byte[] frame = new byte[256];
+			byte[] config = new byte[36];
 			for (int i = 0; i < lastACTS.Length; i++)
 			{
 				lastACTS[i] = -1;
@@ -1982,77 +1982,77 @@ namespace EnipTest
 			}
 			else
 			{
-				int num = 0;
-				int num2 = 0;
+				int requestIndex = 0;
+				int dioIndex = 0;
 				bool polling = started;
 				// Each frame asks for four 36-byte configurations (18 registers each) with four
 				// 7-byte file-record sub-requests. The loop checks started, so a stop of polling
 				// interrupts it between frames; a read made while idle, as the DIO journal's,
 				// runs to the end.
-				while (num < 32 && started == polling)
+				while (requestIndex < 32 && started == polling)
 				{
-					int num3 = 0;
-					array[num3++] = 1;
-					array[num3++] = 20;
-					array[num3++] = 28;
+					int length = 0;
+					frame[length++] = 1;
+					frame[length++] = 20;
+					frame[length++] = 28;
 					for (int n = 0; n < 4; n++)
 					{
-						array[num3++] = 6;
-						array[num3++] = 0;
-						array[num3++] = 2;
-						array[num3++] = 0;
-						array[num3++] = (byte)num;
-						array[num3++] = 0;
-						array[num3++] = 18;
-						num++;
+						frame[length++] = 6;
+						frame[length++] = 0;
+						frame[length++] = 2;
+						frame[length++] = 0;
+						frame[length++] = (byte)requestIndex;
+						frame[length++] = 0;
+						frame[length++] = 18;
+						requestIndex++;
 					}
-					if (!WriteModbus(array, num3))
+					if (!WriteModbus(frame, length))
 					{
 						OnFailure();
 						return;
 					}
 					// Adds two bytes on top of the request length, matching the 8 counted for each
 					// 6-byte request elsewhere.
-					bytesSent += num3 + 2;
-					if (!ReadModbus(array, out num3))
+					bytesSent += length + 2;
+					if (!ReadModbus(frame, out length))
 					{
 						OnFailure();
 						return;
 					}
-					bytesRead += num3;
+					bytesRead += length;
 					// Expected length is 3 header bytes, 4 * (2 + 36) data bytes and 2 CRC bytes,
 					// which makes 157. Each configuration starts 38 bytes after the previous one,
 					// from offset 5.
-					if (num3 != 157)
+					if (length != 157)
 					{
 						return;
 					}
-					for (int num4 = 0; num4 < 4; num4++)
+					for (int slot = 0; slot < 4; slot++)
 					{
-						Array.Copy(array, 5 + (array2.Length + 2) * num4, array2, 0, array2.Length);
-						diocfg[num2].control.id = DIO.TDIOID.idNone;
-						DIO.DIOMethods.SetDIOCfg(array2, ref diocfg[num2]);
-						diocfg[num2].control.description = "";
+						Array.Copy(frame, 5 + (config.Length + 2) * slot, config, 0, config.Length);
+						diocfg[dioIndex].control.id = DIO.TDIOID.idNone;
+						DIO.DIOMethods.SetDIOCfg(config, ref diocfg[dioIndex]);
+						diocfg[dioIndex].control.description = "";
 						// A description is fetched only for enabled, typed entries with a nonzero
 						// description index. Each fetch is one more request.
-						if (diocfg[num2].control.enabled != 0 && diocfg[num2].control.id != DIO.TDIOID.idNone && diocfg[num2].control.descrIndex != 0)
+						if (diocfg[dioIndex].control.enabled != 0 && diocfg[dioIndex].control.id != DIO.TDIOID.idNone && diocfg[dioIndex].control.descrIndex != 0)
 						{
-							diocfg[num2].control.description = ReadDioName(num2);
+							diocfg[dioIndex].control.description = ReadDioName(dioIndex);
 						}
-						num2++;
+						dioIndex++;
 					}
 				}
 			}
 			dgDIO.SuspendLayout();
-			for (int num5 = 0; num5 < 32; num5++)
+			for (int row = 0; row < 32; row++)
 			{
-				string dioName = GetDioName(num5);
-				dgDIO.Rows[num5].Cells[0].Value = (num5 + 1).ToString();
-				dgDIO.Rows[num5].Cells[1].Value = dioName;
-				dgDIO.Rows[num5].Cells[2].Value = "";
-				dgDIO.Rows[num5].Cells[3].Value = "";
-				dgDIO.Rows[num5].Cells[4].Value = diocfg[num5].control.description;
-				foreach (DataGridViewCell cell in dgDIO.Rows[num5].Cells)
+				string dioName = GetDioName(row);
+				dgDIO.Rows[row].Cells[0].Value = (row + 1).ToString();
+				dgDIO.Rows[row].Cells[1].Value = dioName;
+				dgDIO.Rows[row].Cells[2].Value = "";
+				dgDIO.Rows[row].Cells[3].Value = "";
+				dgDIO.Rows[row].Cells[4].Value = diocfg[row].control.description;
+				foreach (DataGridViewCell cell in dgDIO.Rows[row].Cells)
 				{
 					if (dioName == "Disabled" || dioName == "ERROR")
 					{
@@ -2060,38 +2060,38 @@ namespace EnipTest
 					}
 					else
 					{
-						cell.Style.BackColor = (((num5 & 1) == 0) ? Color.FromArgb(220, 240, 255) : Color.FromArgb(255, 255, 255));
+						cell.Style.BackColor = (((row & 1) == 0) ? Color.FromArgb(220, 240, 255) : Color.FromArgb(255, 255, 255));
 					}
 				}
 				// Setting the last states to -1 makes PrintDIO repaint every row on its next pass.
-				lastDIOState[num5].state = -1;
-				lastDIOState[num5].quality = -1;
-				lastDIOState[num5].type = -1;
-				lastDIOState[num5].description = "";
-				newDIOState[num5].state = -1;
-				newDIOState[num5].quality = -1;
-				newDIOState[num5].type = -1;
-				newDIOState[num5].description = "";
+				lastDIOState[row].state = -1;
+				lastDIOState[row].quality = -1;
+				lastDIOState[row].type = -1;
+				lastDIOState[row].description = "";
+				newDIOState[row].state = -1;
+				newDIOState[row].quality = -1;
+				newDIOState[row].type = -1;
+				newDIOState[row].description = "";
 			}
 			dgDIO.ResumeLayout();
 		}
 
 		private void ReadAcTs()
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 158;
-			array[3] = 32;
-			array[4] = 0;
-			array[5] = 8;
-			if (!WriteModbus(array, 6))
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 158;
+			frame[3] = 32;
+			frame[4] = 0;
+			frame[5] = 8;
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return;
 			}
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return;
@@ -2109,35 +2109,35 @@ namespace EnipTest
 			{
 				// Each AC TS value is one big-endian register. On a wrong length all eight are
 				// zeroed.
-				ushort num = array[3 + j * 2];
-				num = (ushort)(num * 256);
-				num = (ushort)(num + array[4 + j * 2]);
-				newACTS[j] = num;
+				ushort value = frame[3 + j * 2];
+				value = (ushort)(value * 256);
+				value = (ushort)(value + frame[4 + j * 2]);
+				newACTS[j] = value;
 			}
 		}
 
 		private void ReadDioData()
 		{
-			byte[] array = new byte[256];
+			byte[] frame = new byte[256];
 			// Panel quality comes from the meter frame instead, and older firmware has no quality
 			// registers.
 			if (Device.softVer < 16973829 || Device.id == Device.PID.Panel)
 			{
 				return;
 			}
-			array[0] = 1;
-			array[1] = 100;
-			array[2] = 158;
-			array[3] = 65;
-			array[4] = 0;
-			array[5] = 2;
-			if (!WriteModbus(array, 6))
+			frame[0] = 1;
+			frame[1] = 100;
+			frame[2] = 158;
+			frame[3] = 65;
+			frame[4] = 0;
+			frame[5] = 2;
+			if (!WriteModbus(frame, 6))
 			{
 				OnFailure();
 				return;
 			}
 			bytesSent += 8L;
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				OnFailure();
 				return;
@@ -2149,13 +2149,13 @@ namespace EnipTest
 			}
 			// Quality mask bits: bytes 3..4 hold the low word and bytes 5..6 the high word, each
 			// big-endian.
-			ulong num = array[4];
-			num |= (ulong)((long)array[3] << 8);
-			num |= (ulong)((long)array[6] << 16);
-			num |= (ulong)((long)array[5] << 24);
+			ulong qualityMask = frame[4];
+			qualityMask |= (ulong)((long)frame[3] << 8);
+			qualityMask |= (ulong)((long)frame[6] << 16);
+			qualityMask |= (ulong)((long)frame[5] << 24);
 			for (int i = 0; i < 32; i++)
 			{
-				newDIOState[i].quality = (((num & (1uL << i)) != 0L) ? 1 : 0);
+				newDIOState[i].quality = (((qualityMask & (1uL << i)) != 0L) ? 1 : 0);
 			}
 			ReadAcTs();
 		}
@@ -2194,10 +2194,10 @@ namespace EnipTest
 					modbusData.time++;
 					modbusData.ms -= 1000;
 				}
-				DateTime d = UtcStart;
+				DateTime deviceTime = UtcStart;
 				DateTime utcNow = DateTime.UtcNow;
-				d = d.AddSeconds((double)modbusData.time + (double)modbusData.ms / 1000.0);
-				stamp = d;
+				deviceTime = deviceTime.AddSeconds((double)modbusData.time + (double)modbusData.ms / 1000.0);
+				stamp = deviceTime;
 				// Positive delta_ms means the device clock is ahead of PC UTC.
 				delta_ms = (int)stamp.Subtract(utcNow).TotalMilliseconds;
 				// Optional reads run only while their tab is visible, which keeps the poll cycle
@@ -2296,26 +2296,26 @@ namespace EnipTest
 				{
 					continue;
 				}
-				int num;
+				int partner;
 				// The partner of a double-point pair is the neighbor index: 0 with 1, 2 with 3,
 				// and so on.
 				if ((i & 1) == 0)
 				{
-					num = i + 1;
+					partner = i + 1;
 				}
 				else
 				{
-					num = i - 1;
+					partner = i - 1;
 				}
-				int num2 = (((modbusData.DIO & (1uL << i)) != 0L) ? 1 : 0);
-				int num3 = (((modbusData.DIO & (1uL << num)) != 0L) ? 1 : 0);
+				int state = (((modbusData.DIO & (1uL << i)) != 0L) ? 1 : 0);
+				int partnerState = (((modbusData.DIO & (1uL << partner)) != 0L) ? 1 : 0);
 				// The state cell is rewritten only on change, so repaints stay cheap at the 10 ms
 				// timer rate.
-				if (lastDIOState[i].state != num2)
+				if (lastDIOState[i].state != state)
 				{
-					lastDIOState[i].state = num2;
-					DataGridViewCell dataGridViewCell = dgDIO.Rows[i].Cells[2];
-					string text = ((num2 != 0) ? "ON" : "OFF");
+					lastDIOState[i].state = state;
+					DataGridViewCell stateCell = dgDIO.Rows[i].Cells[2];
+					string stateText = ((state != 0) ? "ON" : "OFF");
 					if (diocfg[i].control.id == DIO.TDIOID.idTS && diocfg[i].ts.hw != 0 && diocfg[i].ts.power_type != 0)
 					{
 						int hw_ts = diocfg[i].ts.hw_ts;
@@ -2323,86 +2323,86 @@ namespace EnipTest
 						// shows it only when nonzero.
 						if (hw_ts < lastACTS.Length && (diocfg[i].ts.power_type != -1 || newACTS[hw_ts] != 0))
 						{
-							text = text + " " + newACTS[hw_ts] + "V";
+							stateText = stateText + " " + newACTS[hw_ts] + "V";
 						}
 					}
-					dataGridViewCell.Value = text;
-					if (num2 == 1)
+					stateCell.Value = stateText;
+					if (state == 1)
 					{
-						dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+						stateCell.Style.BackColor = Color.FromArgb(255, 16, 16);
 					}
 					else
 					{
-						dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+						stateCell.Style.BackColor = Color.FromArgb(16, 255, 16);
 					}
 					if (diocfg[i].ts.dpProcess != 0)
 					{
 						// In a double-point pair, equal states on both halves are marked yellow on
 						// both rows.
-						if (num2 == num3)
+						if (state == partnerState)
 						{
-							dataGridViewCell.Style.BackColor = Color.FromArgb(255, 255, 16);
-							dataGridViewCell = dgDIO.Rows[num].Cells[2];
-							dataGridViewCell.Style.BackColor = Color.FromArgb(255, 255, 16);
+							stateCell.Style.BackColor = Color.FromArgb(255, 255, 16);
+							stateCell = dgDIO.Rows[partner].Cells[2];
+							stateCell.Style.BackColor = Color.FromArgb(255, 255, 16);
 						}
 						else
 						{
-							if (num2 == 1)
+							if (state == 1)
 							{
-								dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+								stateCell.Style.BackColor = Color.FromArgb(255, 16, 16);
 							}
 							else
 							{
-								dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+								stateCell.Style.BackColor = Color.FromArgb(16, 255, 16);
 							}
-							dataGridViewCell = dgDIO.Rows[num].Cells[2];
-							if (num3 == 1)
+							stateCell = dgDIO.Rows[partner].Cells[2];
+							if (partnerState == 1)
 							{
-								dataGridViewCell.Style.BackColor = Color.FromArgb(255, 16, 16);
+								stateCell.Style.BackColor = Color.FromArgb(255, 16, 16);
 							}
 							else
 							{
-								dataGridViewCell.Style.BackColor = Color.FromArgb(16, 255, 16);
+								stateCell.Style.BackColor = Color.FromArgb(16, 255, 16);
 							}
 						}
 					}
 				}
 				if (diocfg[i].control.id == DIO.TDIOID.idTS && diocfg[i].ts.hw != 0 && diocfg[i].ts.power_type != 0)
 				{
-					int hw_ts2 = diocfg[i].ts.hw_ts;
+					int hw_ts = diocfg[i].ts.hw_ts;
 					// Voltage changes repaint the state cell even when the state bit has not
 					// changed.
-					if (hw_ts2 < lastACTS.Length && lastACTS[hw_ts2] != newACTS[hw_ts2])
+					if (hw_ts < lastACTS.Length && lastACTS[hw_ts] != newACTS[hw_ts])
 					{
-						string text2 = (((modbusData.DIO & (1uL << i)) != 0L) ? "ON" : "OFF");
-						if (diocfg[i].ts.power_type != -1 || newACTS[hw_ts2] != 0)
+						string stateText = (((modbusData.DIO & (1uL << i)) != 0L) ? "ON" : "OFF");
+						if (diocfg[i].ts.power_type != -1 || newACTS[hw_ts] != 0)
 						{
-							text2 = text2 + " " + newACTS[hw_ts2] + "V";
+							stateText = stateText + " " + newACTS[hw_ts] + "V";
 						}
-						dgDIO.Rows[i].Cells[2].Value = text2;
-						lastACTS[hw_ts2] = newACTS[hw_ts2];
+						dgDIO.Rows[i].Cells[2].Value = stateText;
+						lastACTS[hw_ts] = newACTS[hw_ts];
 					}
 				}
-				int num4 = newDIOState[i].quality;
-				if (lastDIOState[i].quality != num4)
+				int quality = newDIOState[i].quality;
+				if (lastDIOState[i].quality != quality)
 				{
-					lastDIOState[i].quality = num4;
-					DataGridViewCell dataGridViewCell2 = dgDIO.Rows[i].Cells[3];
-					dataGridViewCell2.Value = ((num4 == 0) ? "Invalid" : "OK");
-					if (num4 == 1)
+					lastDIOState[i].quality = quality;
+					DataGridViewCell qualityCell = dgDIO.Rows[i].Cells[3];
+					qualityCell.Value = ((quality == 0) ? "Invalid" : "OK");
+					if (quality == 1)
 					{
 						if ((i & 1) == 0)
 						{
-							dataGridViewCell2.Style.BackColor = Color.FromArgb(220, 240, 255);
+							qualityCell.Style.BackColor = Color.FromArgb(220, 240, 255);
 						}
 						else
 						{
-							dataGridViewCell2.Style.BackColor = Color.FromArgb(255, 255, 255);
+							qualityCell.Style.BackColor = Color.FromArgb(255, 255, 255);
 						}
 					}
 					else
 					{
-						dataGridViewCell2.Style.BackColor = Color.FromArgb(255, 64, 64);
+						qualityCell.Style.BackColor = Color.FromArgb(255, 64, 64);
 					}
 				}
 			}
@@ -2432,32 +2432,32 @@ namespace EnipTest
 			text_update = DateTime.Now;
 			timeSpan = startTime.Subtract(DateTime.Now);
 			long totalMilliseconds = -(int)timeSpan.TotalMilliseconds;
-			int num;
+			int speed;
 			if (totalMilliseconds != 0)
 			{
 				// Average throughput in bytes per second since Start. 5000 bytes over 2000 ms
 				// gives 2500.
-				num = (int)((bytesSent + bytesRead) * 1000 / totalMilliseconds);
+				speed = (int)((bytesSent + bytesRead) * 1000 / totalMilliseconds);
 			}
 			else
 			{
-				num = 0;
+				speed = 0;
 			}
-			string uu = coeffs.UUnit switch
+			string unitU = coeffs.UUnit switch
 			{
 				0 => Locale.Units.V,
 				1 => Locale.Units.PrefixKilo + Locale.Units.V,
 				2 => Locale.Units.PrefixMega + Locale.Units.V,
 				_ => "",
 			};
-			string ii = coeffs.IUnit switch
+			string unitI = coeffs.IUnit switch
 			{
 				0 => Locale.Units.A,
 				1 => Locale.Units.PrefixKilo + Locale.Units.A,
 				2 => Locale.Units.PrefixMega + Locale.Units.A,
 				_ => "",
 			};
-			string p = coeffs.PUnit switch
+			string prefixP = coeffs.PUnit switch
 			{
 				0 => "",
 				1 => Locale.Units.PrefixKilo,
@@ -2466,28 +2466,28 @@ namespace EnipTest
 				4 => Locale.Units.PrefixTera,
 				_ => null,
 			};
-			string q;
-			string s;
-			string s2;
+			string unitP;
+			string unitQ;
+			string unitS;
 			// An unknown power unit code leaves P, Q and S without units.
-			if (p != null)
+			if (prefixP != null)
 			{
-				q = p + Locale.Units.Watt;
-				s = p + Locale.Units.Var;
-				s2 = p + Locale.Units.VA;
+				unitP = prefixP + Locale.Units.Watt;
+				unitQ = prefixP + Locale.Units.Var;
+				unitS = prefixP + Locale.Units.VA;
 			}
 			else
 			{
-				q = "";
-				s = "";
-				s2 = "";
+				unitP = "";
+				unitQ = "";
+				unitS = "";
 			}
 			StringBuilder stringBuilder = new StringBuilder();
 			Modbus.Data data = modbusData;
 			stringBuilder.Append($"{Locale.MetersTable.HeadTx + ":",-17}\t{bytesSent}\r\n");
 			stringBuilder.Append($"{Locale.MetersTable.HeadRx + ":",-17}\t{bytesRead}\r\n");
 			stringBuilder.Append($"{Locale.MetersTable.HeadErrors + ":",-17}\t{sumErrorCount}\r\n");
-			stringBuilder.Append($"{Locale.MetersTable.HeadSpeed + ":",-17}\t{num} {Locale.Units.Bps}\r\n");
+			stringBuilder.Append($"{Locale.MetersTable.HeadSpeed + ":",-17}\t{speed} {Locale.Units.Bps}\r\n");
 			stringBuilder.AppendLine();
 			stringBuilder.Append("      \t");
 			stringBuilder.Append(Locale.MetersTable.Phase + " A/AB\t");
@@ -2496,54 +2496,54 @@ namespace EnipTest
 			stringBuilder.Append(Locale.MetersTable.Average + "\t");
 			stringBuilder.Append(Locale.MetersTable.Units + "\r\n");
 			stringBuilder.AppendLine();
-			stringBuilder.Append(string.Format("I \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia, data.Ib, data.Ic, data.I, ii));
-			stringBuilder.Append(string.Format("U \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua, data.Ub, data.Uc, data.U, uu));
-			stringBuilder.Append(string.Format("UL\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab, data.Ubc, data.Uca, data.Ul, uu));
-			stringBuilder.Append(string.Format("P \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa, data.Pb, data.Pc, data.P, q));
-			stringBuilder.Append(string.Format("Q \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa, data.Qb, data.Qc, data.Q, s));
-			stringBuilder.Append(string.Format("S \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa, data.Sb, data.Sc, data.S, s2));
+			stringBuilder.Append(string.Format("I \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia, data.Ib, data.Ic, data.I, unitI));
+			stringBuilder.Append(string.Format("U \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua, data.Ub, data.Uc, data.U, unitU));
+			stringBuilder.Append(string.Format("UL\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab, data.Ubc, data.Uca, data.Ul, unitU));
+			stringBuilder.Append(string.Format("P \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa, data.Pb, data.Pc, data.P, unitP));
+			stringBuilder.Append(string.Format("Q \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa, data.Qb, data.Qc, data.Q, unitQ));
+			stringBuilder.Append(string.Format("S \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa, data.Sb, data.Sc, data.S, unitS));
 			stringBuilder.AppendLine();
-			stringBuilder.Append(string.Format("I1 \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia1, data.Ib1, data.Ic1, data.I1, ii));
-			stringBuilder.Append(string.Format("U1 \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua1, data.Ub1, data.Uc1, data.U1, uu));
-			stringBuilder.Append(string.Format("UL1\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab1, data.Ubc1, data.Uca1, data.Ul1, uu));
-			stringBuilder.Append(string.Format("P1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa1, data.Pb1, data.Pc1, data.P1, q));
-			stringBuilder.Append(string.Format("Q1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa1, data.Qb1, data.Qc1, data.Q1, s));
-			stringBuilder.Append(string.Format("S1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa1, data.Sb1, data.Sc1, data.S1, s2));
-			string text = "cos";
+			stringBuilder.Append(string.Format("I1 \t{0:0.0000}\t\t{1:0.0000}\t\t{2:0.0000}\t\t{3:0.0000}\t\t{4}\r\n", data.Ia1, data.Ib1, data.Ic1, data.I1, unitI));
+			stringBuilder.Append(string.Format("U1 \t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Ua1, data.Ub1, data.Uc1, data.U1, unitU));
+			stringBuilder.Append(string.Format("UL1\t{0:0.00}\t\t{1:0.00}\t\t{2:0.00}\t\t{3:0.00}\t\t{4}\r\n", data.Uab1, data.Ubc1, data.Uca1, data.Ul1, unitU));
+			stringBuilder.Append(string.Format("P1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Pa1, data.Pb1, data.Pc1, data.P1, unitP));
+			stringBuilder.Append(string.Format("Q1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Qa1, data.Qb1, data.Qc1, data.Q1, unitQ));
+			stringBuilder.Append(string.Format("S1 \t{0:0.0}\t\t{1:0.0}\t\t{2:0.0}\t\t{3:0.0}\t\t{4}\r\n", data.Sa1, data.Sb1, data.Sc1, data.S1, unitS));
+			string angleName = "cos";
 			string format = "0.000";
 			if (Device.angle_type == 1)
 			{
-				text = "tg";
+				angleName = "tg";
 			}
 			if (Device.angle_type == 2)
 			{
-				text = "φ";
+				angleName = "φ";
 				format = "0.00";
 			}
-			float num2 = modbusData.angleAB;
-			if (float.IsNaN(num2))
+			float angleAB = modbusData.angleAB;
+			if (float.IsNaN(angleAB))
 			{
-				num2 = 0f;
+				angleAB = 0f;
 			}
-			float num3 = modbusData.angleBC;
-			if (float.IsNaN(num3))
+			float angleBC = modbusData.angleBC;
+			if (float.IsNaN(angleBC))
 			{
-				num3 = 0f;
+				angleBC = 0f;
 			}
-			float num4 = modbusData.angleCA;
-			if (float.IsNaN(num4))
+			float angleCA = modbusData.angleCA;
+			if (float.IsNaN(angleCA))
 			{
-				num4 = 0f;
+				angleCA = 0f;
 			}
-			string value = modbusData.cosa.ToString(format);
-			string value2 = modbusData.cosb.ToString(format);
-			string value3 = modbusData.cosc.ToString(format);
-			string value4 = modbusData.cos.ToString(format);
+			string cosA = modbusData.cosa.ToString(format);
+			string cosB = modbusData.cosb.ToString(format);
+			string cosC = modbusData.cosc.ToString(format);
+			string cosAvg = modbusData.cos.ToString(format);
 			stringBuilder.AppendLine();
-			stringBuilder.Append($"{text}(A) \t{value}\t\tφ(Uab)  \t{num2:0.00}\t\tWP+  \t{modbusData.WPp:0.0}\r\n");
-			stringBuilder.Append($"{text}(B) \t{value2}\t\tφ(Ubc)  \t{num3:0.00}\t\tWP-  \t{modbusData.WPm:0.0}\r\n");
-			stringBuilder.Append($"{text}(C) \t{value3}\t\tφ(Uca)  \t{num4:0.00}\t\tWQ+  \t{modbusData.WQp:0.0}\r\n");
-			stringBuilder.Append($"{text} {Locale.MetersTable.Avg}\t{value4}\t\t        \t        \t\tWQ-  \t{modbusData.WQm:0.0}\r\n");
+			stringBuilder.Append($"{angleName}(A) \t{cosA}\t\tφ(Uab)  \t{angleAB:0.00}\t\tWP+  \t{modbusData.WPp:0.0}\r\n");
+			stringBuilder.Append($"{angleName}(B) \t{cosB}\t\tφ(Ubc)  \t{angleBC:0.00}\t\tWP-  \t{modbusData.WPm:0.0}\r\n");
+			stringBuilder.Append($"{angleName}(C) \t{cosC}\t\tφ(Uca)  \t{angleCA:0.00}\t\tWQ+  \t{modbusData.WQp:0.0}\r\n");
+			stringBuilder.Append($"{angleName} {Locale.MetersTable.Avg}\t{cosAvg}\t\t        \t        \t\tWQ-  \t{modbusData.WQm:0.0}\r\n");
 			stringBuilder.AppendLine();
 			stringBuilder.Append($"F, {Locale.Units.Hz}\t{modbusData.F:0.000}\t\tT, °C\t{modbusData.T:0.0}\r\n");
 			stringBuilder.AppendLine();
@@ -2655,8 +2655,8 @@ namespace EnipTest
 
 		private void BtTU_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			int c = (int)udTUDIOIndex.Value - 1;
+			byte[] frame = new byte[256];
+			int dioIndex = (int)udTUDIOIndex.Value - 1;
 			try
 			{
 				OpenDevice();
@@ -2670,100 +2670,100 @@ namespace EnipTest
 			{
 				Authorize();
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				CloseDevice();
-				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
-			byte b2 = (byte)c;
+			byte coil = (byte)dioIndex;
 			int count;
 			// Old ENIP2M/Monster firmware uses standard function 5 (write single coil) with the
 			// DIO index as the coil address and 0xFF00 as ON.
 			if ((Device.id == Device.PID.ENIP2M || Device.id == Device.PID.Monster) && Device.softVer < 16777219)
 			{
-				array[0] = 1;
-				array[1] = 5;
-				array[2] = 0;
-				array[3] = b2;
-				array[4] = byte.MaxValue;
-				array[5] = 0;
+				frame[0] = 1;
+				frame[1] = 5;
+				frame[2] = 0;
+				frame[3] = coil;
+				frame[4] = byte.MaxValue;
+				frame[5] = 0;
 				count = 6;
 			}
 			else
 			{
-				array[0] = 1;
-				array[1] = 101;
-				array[2] = 156;
-				array[3] = 65;
-				array[4] = 0;
-				array[5] = 1;
-				array[6] = 2;
-				array[7] = (byte)c;
+				frame[0] = 1;
+				frame[1] = 101;
+				frame[2] = 156;
+				frame[3] = 65;
+				frame[4] = 0;
+				frame[5] = 1;
+				frame[6] = 2;
+				frame[7] = (byte)dioIndex;
 				// The newer command packs the DIO index and the close flag into one byte. Below
 				// 2.5.0.7 there are 4 index bits and the flag is bit 4; otherwise there are 7
 				// index bits and the flag is bit 7. Closing DIO 3 gives 0x82.
 				if (Device.softVer < 33882119)
 				{
-					array[7] &= 0xF;
+					frame[7] &= 0xF;
 					if (rbSetTU.Checked)
 					{
-						array[7] |= 0x10;
+						frame[7] |= 0x10;
 					}
 				}
 				else
 				{
-					array[7] &= 0x7F;
+					frame[7] &= 0x7F;
 					if (rbSetTU.Checked)
 					{
-						array[7] |= 0x80;
+						frame[7] |= 0x80;
 					}
 				}
 				// The duration byte comes from udTimeTU, which is limited to 0..255.
-				array[8] = (byte)udTimeTU.Value;
+				frame[8] = (byte)udTimeTU.Value;
 				count = 9;
 			}
 			// Even zero-based indexes are labelled ON and odd ones OFF, matching TU pairs.
-			string text = $"{Locale.MainForm.DO} {((c % 2 == 0) ? "ON" : "OFF")} (DIO {c + 1}):\t";
-			if (!WriteModbus(array, count))
+			string logPrefix = $"{Locale.MainForm.DO} {((dioIndex % 2 == 0) ? "ON" : "OFF")} (DIO {dioIndex + 1}):\t";
+			if (!WriteModbus(frame, count))
 			{
 				CloseDevice();
-				tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuReqFiled + "\r\n";
+				tbTULog.Text = tbTULog.Text + logPrefix + Locale.Errors.TuReqFiled + "\r\n";
 				return;
 			}
 			// Allows up to 5000 ms for this reply.
 			Device.SetReadTimeout(5000);
-			int count2;
-			if (!ReadModbus(array, out count2))
+			int replyLength;
+			if (!ReadModbus(frame, out replyLength))
 			{
 				CloseDevice();
-				tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuAnsFiled + "\r\n";
+				tbTULog.Text = tbTULog.Text + logPrefix + Locale.Errors.TuAnsFiled + "\r\n";
 				return;
 			}
 			CloseDevice();
 			// A reply with the high bit of the function byte set is an exception, and byte 2 holds
 			// its code.
-			if ((array[1] & 0x80) != 0)
+			if ((frame[1] & 0x80) != 0)
 			{
-				switch (array[2])
+				switch (frame[2])
 				{
 				case 1:
-					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuCmdBad + "\r\n";
+					tbTULog.Text = tbTULog.Text + logPrefix + Locale.Errors.TuCmdBad + "\r\n";
 					break;
 				case 2:
-					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuAdrNotFound + "\r\n";
+					tbTULog.Text = tbTULog.Text + logPrefix + Locale.Errors.TuAdrNotFound + "\r\n";
 					break;
 				case 4:
-					tbTULog.Text = tbTULog.Text + text + Locale.Errors.TuCmdFiled + "\r\n";
+					tbTULog.Text = tbTULog.Text + logPrefix + Locale.Errors.TuCmdFiled + "\r\n";
 					break;
 				default:
-					tbTULog.Text += $"{text}{Locale.Errors.TuErr} ({array[2]})\r\n";
+					tbTULog.Text += $"{logPrefix}{Locale.Errors.TuErr} ({frame[2]})\r\n";
 					break;
 				}
 			}
 			else
 			{
-				tbTULog.Text = tbTULog.Text + text + Locale.MainForm.TuDone + "\r\n";
+				tbTULog.Text = tbTULog.Text + logPrefix + Locale.MainForm.TuDone + "\r\n";
 			}
 		}
 
@@ -2773,173 +2773,173 @@ namespace EnipTest
 			tbTULog.ScrollToCaret();
 		}
 
-		private bool ReadTsRecords(TTSrec[] rec, ref int read_count, int quanity)
+		private bool ReadTsRecords(TTSrec[] rec, ref int read_count, int quantity)
 		{
-			byte[] array = new byte[256];
-			int num;
+			byte[] frame = new byte[256];
+			int recordSize;
 			// Records are 16 bytes on newer firmware, which adds a 4-byte quality mask, and 12
 			// bytes otherwise. The register count per sub-request is half of that.
 			if (Device.softVer >= 33554438)
 			{
-				num = 16;
+				recordSize = 16;
 			}
 			else
 			{
-				num = 12;
+				recordSize = 12;
 			}
-			array[0] = 1;
-			array[1] = 20;
+			frame[0] = 1;
+			frame[1] = 20;
 			// Each file-record sub-request is 7 bytes: reference type 6, a 2-byte file number, a
 			// 2-byte record number and a 2-byte length in registers. The 250-byte check below
 			// limits one call to 35 records; callers use 10.
-			array[2] = (byte)(7 * quanity);
-			int num3 = 3;
-			int num4 = 0;
-			while (num4 < quanity)
+			frame[2] = (byte)(7 * quantity);
+			int pos = 3;
+			int part = 0;
+			while (part < quantity)
 			{
-				array[num3++] = 6;
-				array[num3++] = 0;
-				array[num3++] = 0;
-				array[num3++] = (byte)((read_count + num4) >> 8);
-				array[num3++] = (byte)(read_count + num4);
-				array[num3++] = 0;
-				array[num3++] = (byte)((uint)num / 2u);
-				if (num3 >= 250)
+				frame[pos++] = 6;
+				frame[pos++] = 0;
+				frame[pos++] = 0;
+				frame[pos++] = (byte)((read_count + part) >> 8);
+				frame[pos++] = (byte)(read_count + part);
+				frame[pos++] = 0;
+				frame[pos++] = (byte)((uint)recordSize / 2u);
+				if (pos >= 250)
 				{
 					Program.Message(Locale.Errors.BadRequest, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return false;
 				}
-				num4++;
+				part++;
 			}
-			if (!WriteModbus(array, (byte)num3))
+			if (!WriteModbus(frame, (byte)pos))
 			{
 				return false;
 			}
-			if (!ReadModbus(array, out var count))
+			if (!ReadModbus(frame, out var count))
 			{
 				return false;
 			}
 			// Expected length is 3 header bytes, plus per record one length byte, one reference
 			// byte and the record, plus 2 CRC bytes. Example: 10 records of 16 bytes give 10 * 18
 			// + 5 = 185.
-			if (count != quanity * (num + 2) + 5)
+			if (count != quantity * (recordSize + 2) + 5)
 			{
 				Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return false;
 			}
-			num3 = 3;
-			int num5 = read_count;
-			while (num5 < read_count + quanity)
+			pos = 3;
+			int recIndex = read_count;
+			while (recIndex < read_count + quantity)
 			{
 				// Each sub-response length byte counts the reference-type byte plus the record, so
 				// it must be record size + 1.
-				if (array[num3++] != num + 1)
+				if (frame[pos++] != recordSize + 1)
 				{
 					Program.Message(Locale.Errors.IncorrectAns, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return false;
 				}
-				if (array[num3++] != 6)
+				if (frame[pos++] != 6)
 				{
 					Program.Message(Locale.Errors.IncorrectAns, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return false;
 				}
-				rec[num5].DIO = array[num3++];
-				rec[num5].DIO |= (uint)(array[num3++] << 8);
-				rec[num5].DIO |= (uint)(array[num3++] << 16);
-				rec[num5].DIO |= (uint)(array[num3++] << 24);
+				rec[recIndex].DIO = frame[pos++];
+				rec[recIndex].DIO |= (uint)(frame[pos++] << 8);
+				rec[recIndex].DIO |= (uint)(frame[pos++] << 16);
+				rec[recIndex].DIO |= (uint)(frame[pos++] << 24);
 				if (Device.softVer >= 33554438)
 				{
-					rec[num5].quality = array[num3++];
-					rec[num5].quality |= (uint)(array[num3++] << 8);
-					rec[num5].quality |= (uint)(array[num3++] << 16);
-					rec[num5].quality |= (uint)(array[num3++] << 24);
+					rec[recIndex].quality = frame[pos++];
+					rec[recIndex].quality |= (uint)(frame[pos++] << 8);
+					rec[recIndex].quality |= (uint)(frame[pos++] << 16);
+					rec[recIndex].quality |= (uint)(frame[pos++] << 24);
 				}
 				else
 				{
 					// Without a quality mask in the record every DIO counts as valid.
-					rec[num5].quality = uint.MaxValue;
+					rec[recIndex].quality = uint.MaxValue;
 				}
 				// The oldest firmware packs flags into bits 15..13 of one word and the DIO number
 				// into the low 5 bits. The number is mapped onto the ID/reserv scheme with the
 				// same ranges ReadDioConfig synthesizes for those devices.
 				if (Device.softVer < 16973829)
 				{
-					int num2 = array[num3++];
-					num2 |= array[num3++] << 8;
-					if ((num2 & 0x8000) != 0)
+					int word = frame[pos++];
+					word |= frame[pos++] << 8;
+					if ((word & 0x8000) != 0)
 					{
-						rec[num5].flagOFF = 1;
+						rec[recIndex].flagOFF = 1;
 					}
-					if ((num2 & 0x4000) != 0)
+					if ((word & 0x4000) != 0)
 					{
-						rec[num5].flagExtUnsync = 1;
+						rec[recIndex].flagExtUnsync = 1;
 					}
-					if ((num2 & 0x2000) != 0)
+					if ((word & 0x2000) != 0)
 					{
-						rec[num5].flagExtNoTime = 1;
+						rec[recIndex].flagExtNoTime = 1;
 					}
-					rec[num5].index = num2 & 0x1F;
-					if (rec[num5].index < 8)
+					rec[recIndex].index = word & 0x1F;
+					if (rec[recIndex].index < 8)
 					{
-						rec[num5].ID = 1;
-						rec[num5].reserv = rec[num5].index;
+						rec[recIndex].ID = 1;
+						rec[recIndex].reserv = rec[recIndex].index;
 					}
-					else if (rec[num5].index < 16)
+					else if (rec[recIndex].index < 16)
 					{
-						rec[num5].ID = 2;
-						rec[num5].reserv = rec[num5].index - 8;
+						rec[recIndex].ID = 2;
+						rec[recIndex].reserv = rec[recIndex].index - 8;
 					}
-					else if (rec[num5].index < 22)
+					else if (rec[recIndex].index < 22)
 					{
-						rec[num5].ID = 3;
+						rec[recIndex].ID = 3;
 					}
 					else
 					{
-						rec[num5].ID = 2;
-						rec[num5].reserv = 128;
+						rec[recIndex].ID = 2;
+						rec[recIndex].reserv = 128;
 					}
 				}
 				else
 				{
-					rec[num5].ID = array[num3] & 7;
-					rec[num5].index = array[num3] >> 3;
-					num3++;
-					rec[num5].flagOFF = (((array[num3] & 1) != 0) ? 1 : 0);
-					rec[num5].flagExtUnsync = (((array[num3] & 2) != 0) ? 1 : 0);
-					rec[num5].flagExtNoTime = (((array[num3] & 4) != 0) ? 1 : 0);
-					rec[num5].reserv = array[num3] >> 3;
-					num3++;
+					rec[recIndex].ID = frame[pos] & 7;
+					rec[recIndex].index = frame[pos] >> 3;
+					pos++;
+					rec[recIndex].flagOFF = (((frame[pos] & 1) != 0) ? 1 : 0);
+					rec[recIndex].flagExtUnsync = (((frame[pos] & 2) != 0) ? 1 : 0);
+					rec[recIndex].flagExtNoTime = (((frame[pos] & 4) != 0) ? 1 : 0);
+					rec[recIndex].reserv = frame[pos] >> 3;
+					pos++;
 				}
-				rec[num5].ms = array[num3++];
-				rec[num5].ms |= (ushort)(array[num3++] << 8);
+				rec[recIndex].ms = frame[pos++];
+				rec[recIndex].ms |= (ushort)(frame[pos++] << 8);
 				// Bit 15 of the millisecond word flags a bad time. Only the low 10 bits (0..1023)
 				// hold milliseconds.
-				if ((rec[num5].ms & 0x8000) != 0)
+				if ((rec[recIndex].ms & 0x8000) != 0)
 				{
-					rec[num5].flagTimeBad = 1;
+					rec[recIndex].flagTimeBad = 1;
 				}
-				rec[num5].ms = (ushort)(rec[num5].ms & 0x3FF);
-				rec[num5].sec = array[num3++];
-				rec[num5].sec |= (uint)(array[num3++] << 8);
-				rec[num5].sec |= (uint)(array[num3++] << 16);
-				rec[num5].sec |= (uint)(array[num3++] << 24);
-				num5++;
+				rec[recIndex].ms = (ushort)(rec[recIndex].ms & 0x3FF);
+				rec[recIndex].sec = frame[pos++];
+				rec[recIndex].sec |= (uint)(frame[pos++] << 8);
+				rec[recIndex].sec |= (uint)(frame[pos++] << 16);
+				rec[recIndex].sec |= (uint)(frame[pos++] << 24);
+				recIndex++;
 			}
 			// read_count advances only on full success, so a failed chunk leaves it pointing at
 			// the first unread record.
-			read_count += quanity;
+			read_count += quantity;
 			return true;
 		}
 
 		private void BtReadTSLog_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 3;
-			array[2] = 234;
-			array[3] = 99;
-			array[4] = 0;
-			array[5] = 1;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 3;
+			frame[2] = 234;
+			frame[3] = 99;
+			frame[4] = 0;
+			frame[5] = 1;
 			try
 			{
 				OpenDevice();
@@ -2949,32 +2949,32 @@ namespace EnipTest
 				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
-			if (!WriteModbus(array, 6))
+			if (!WriteModbus(frame, 6))
 			{
 				CloseDevice();
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				return;
 			}
-			int num = array[3];
-			int num2 = (num << 8 | array[4]);
+			int countHigh = frame[3];
+			int recordCount = (countHigh << 8 | frame[4]);
 			// The count is capped at 200 or 300 records, depending on firmware, well below the
 			// 512-slot rec buffer.
 			if (Device.softVer >= 33554438)
 			{
-				if (num2 > 200)
+				if (recordCount > 200)
 				{
-					num2 = 200;
+					recordCount = 200;
 				}
 			}
-			else if (num2 > 300)
+			else if (recordCount > 300)
 			{
-				num2 = 300;
+				recordCount = 300;
 			}
-			if (num2 == 0)
+			if (recordCount == 0)
 			{
 				dgLog.Rows.Clear();
 				dgLog.Columns.Clear();
@@ -3018,7 +3018,7 @@ namespace EnipTest
 			int read_count = 0;
 			// Reads in chunks of 10 and then the remainder. 23 records are read as 10, 10 and 3.
 			// Exactly 20 are read as 10 in the loop and then 10 in the remainder call.
-			while (num2 - read_count > 10)
+			while (recordCount - read_count > 10)
 			{
 				if (!ReadTsRecords(rec, ref read_count, 10))
 				{
@@ -3026,76 +3026,76 @@ namespace EnipTest
 					return;
 				}
 			}
-			if (read_count < num2 && !ReadTsRecords(rec, ref read_count, num2 - read_count))
+			if (read_count < recordCount && !ReadTsRecords(rec, ref read_count, recordCount - read_count))
 			{
 				CloseDevice();
 				return;
 			}
 			ReadDioConfig();
 			CloseDevice();
-			DataGridViewRow[] array2 = new DataGridViewRow[num2];
-			object[] array3 = new object[6];
-			for (int i = 0; i < num2; i++)
+			DataGridViewRow[] rows = new DataGridViewRow[recordCount];
+			object[] values = new object[6];
+			for (int i = 0; i < recordCount; i++)
 			{
-				array2[i] = new DataGridViewRow();
-				DateTime d = UtcStart;
-				d = d.AddSeconds(rec[i].sec);
-				string text = "";
+				rows[i] = new DataGridViewRow();
+				DateTime time = UtcStart;
+				time = time.AddSeconds(rec[i].sec);
+				string flags = "";
 				if (rec[i].flagOFF != 0)
 				{
-					text += "Device OFF! ";
+					flags += "Device OFF! ";
 				}
 				if (rec[i].flagExtNoTime != 0)
 				{
-					text += "No time! ";
+					flags += "No time! ";
 				}
 				if (rec[i].flagExtUnsync != 0)
 				{
-					text += "ExtDev Unsync! ";
+					flags += "ExtDev Unsync! ";
 				}
 				if (((long)rec[i].quality & (1 << rec[i].index)) == 0L)
 				{
-					text += "DIO Invalid! ";
+					flags += "DIO Invalid! ";
 				}
-				string value = "0x" + Convert.ToString(rec[i].DIO, 16).PadLeft(8, '0');
-				string text2 = (((long)rec[i].DIO & (1 << rec[i].index)) != 0L) ? "ON" : "OFF";
-				string text3 = "DIO" + (rec[i].index + 1) + " -> " + text2;
+				string dioMask = "0x" + Convert.ToString(rec[i].DIO, 16).PadLeft(8, '0');
+				string state = (((long)rec[i].DIO & (1 << rec[i].index)) != 0L) ? "ON" : "OFF";
+				string eventName = "DIO" + (rec[i].index + 1) + " -> " + state;
 				string[] diagNames = new string[11]
 				{
 					"ErrADC", "ErrEth", "ErrRTC", "ErrBat", "ErrPass", "ErrBus", "ErrSync", "ErrExtDev", "ErrExtTU", "ErrLinkP1",
 					"ErrLinkP2"
 				};
-				string text4 = "";
+				string diagEvent = "";
 				// Diagnostic events (ID 6) carry a diagnostic bit index in reserv bits 0..3 and
 				// the new state in bit 4.
 				if (rec[i].ID == 6)
 				{
-					int num3 = rec[i].reserv & 0xF;
-					text4 = ((num3 >= diagNames.Length) ? " Error" : (" " + diagNames[num3] + " -> " + (((rec[i].reserv & 0x10) == 0) ? "OFF" : "ON")));
+					int diagBit = rec[i].reserv & 0xF;
+					diagEvent = ((diagBit >= diagNames.Length) ? " Error" : (" " + diagNames[diagBit] + " -> " + (((rec[i].reserv & 0x10) == 0) ? "OFF" : "ON")));
 				}
-				array3[0] = i + 1;
-				array3[1] = text3;
-				array3[2] = ((text4 == "") ? GetDioName(rec[i].index) : text4);
-				array3[3] = $"{d}:{rec[i].ms:000}";
-				array3[4] = value;
-				array3[5] = text;
+				values[0] = i + 1;
+				values[1] = eventName;
+				values[2] = ((diagEvent == "") ? GetDioName(rec[i].index) : diagEvent);
+				values[3] = $"{time}:{rec[i].ms:000}";
+				values[4] = dioMask;
+				values[5] = flags;
 				// ID 0 rows are report-control-block events. flagOFF selects between GI and
-				// integrity, and text is cleared so the row is colored as idNone rather than
+				// integrity, and flags is cleared so the row is colored as idNone rather than
 				// grayed as flagged.
 				if (rec[i].ID == 0)
 				{
-					array3[1] = "RcbEvent";
-					string obj = ((rec[i].flagOFF == 0) ? "Integrity. " : "GI. ");
-					obj = obj + "RCB: " + (rec[i].index + 1);
-					array3[2] = obj;
-					array3[5] = "";
+					values[1] = "RcbEvent";
+					string rcbText = ((rec[i].flagOFF == 0) ? "Integrity. " : "GI. ");
+					rcbText = rcbText + "RCB: " + (rec[i].index + 1);
+					values[2] = rcbText;
+					values[5] = "";
 					// Any flag text turns the whole row gray, overriding the type color.
-					text = "";
+					flags = "";
 				}
-				array2[i].CreateCells(dgLog, array3);
-				foreach (DataGridViewCell cell in array2[i].Cells)
+				rows[i].CreateCells(dgLog, values);
+				foreach (DataGridViewCell cell in rows[i].Cells)
 				{
-					if (text != "")
+					if (flags != "")
 					{
 						cell.Style.BackColor = Color.FromArgb(210, 210, 210);
 						continue;
@@ -3106,22 +3106,22 @@ namespace EnipTest
 						cell.Style.BackColor = Color.FromArgb(127, 207, 255);
 						break;
 					case DIO.TDIOID.idTU:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(223, 64, 64) : Color.FromArgb(64, 223, 64));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(223, 64, 64) : Color.FromArgb(64, 223, 64));
 						break;
 					case DIO.TDIOID.idTS:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 127, 144) : Color.FromArgb(127, 255, 144));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(255, 127, 144) : Color.FromArgb(127, 255, 144));
 						break;
 					case DIO.TDIOID.idSetpoint:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 127, 0) : Color.FromArgb(127, 255, 0));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(255, 127, 0) : Color.FromArgb(127, 255, 0));
 						break;
 					case DIO.TDIOID.idLogic:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(255, 95, 96) : Color.FromArgb(95, 255, 96));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(255, 95, 96) : Color.FromArgb(95, 255, 96));
 						break;
 					case DIO.TDIOID.idGOOSE:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(165, 0, 96) : Color.FromArgb(0, 165, 96));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(165, 0, 96) : Color.FromArgb(0, 165, 96));
 						break;
 					case DIO.TDIOID.idDiagnostic:
-						cell.Style.BackColor = ((text2 == "ON") ? Color.FromArgb(224, 95, 48) : Color.FromArgb(95, 224, 48));
+						cell.Style.BackColor = ((state == "ON") ? Color.FromArgb(224, 95, 48) : Color.FromArgb(95, 224, 48));
 						break;
 					default:
 						cell.Style.BackColor = Color.FromArgb(210, 210, 210);
@@ -3129,7 +3129,7 @@ namespace EnipTest
 					}
 				}
 			}
-			dgLog.Rows.AddRange(array2);
+			dgLog.Rows.AddRange(rows);
 		}
 
 		private void TabControl1_SelectedIndexChanged(object sender, EventArgs e)
@@ -3145,13 +3145,13 @@ namespace EnipTest
 
 		private void BtClearTSLog_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 6;
-			array[2] = 234;
-			array[3] = 99;
-			array[4] = 69;
-			array[5] = 83;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 6;
+			frame[2] = 234;
+			frame[3] = 99;
+			frame[4] = 69;
+			frame[5] = 83;
 			try
 			{
 				OpenDevice();
@@ -3165,25 +3165,25 @@ namespace EnipTest
 			{
 				Authorize();
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				CloseDevice();
-				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
-			if (!WriteModbus(array, 6))
+			if (!WriteModbus(frame, 6))
 			{
 				CloseDevice();
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				return;
 			}
 			CloseDevice();
 			// An exception reply sets the high bit of the function; the journal stays as it was.
-			if ((array[1] & 0x80) != 0)
+			if ((frame[1] & 0x80) != 0)
 			{
 				Program.ErrorMessage(Locale.Errors.IncorrectAns);
 				return;
@@ -3198,9 +3198,9 @@ namespace EnipTest
 
 		private void BtReadEventLog_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			int count = 0;
-			Dictionary<EventID, string> dictionary = new Dictionary<EventID, string>
+			byte[] frame = new byte[256];
+			int recordCount = 0;
+			Dictionary<EventID, string> eventNames = new Dictionary<EventID, string>
 			{
 				{
 					EventID.Reset,
@@ -3237,7 +3237,7 @@ namespace EnipTest
 			};
 			dgLog.Rows.Clear();
 			dgLog.Update();
-			List<TEventRec> list = new List<TEventRec>();
+			List<TEventRec> events = new List<TEventRec>();
 			try
 			{
 				OpenDevice();
@@ -3253,34 +3253,34 @@ namespace EnipTest
 				{
 					Authorize();
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
 					CloseDevice();
-					Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return;
 				}
-				array[0] = 1;
-				array[1] = 20;
-				array[2] = 7;
-				array[3] = 6;
-				array[4] = 0;
-				array[5] = 4;
-				array[6] = 0;
-				array[7] = 0;
-				array[8] = 0;
-				array[9] = 160;
-				if (!WriteModbus(array, 10))
+				frame[0] = 1;
+				frame[1] = 20;
+				frame[2] = 7;
+				frame[3] = 6;
+				frame[4] = 0;
+				frame[5] = 4;
+				frame[6] = 0;
+				frame[7] = 0;
+				frame[8] = 0;
+				frame[9] = 160;
+				if (!WriteModbus(frame, 10))
 				{
 					CloseDevice();
 					return;
 				}
-				if (!ReadModbus(array, out var count2))
+				if (!ReadModbus(frame, out var length))
 				{
 					CloseDevice();
 					return;
 				}
 				// Expected length is 5 header bytes, 160 data bytes and 2 CRC bytes.
-				if (count2 != 167)
+				if (length != 167)
 				{
 					CloseDevice();
 					Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -3291,53 +3291,53 @@ namespace EnipTest
 				// authorization block. A zero timestamp is an empty slot.
 				for (int i = 0; i < 40; i++)
 				{
-					uint num = BitConverter.ToUInt32(array, 5 + i * 4);
-					if (num != 0)
+					uint seconds = BitConverter.ToUInt32(frame, 5 + i * 4);
+					if (seconds != 0)
 					{
-						TEventRec item = default(TEventRec);
+						TEventRec entry = default(TEventRec);
 						switch (i / 10)
 						{
 						case 0:
-							item.id = EventID.FwUpdate;
+							entry.id = EventID.FwUpdate;
 							break;
 						case 1:
-							item.id = EventID.SettingsChange;
+							entry.id = EventID.SettingsChange;
 							break;
 						case 2:
-							item.id = EventID.AuthErr;
+							entry.id = EventID.AuthErr;
 							break;
 						case 3:
-							item.id = EventID.AuthBlock;
+							entry.id = EventID.AuthBlock;
 							break;
 						default:
-							item.id = EventID.Unknown;
+							entry.id = EventID.Unknown;
 							break;
 						}
-						item.time = num;
-						list.Add(item);
+						entry.time = seconds;
+						events.Add(entry);
 					}
 				}
 			}
-			array[0] = 1;
-			array[1] = 3;
-			array[2] = 234;
-			array[3] = 100;
-			array[4] = 0;
-			array[5] = 1;
-			if (!WriteModbus(array, 6))
+			frame[0] = 1;
+			frame[1] = 3;
+			frame[2] = 234;
+			frame[3] = 100;
+			frame[4] = 0;
+			frame[5] = 1;
+			if (!WriteModbus(frame, 6))
 			{
 				CloseDevice();
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				return;
 			}
-			count = array[3] << 8 | array[4];
+			recordCount = frame[3] << 8 | frame[4];
 			// The empty message appears only when both the counted journal and the timestamp block
 			// are empty.
-			if (count == 0 && list.Count == 0)
+			if (recordCount == 0 && events.Count == 0)
 			{
 				dgLog.Rows.Clear();
 				dgLog.Columns.Clear();
@@ -3348,63 +3348,63 @@ namespace EnipTest
 				CloseDevice();
 				return;
 			}
-			for (int j = 0; j < count; j++)
+			for (int j = 0; j < recordCount; j++)
 			{
-				array[0] = 1;
-				array[1] = 20;
-				array[2] = 7;
-				array[3] = 6;
-				array[4] = 0;
-				array[5] = 1;
-				array[6] = (byte)(j >> 8);
-				array[7] = (byte)j;
-				array[8] = 0;
-				array[9] = 4;
-				if (!WriteModbus(array, 10))
+				frame[0] = 1;
+				frame[1] = 20;
+				frame[2] = 7;
+				frame[3] = 6;
+				frame[4] = 0;
+				frame[5] = 1;
+				frame[6] = (byte)(j >> 8);
+				frame[7] = (byte)j;
+				frame[8] = 0;
+				frame[9] = 4;
+				if (!WriteModbus(frame, 10))
 				{
 					CloseDevice();
 					return;
 				}
-				if (!ReadModbus(array, out var count3))
+				if (!ReadModbus(frame, out var length))
 				{
 					CloseDevice();
 					return;
 				}
 				// Each record reply is 5 header bytes, 8 data bytes and 2 CRC bytes. The event
 				// code is at bytes 5..6 and the time at bytes 9..12, both little-endian.
-				if (count3 != 15)
+				if (length != 15)
 				{
 					CloseDevice();
 					Program.Message(Locale.Errors.WrongAnsLen, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					return;
 				}
-				TEventRec item2 = default(TEventRec);
-				switch ((ushort)(array[5] | (array[6] << 8)))
+				TEventRec entry = default(TEventRec);
+				switch ((ushort)(frame[5] | (frame[6] << 8)))
 				{
 				case 0:
-					item2.id = EventID.Reset;
+					entry.id = EventID.Reset;
 					break;
 				case 1:
-					item2.id = EventID.On;
+					entry.id = EventID.On;
 					break;
 				case 2:
-					item2.id = EventID.Off;
+					entry.id = EventID.Off;
 					break;
 				case 3:
-					item2.id = EventID.FwUpdate;
+					entry.id = EventID.FwUpdate;
 					break;
 				case 4:
-					item2.id = EventID.SettingsChange;
+					entry.id = EventID.SettingsChange;
 					break;
 				case 5:
-					item2.id = EventID.AuthBlock;
+					entry.id = EventID.AuthBlock;
 					break;
 				default:
-					item2.id = EventID.Unknown;
+					entry.id = EventID.Unknown;
 					break;
 				}
-				item2.time = (uint)(array[9] | (array[10] << 8) | (array[11] << 16) | (array[12] << 24));
-				list.Add(item2);
+				entry.time = (uint)(frame[9] | (frame[10] << 8) | (frame[11] << 16) | (frame[12] << 24));
+				events.Add(entry);
 			}
 			dgLog.SortCompare -= DgTSSortCompare;
 			dgLog.SortCompare += DgEventSortCompare;
@@ -3423,20 +3423,20 @@ namespace EnipTest
 			dgLog.Columns[2].MinimumWidth = 150;
 			dgLog.Rows.Clear();
 			// Both sources are merged and sorted newest first by timestamp.
-			list.Sort((TEventRec x, TEventRec y) => y.time.CompareTo(x.time));
-			for (int k = 0; k < list.Count; k++)
+			events.Sort((TEventRec x, TEventRec y) => y.time.CompareTo(x.time));
+			for (int k = 0; k < events.Count; k++)
 			{
 				dgLog.Rows.Add();
 				dgLog.Rows[k].Cells[0].Value = k + 1;
-				dgLog.Rows[k].Cells[1].Value = dictionary[list[k].id];
-				DataGridViewCell dataGridViewCell = dgLog.Rows[k].Cells[2];
-				string text = "{0:0}";
-				DateTime d = UtcStart;
-				d = d.AddSeconds(list[k].time);
-				dataGridViewCell.Value = string.Format(text, d.ToString());
+				dgLog.Rows[k].Cells[1].Value = eventNames[events[k].id];
+				DataGridViewCell timeCell = dgLog.Rows[k].Cells[2];
+				string format = "{0:0}";
+				DateTime time = UtcStart;
+				time = time.AddSeconds(events[k].time);
+				timeCell.Value = string.Format(format, time.ToString());
 				foreach (DataGridViewCell cell in dgLog.Rows[k].Cells)
 				{
-					switch (list[k].id)
+					switch (events[k].id)
 					{
 					case EventID.FwUpdate:
 						cell.Style.BackColor = Color.FromArgb(210, 210, 255);
@@ -3478,29 +3478,29 @@ namespace EnipTest
 			}
 			string fileName = saveFileDialog.FileName;
 			fileName = Path.ChangeExtension(fileName, ".csv");
-			List<string> list = new List<string>();
-			string text = "";
+			List<string> lines = new List<string>();
+			string header = "";
 			for (int i = 0; i < dgLog.ColumnCount; i++)
 			{
-				text = text + "\"" + dgLog.Columns[i].HeaderText + "\",";
+				header = header + "\"" + dgLog.Columns[i].HeaderText + "\",";
 			}
 			// The "sep=," first line tells spreadsheet programs which delimiter is used. Every
 			// field is quoted and followed by a comma.
-			list.Add("sep=,");
-			list.Add(text);
+			lines.Add("sep=,");
+			lines.Add(header);
 			for (int j = 0; j < dgLog.RowCount; j++)
 			{
-				string text2 = "";
+				string line = "";
 				for (int k = 0; k < dgLog.ColumnCount; k++)
 				{
-					text2 = text2 + "\"" + dgLog.Rows[j].Cells[k].Value?.ToString() + "\",";
+					line = line + "\"" + dgLog.Rows[j].Cells[k].Value?.ToString() + "\",";
 				}
-				list.Add(text2);
+				lines.Add(line);
 			}
 			try
 			{
 				// Written in the system ANSI code page.
-				File.WriteAllLines(fileName, list.ToArray(), Encoding.Default);
+				File.WriteAllLines(fileName, lines.ToArray(), Encoding.Default);
 				Program.Message(Locale.Logs.ExportOK, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 			catch (Exception ex)
@@ -3595,14 +3595,14 @@ namespace EnipTest
 			}
 			else
 			{
-				int num = cbDevice.Items.IndexOf(Config.lastDevice);
-				if (num < 0)
+				int index = cbDevice.Items.IndexOf(Config.lastDevice);
+				if (index < 0)
 				{
 					cbDevice.SelectedIndex = 0;
 				}
 				else
 				{
-					cbDevice.SelectedIndex = num;
+					cbDevice.SelectedIndex = index;
 				}
 				selectedDevice = cbDevice.SelectedIndex;
 			}
@@ -3668,7 +3668,7 @@ namespace EnipTest
 
 		private void BtSync_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
+			byte[] frame = new byte[256];
 			try
 			{
 				OpenDevice();
@@ -3682,10 +3682,10 @@ namespace EnipTest
 			{
 				Authorize();
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				CloseDevice();
-				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
 			DateTime utcNow = DateTime.UtcNow;
@@ -3693,54 +3693,54 @@ namespace EnipTest
 			// (3 registers). 0.5 s past the second gives ms 500.
 			TimeSpan timeSpan = utcNow.Subtract(UtcStart);
 			double totalSeconds = timeSpan.TotalSeconds;
-			uint num = (uint)totalSeconds;
-			ushort num2 = (ushort)((totalSeconds - (double)num) * 1000.0);
-			array[0] = 1;
-			array[1] = 101;
-			array[2] = 156;
-			array[3] = 64;
-			array[4] = 0;
-			array[5] = 3;
-			array[6] = 6;
-			array[7] = (byte)(num >> 24);
-			array[8] = (byte)(num >> 16);
-			array[9] = (byte)(num >> 8);
-			array[10] = (byte)num;
-			array[11] = (byte)(num2 >> 8);
-			array[12] = (byte)num2;
-			if (!WriteModbus(array, 13))
+			uint seconds = (uint)totalSeconds;
+			ushort ms = (ushort)((totalSeconds - (double)seconds) * 1000.0);
+			frame[0] = 1;
+			frame[1] = 101;
+			frame[2] = 156;
+			frame[3] = 64;
+			frame[4] = 0;
+			frame[5] = 3;
+			frame[6] = 6;
+			frame[7] = (byte)(seconds >> 24);
+			frame[8] = (byte)(seconds >> 16);
+			frame[9] = (byte)(seconds >> 8);
+			frame[10] = (byte)seconds;
+			frame[11] = (byte)(ms >> 8);
+			frame[12] = (byte)ms;
+			if (!WriteModbus(frame, 13))
 			{
 				CloseDevice();
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				return;
 			}
 			CloseDevice();
-			if ((array[1] & 0x80) != 0)
+			if ((frame[1] & 0x80) != 0)
 			{
 				tbTULog.Text = tbTULog.Text + Locale.MainForm.TimeSyncError + "\r\n";
 			}
 			else
 			{
-				tbTULog.Text += $"{Locale.MainForm.TimeSyncOK} (UTC: {utcNow}:{num2.ToString().PadLeft(3, '0')})\r\n";
+				tbTULog.Text += $"{Locale.MainForm.TimeSyncOK} (UTC: {utcNow}:{ms.ToString().PadLeft(3, '0')})\r\n";
 			}
 		}
 
 		private void BtUSBCOM_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 101;
-			array[2] = 250;
-			array[3] = 24;
-			array[4] = 0;
-			array[5] = 1;
-			array[6] = 2;
-			array[7] = 69;
-			array[8] = 83;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 101;
+			frame[2] = 250;
+			frame[3] = 24;
+			frame[4] = 0;
+			frame[5] = 1;
+			frame[6] = 2;
+			frame[7] = 69;
+			frame[8] = 83;
 			try
 			{
 				OpenDevice();
@@ -3750,18 +3750,18 @@ namespace EnipTest
 				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
-			if (!WriteModbus(array, 9))
+			if (!WriteModbus(frame, 9))
 			{
 				CloseDevice();
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				return;
 			}
 			CloseDevice();
-			if ((array[1] & 0x80) != 0)
+			if ((frame[1] & 0x80) != 0)
 			{
 				tbTULog.Text = tbTULog.Text + Locale.MainForm.UsbComError + "\r\n";
 			}
@@ -3773,16 +3773,16 @@ namespace EnipTest
 
 		private void BtRstEnergy_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 101;
-			array[2] = 250;
-			array[3] = 25;
-			array[4] = 0;
-			array[5] = 1;
-			array[6] = 2;
-			array[7] = 69;
-			array[8] = 83;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 101;
+			frame[2] = 250;
+			frame[3] = 25;
+			frame[4] = 0;
+			frame[5] = 1;
+			frame[6] = 2;
+			frame[7] = 69;
+			frame[8] = 83;
 			try
 			{
 				OpenDevice();
@@ -3796,19 +3796,19 @@ namespace EnipTest
 			{
 				Authorize();
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				CloseDevice();
-				Program.ErrorMessage(ex2.Message);
+				Program.ErrorMessage(ex.Message);
 				return;
 			}
-			if (!WriteModbus(array, 9))
+			if (!WriteModbus(frame, 9))
 			{
 				CloseDevice();
 				Program.ErrorMessage(Locale.Errors.ReqSendFiled);
 				return;
 			}
-			if (!ReadModbus(array, out var _))
+			if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				Program.ErrorMessage(Locale.Errors.AnsReadFiled);
@@ -3817,7 +3817,7 @@ namespace EnipTest
 			CloseDevice();
 			// Success requires the reply to echo function 101. An exception reply sets the high
 			// bit.
-			if (array[1] == 101)
+			if (frame[1] == 101)
 			{
 				tbTULog.Text = tbTULog.Text + Locale.MainForm.EnergyResetOK + "\r\n";
 			}
@@ -3853,27 +3853,27 @@ namespace EnipTest
 
 		private void BtDevReset_Click(object sender, EventArgs e)
 		{
-			byte[] array = new byte[256];
-			array[0] = 1;
-			array[1] = 6;
-			array[2] = 250;
-			array[3] = 18;
-			array[4] = 69;
-			array[5] = 83;
+			byte[] frame = new byte[256];
+			frame[0] = 1;
+			frame[1] = 6;
+			frame[2] = 250;
+			frame[3] = 18;
+			frame[4] = 69;
+			frame[5] = 83;
 			int count = 6;
 			// The Panel takes the reboot as a one-register function 101 write; other devices take
 			// function 6.
 			if (Device.id == Device.PID.Panel)
 			{
-				array[0] = 1;
-				array[1] = 101;
-				array[2] = 250;
-				array[3] = 18;
-				array[4] = 0;
-				array[5] = 1;
-				array[6] = 2;
-				array[7] = 69;
-				array[8] = 83;
+				frame[0] = 1;
+				frame[1] = 101;
+				frame[2] = 250;
+				frame[3] = 18;
+				frame[4] = 0;
+				frame[5] = 1;
+				frame[6] = 2;
+				frame[7] = 69;
+				frame[8] = 83;
 				count = 9;
 			}
 			try
@@ -3889,18 +3889,18 @@ namespace EnipTest
 			{
 				Authorize();
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				CloseDevice();
-				Program.Message(ex2.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				Program.Message(ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return;
 			}
-			if (!WriteModbus(array, count))
+			if (!WriteModbus(frame, count))
 			{
 				CloseDevice();
 				Program.ErrorMessage(Locale.Errors.ResetReqFiled);
 			}
-			else if (!ReadModbus(array, out var _))
+			else if (!ReadModbus(frame, out var _))
 			{
 				CloseDevice();
 				Program.ErrorMessage(Locale.Errors.ResetAnsFiled);
@@ -3923,7 +3923,7 @@ namespace EnipTest
 		private void BtCfg_Click(object sender, EventArgs e)
 		{
 			ENIPTestConfig newConfig = ENIPTestConfig.Clone();
-			string text = Config.language;
+			string language = Config.language;
 			FormConfig formConfig = new FormConfig(newConfig);
 			if (formConfig.ShowDialog() != DialogResult.OK)
 			{
@@ -3932,7 +3932,7 @@ namespace EnipTest
 			ENIPTestConfig.source = newConfig;
 			// A language change saves the settings and restarts the process, because locale
 			// strings are bound when the form is built.
-			if (text != Config.language)
+			if (language != Config.language)
 			{
 				Config.currentPage = tabControl1.SelectedIndex;
 				ENIPTestConfig.Save();
@@ -3942,21 +3942,21 @@ namespace EnipTest
 			}
 			// The chosen device is kept by its text across the rescan, falling back to the first
 			// entry.
-			string text2 = cbDevice.Text;
+			string device = cbDevice.Text;
 			SetTransport();
 			if (Config.connect == ConnectType.TCP && !Config.autoscan)
 			{
 				selectedDevice = 0;
 				return;
 			}
-			int num = cbDevice.Items.IndexOf(text2);
-			if (num < 0)
+			int index = cbDevice.Items.IndexOf(device);
+			if (index < 0)
 			{
 				cbDevice.SelectedIndex = 0;
 			}
 			else
 			{
-				cbDevice.SelectedIndex = num;
+				cbDevice.SelectedIndex = index;
 			}
 			selectedDevice = cbDevice.SelectedIndex;
 		}
