@@ -2557,8 +2557,8 @@ namespace EnipTest
 			{
 			case Device.PID.ENIP2M:
 			// These two IDs share the ENIP2M layout.
-			case (Device.PID)58081:
-			case (Device.PID)58082:
+			case Device.PID.SFP:
+			case Device.PID.Monster:
 				if (Device.softVer < 50331658)
 				{
 					stringBuilder.Append(Locale.Brand.DeviceNameEnmv + "-2\r\n");
@@ -2881,21 +2881,21 @@ namespace EnipTest
 					rec[recIndex].index = word & 0x1F;
 					if (rec[recIndex].index < 8)
 					{
-						rec[recIndex].ID = 1;
+						rec[recIndex].ID = (int)DIO.TDIOID.idTU;
 						rec[recIndex].reserv = rec[recIndex].index;
 					}
 					else if (rec[recIndex].index < 16)
 					{
-						rec[recIndex].ID = 2;
+						rec[recIndex].ID = (int)DIO.TDIOID.idTS;
 						rec[recIndex].reserv = rec[recIndex].index - 8;
 					}
 					else if (rec[recIndex].index < 22)
 					{
-						rec[recIndex].ID = 3;
+						rec[recIndex].ID = (int)DIO.TDIOID.idSetpoint;
 					}
 					else
 					{
-						rec[recIndex].ID = 2;
+						rec[recIndex].ID = (int)DIO.TDIOID.idTS;
 						rec[recIndex].reserv = 128;
 					}
 				}
@@ -3068,7 +3068,7 @@ namespace EnipTest
 				string diagEvent = "";
 				// Diagnostic events (ID 6) carry a diagnostic bit index in reserv bits 0..3 and
 				// the new state in bit 4.
-				if (rec[i].ID == 6)
+				if (rec[i].ID == (int)DIO.TDIOID.idDiagnostic)
 				{
 					int diagBit = rec[i].reserv & 0xF;
 					diagEvent = ((diagBit >= diagNames.Length) ? " Error" : (" " + diagNames[diagBit] + " -> " + (((rec[i].reserv & 0x10) == 0) ? "OFF" : "ON")));
@@ -3082,7 +3082,7 @@ namespace EnipTest
 				// ID 0 rows are report-control-block events. flagOFF selects between GI and
 				// integrity, and flags is cleared so the row is colored as idNone rather than
 				// grayed as flagged.
-				if (rec[i].ID == 0)
+				if (rec[i].ID == (int)DIO.TDIOID.idNone)
 				{
 					values[1] = "RcbEvent";
 					string rcbText = ((rec[i].flagOFF == 0) ? "Integrity. " : "GI. ");
