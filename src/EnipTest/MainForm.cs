@@ -511,8 +511,8 @@ namespace EnipTest
 			stringBuilder.AppendFormat(string.Format("{0}:\t{1}\r\n", Locale.Diag.TUCount, diagnostic.DoCount));
 			stringBuilder.AppendLine();
 			// Conversion times arrive in tenths of a microsecond, so 125 means 12.5 µs.
-			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvAv + ":", (double)(int)diagnostic.ConvTimeAv / 10.0, Locale.Units.Microsecond));
-			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvMax + ":", (double)(int)diagnostic.ConvTimeMax / 10.0, Locale.Units.Microsecond));
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvAv + ":", diagnostic.ConvTimeAv / 10.0, Locale.Units.Microsecond));
+			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8:0.0}{2}\r\n", Locale.Diag.TimeConvMax + ":", diagnostic.ConvTimeMax / 10.0, Locale.Units.Microsecond));
 			// Main-cycle times are in 5 µs steps, so 40 means 200 µs.
 			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8}{2}\r\n", Locale.Diag.TimeMainAv + ":", diagnostic.MainCycleTimeAv * 5, Locale.Units.Microsecond));
 			stringBuilder.AppendFormat(string.Format("{0,-40}\t{1,-8}{2}\r\n", Locale.Diag.TimeMainMax + ":", diagnostic.MainCycleTimeMax * 5, Locale.Units.Microsecond));
@@ -582,7 +582,6 @@ namespace EnipTest
 			LocaleBindingSource.DataSource = Locale.MainForm;
 			base.Icon = Resources.icon24;
 			graphTab1.modbusData = modbusData;
-			_ = Assembly.GetExecutingAssembly().GetName().Version;
 			Text = $"{Locale.Brand.ProgrammName} Rev.{Revision.revision}{((Revision.revmod == 0) ? "" : "+")}";
 			serviceTab.btWriteCoeff.Visible = false;
 			serviceTab.btWriteConst.Visible = false;
@@ -1745,7 +1744,7 @@ namespace EnipTest
 					{
 						graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Uab1);
 						double angle = GetAngleFromABC(modbusData.Uab1, modbusData.Ubc1, modbusData.Uca1);
-						graphTab1.UIvectors[2] = new Vector((double)modbusData.Ubc1 * Math.Sin(angle), (double)(0f - modbusData.Ubc1) * Math.Cos(angle));
+						graphTab1.UIvectors[2] = new Vector(modbusData.Ubc1 * Math.Sin(angle), (0f - modbusData.Ubc1) * Math.Cos(angle));
 						graphTab1.UIvectors[4] = Vector.Add(graphTab1.UIvectors[0], graphTab1.UIvectors[2]);
 						graphTab1.UIvectors[4] = Vector.Multiply(-1.0, graphTab1.UIvectors[4]);
 					}
@@ -1754,9 +1753,9 @@ namespace EnipTest
 				{
 					graphTab1.UIvectors[0] = new Vector(0.0, modbusData.Ua1);
 					double angle = GetAngleFromABC(modbusData.Ua1, modbusData.Ub1, modbusData.Uab1);
-					graphTab1.UIvectors[2] = new Vector((double)modbusData.Ub1 * Math.Sin(angle), (double)modbusData.Ub1 * Math.Cos(angle));
+					graphTab1.UIvectors[2] = new Vector(modbusData.Ub1 * Math.Sin(angle), modbusData.Ub1 * Math.Cos(angle));
 					angle = GetAngleFromABC(modbusData.Ua1, modbusData.Uc1, modbusData.Uca1);
-					graphTab1.UIvectors[4] = new Vector((double)(0f - modbusData.Uc1) * Math.Sin(angle), (double)modbusData.Uc1 * Math.Cos(angle));
+					graphTab1.UIvectors[4] = new Vector((0f - modbusData.Uc1) * Math.Sin(angle), modbusData.Uc1 * Math.Cos(angle));
 					angle = GetAngleFromPQ(modbusData.Pa1, modbusData.Qa1);
 					graphTab1.UIvectors[1] = graphTab1.VectorRotate(graphTab1.UIvectors[0], 0.0 - angle);
 					angle = GetAngleFromPQ(modbusData.Pb1, modbusData.Qb1);
@@ -2150,9 +2149,9 @@ namespace EnipTest
 			// Quality mask bits: bytes 3..4 hold the low word and bytes 5..6 the high word, each
 			// big-endian.
 			ulong qualityMask = frame[4];
-			qualityMask |= (ulong)((long)frame[3] << 8);
-			qualityMask |= (ulong)((long)frame[6] << 16);
-			qualityMask |= (ulong)((long)frame[5] << 24);
+			qualityMask |= (ulong)frame[3] << 8;
+			qualityMask |= (ulong)frame[6] << 16;
+			qualityMask |= (ulong)frame[5] << 24;
 			for (int i = 0; i < 32; i++)
 			{
 				newDIOState[i].quality = (((qualityMask & (1uL << i)) != 0L) ? 1 : 0);
@@ -2194,10 +2193,8 @@ namespace EnipTest
 					modbusData.time++;
 					modbusData.ms -= 1000;
 				}
-				DateTime deviceTime = UtcStart;
 				DateTime utcNow = DateTime.UtcNow;
-				deviceTime = deviceTime.AddSeconds((double)modbusData.time + (double)modbusData.ms / 1000.0);
-				stamp = deviceTime;
+				stamp = UtcStart.AddSeconds(modbusData.time + modbusData.ms / 1000.0);
 				// Positive delta_ms means the device clock is ahead of PC UTC.
 				delta_ms = (int)stamp.Subtract(utcNow).TotalMilliseconds;
 				// Optional reads run only while their tab is visible, which keeps the poll cycle
@@ -2803,7 +2800,7 @@ namespace EnipTest
 				frame[pos++] = (byte)((read_count + part) >> 8);
 				frame[pos++] = (byte)(read_count + part);
 				frame[pos++] = 0;
-				frame[pos++] = (byte)((uint)recordSize / 2u);
+				frame[pos++] = (byte)(recordSize / 2);
 				if (pos >= 250)
 				{
 					Program.Message(Locale.Errors.BadRequest, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -2811,7 +2808,7 @@ namespace EnipTest
 				}
 				part++;
 			}
-			if (!WriteModbus(frame, (byte)pos))
+			if (!WriteModbus(frame, pos))
 			{
 				return false;
 			}
@@ -3038,8 +3035,7 @@ namespace EnipTest
 			for (int i = 0; i < recordCount; i++)
 			{
 				rows[i] = new DataGridViewRow();
-				DateTime time = UtcStart;
-				time = time.AddSeconds(rec[i].sec);
+				DateTime time = UtcStart.AddSeconds(rec[i].sec);
 				string flags = "";
 				if (rec[i].flagOFF != 0)
 				{
@@ -3053,12 +3049,12 @@ namespace EnipTest
 				{
 					flags += "ExtDev Unsync! ";
 				}
-				if (((long)rec[i].quality & (1 << rec[i].index)) == 0L)
+				if ((rec[i].quality & (1 << rec[i].index)) == 0)
 				{
 					flags += "DIO Invalid! ";
 				}
 				string dioMask = "0x" + Convert.ToString(rec[i].DIO, 16).PadLeft(8, '0');
-				string state = (((long)rec[i].DIO & (1 << rec[i].index)) != 0L) ? "ON" : "OFF";
+				string state = ((rec[i].DIO & (1 << rec[i].index)) != 0) ? "ON" : "OFF";
 				string eventName = "DIO" + (rec[i].index + 1) + " -> " + state;
 				string[] diagNames = new string[11]
 				{
@@ -3431,8 +3427,7 @@ namespace EnipTest
 				dgLog.Rows[k].Cells[1].Value = eventNames[events[k].id];
 				DataGridViewCell timeCell = dgLog.Rows[k].Cells[2];
 				string format = "{0:0}";
-				DateTime time = UtcStart;
-				time = time.AddSeconds(events[k].time);
+				DateTime time = UtcStart.AddSeconds(events[k].time);
 				timeCell.Value = string.Format(format, time.ToString());
 				foreach (DataGridViewCell cell in dgLog.Rows[k].Cells)
 				{
