@@ -203,7 +203,7 @@ namespace EnipTest {
             string sn = " S/N " + infoTable.Rows[1][1].ToString();
             string name = Device.GetNameFromType((Device.ENIPDevType)devInfo.devType);
 
-            ids.Add(Device.GetPIDFormDevType((Device.ENIPDevType)devInfo.devType));
+            ids.Add(Device.GetPIDFromDevType((Device.ENIPDevType)devInfo.devType));
             paths.Add(name + "@" + Config.com);
             info.Add(devInfo);
             table.Add(infoTable);

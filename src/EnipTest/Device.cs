@@ -158,7 +158,7 @@ namespace EnipTest
         /// Maps a reported device type to its product ID; Enmi4_2RS, Enmi4_1RS2Eth, Enmi8, Rs2NoDI
         /// and any out-of-range value fall through to Unknown.
         /// </summary>
-        public static PID GetPIDFormDevType(ENIPDevType devType)
+        public static PID GetPIDFromDevType(ENIPDevType devType)
         {
             switch (devType)
             {

@@ -666,7 +666,7 @@ namespace EnipTest
             infos.Add(info);
             tables.Add(table);
 
-            ids.Add(Device.GetPIDFormDevType((Device.ENIPDevType)info.devType));
+            ids.Add(Device.GetPIDFromDevType((Device.ENIPDevType)info.devType));
             s1.Add(Device.GetNameFromType((Device.ENIPDevType)info.devType) + serial_str);
 
             Device.Paths = paths.ToArray();
